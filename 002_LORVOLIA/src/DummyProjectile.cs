@@ -1,0 +1,18 @@
+using FabricCommonGameInfo;
+using UnityEngine;
+
+public class DummyProjectile : AbstractProjectile
+{
+    public override void StartProjectile()
+    {
+        // The detonation after the lifetime is scheduled only on the server or in training.
+        if (!Game.Instance.IsClient || Game.Instance.IsTraining)
+            Invoke("Detonate", properties.lifeTime);
+    }
+
+    public static AbstractProjectile AddProjectileType(GameObject targetProjectile, AWeapon sourceWeapon)
+    {
+        Projectile_Bullet projScript = targetProjectile.AddComponent<Projectile_Bullet>();
+        return projScript;
+    }
+}

@@ -1,0 +1,601 @@
+using LORVOLIA.Game.Base;
+using LORVOLIA.GameIndependent.Main;
+using LORVOLIA.GameIndependent.Shared;
+using LORVOLIA.GameIndependent.Shared.EventSystem;
+using LORVOLIA.GameIndependent.Shared.PlayerManagement;
+using QRCustomInputs;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+
+/// <summary>
+/// Spectator camera. The public SpectatorMode field is the requested mode; currentSpectatorMode is
+/// the one already applied, and the two are brought together in LateUpdate.
+/// </summary>
+public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
+{
+	public bool Smooth = true;
+
+	public bool InvertY = true;
+
+	public float OrbitZoomSpeed = 5f;
+
+	public float MinLimitY = -20f;
+
+	public float MaxLimitY = 80f;
+
+	public float RotationSpeed = 5f;
+
+	public float MovementSpeed = 5f;
+
+	public float CameraDistanceMin = 1f;
+
+	public float CameraDistanceMax = 15f;
+
+	public float FreeCamForwardPower = 100f;
+
+	public float FreeCamSteerPower = 100f;
+
+	public float FreeCamBankPower = 100f;
+
+	public Vector2 LookSensitivity = new Vector2(15f, 15f);
+
+	public Vector2 LookMinXY = new Vector2(-360f, -60f);
+
+	public Vector2 LookMaxXY = new Vector2(360f, 60f);
+
+	public Vector2 OrbitSpeedXY = new Vector2(10f, 100f);
+
+	private Vector2 orbitXY = Vector2.zero;
+
+	private Vector3 lookXYZ = Vector3.zero;
+
+	public Transform spectatorTarget;
+
+	public int playerObserved;
+
+	public bool IgnoreTriggers;
+
+	public bool LockMouseCursor;
+
+	public bool allowKeyControl;
+
+	public float currentCameraDistance;
+
+	public float desiredCameraDistance;
+
+	private float MinCollideDistance = 5f;
+
+	public RotationAxes Axes;
+
+	public SpectatorMode SpectatorMode;
+
+	public CamSwapTrigger CurrentCamSwapTrigger;
+
+	private Quaternion lastCamSwapTurn;
+
+	private Camera spectatorCam;
+
+	private Transform originalCamParent;
+
+	private Transform _spectatorTarget;
+
+	private int _playerObserved;
+
+	private static List<CamSwapTrigger> camSwapTriggers;
+
+	private static List<CamModeTrigger> camModeTriggers;
+
+	public Transform CurrentMountPoint;
+
+	public List<Transform> camRacerMounts;
+
+	private Quaternion originalRotation;
+
+	private SpectatorMode currentSpectatorMode;
+
+	private void OnEnable()
+	{
+		// The same table is reused for both events; clearing it between them keeps CameraMode out
+		// of the GUI event.
+		Hashtable hashtable = new Hashtable();
+		hashtable.Add("CameraMode", CameraModes.Spectator);
+		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, 10, new ActionEventArgs(hashtable));
+		hashtable.Clear();
+		hashtable.Add("RacerGUIVisible", false);
+		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, 20, new ActionEventArgs(hashtable));
+        this.CheckSpectatorTarget();
+        this.HandleSpectatorModeChange();
+	}
+
+	private void Start()
+	{
+        // These lists are static and are rebuilt here, so the last spectator camera to start
+        // replaces any earlier instance's trigger lists.
+        camModeTriggers = new List<CamModeTrigger>();
+        camSwapTriggers = new List<CamSwapTrigger>();
+        camRacerMounts = new List<Transform>();
+        if (this.spectatorCam == null)
+		{
+			this.spectatorCam = base.GetComponent<Camera>();
+		}
+		this.originalCamParent = this.spectatorCam.transform.parent;
+		GameObject gameObject = GameObject.FindGameObjectWithTag("SpectatorComponents");
+		if (gameObject != null)
+		{
+			LORVOLIASpectatorCamera.camSwapTriggers.AddRange(gameObject.GetComponentsInChildren<CamSwapTrigger>(true));
+			foreach (CamSwapTrigger current in LORVOLIASpectatorCamera.camSwapTriggers)
+			{
+				// Each trigger is given the target as it stands at Start; SetCurrentCamSwapTrigger
+				// corrects it later if the observed racer changes.
+				current.CameraTarget = this.spectatorTarget;
+				current.SpectatorCam = this.spectatorCam;
+				current.SpectatorScript = this;
+			}
+			LORVOLIASpectatorCamera.camModeTriggers.AddRange(gameObject.GetComponentsInChildren<CamModeTrigger>(true));
+			foreach (CamModeTrigger current2 in LORVOLIASpectatorCamera.camModeTriggers)
+			{
+				current2.spectatorCam = this.spectatorCam;
+				current2.spectatorScript = this;
+			}
+		}
+		this.ResetMouseOrbitCamera();
+		this.CollectRacerMountPoints();
+	}
+
+	/// <summary>
+	/// The transform is updated in both FixedUpdate and LateUpdate, so smoothing steps run more
+	/// than once per rendered frame.
+	/// </summary>
+	private void FixedUpdate()
+	{
+		this.UpdateCamTransform();
+	}
+
+	private void LateUpdate()
+	{
+		if (this.allowKeyControl && Game.Instance.CustomInput[QRCustomInputs.InputKeys.ChangePickup].IsDown)
+		{
+			this.CycleObservedPlayer(true);
+		}
+		this.CheckSpectatorTarget();
+		if (this.SpectatorMode != this.currentSpectatorMode)
+		{
+			this.HandleSpectatorModeChange();
+		}
+		this.UpdateCamTransform();
+	}
+
+	private void CheckSpectatorTarget()
+	{
+		// The public field is passed in on every frame, so assigning spectatorTarget from outside
+		// takes effect here.
+		this.SetSpectatorTarget(this.spectatorTarget);
+	}
+
+	public void ForceNextObservedPlayer()
+	{
+		this.CycleObservedPlayer(true);
+		this.CheckSpectatorTarget();
+	}
+
+	private void CycleObservedPlayer(bool forward)
+	{
+		if (Game.Instance.LocalMatch != null)
+		{
+			List<Player> allRacingPlayers = Game.Instance.LocalMatch.GetAllRacingPlayers();
+			// When the watched ID is not found, the search starts from the last index so that
+			// stepping forward wraps to the first racer. With no racers the index is -1 and the
+			// camera is unparented.
+			int num = allRacingPlayers.Count - 1;
+			for (int i = 0; i < allRacingPlayers.Count; i++)
+			{
+				if (allRacingPlayers[i].ID == this._playerObserved)
+				{
+					num = i;
+				}
+			}
+			if (num >= 0)
+			{
+				num = (forward ? (num + 1) : (num - 1));
+				if (num < 0)
+				{
+					num = allRacingPlayers.Count - 1;
+				}
+				if (num >= allRacingPlayers.Count)
+				{
+					num = 0;
+				}
+				// Only the ID changes here; the target transform is still whatever spectatorTarget
+				// holds.
+				this.playerObserved = allRacingPlayers[num].ID;
+			}
+			else
+			{
+				base.transform.parent = null;
+			}
+		}
+	}
+
+	private void UpdateCamTransform()
+	{
+		switch (this.currentSpectatorMode)
+		{
+		case SpectatorMode.SPECTATOR_STATIC_LOOKAT:
+			if (this.CurrentCamSwapTrigger == null)
+			{
+				this.OrbitUpdate();
+			}
+			else
+			{
+				this.SetCurrentCamSwapTrigger(this.CurrentCamSwapTrigger);
+			}
+			break;
+		case SpectatorMode.SPECTATOR_ORBIT_LOOKAT:
+			this.OrbitUpdate();
+			break;
+		case SpectatorMode.SPECTATOR_MOUNTED_LOOKAT:
+			this.UpdateMountPosition();
+			break;
+		case SpectatorMode.SPECTATOR_MOUNTED_FREELOOK:
+			this.UpdateMountPosition();
+			this.UpdateFreeLook();
+			break;
+		case SpectatorMode.SPECTATOR_FREECAM:
+			this.UpdateFreeMovement();
+			this.UpdateFreeLook();
+			break;
+		}
+	}
+
+	private void HandleSpectatorModeChange()
+	{
+		// Leaving free-cam removes the rigidbody it added, so the camera can be parented again
+		// without physics interfering.
+		if (this.currentSpectatorMode == SpectatorMode.SPECTATOR_FREECAM)
+		{
+			UnityEngine.Object.Destroy(base.rigidbody);
+		}
+		switch (this.SpectatorMode)
+		{
+		case SpectatorMode.SPECTATOR_STATIC_LOOKAT:
+			this.ResetMouseOrbitCamera();
+			break;
+		case SpectatorMode.SPECTATOR_ORBIT_LOOKAT:
+			this.ResetMouseOrbitCamera();
+			if (this.spectatorCam != null && !this.spectatorCam.enabled)
+			{
+				this.spectatorCam.enabled = true;
+			}
+			break;
+		case SpectatorMode.SPECTATOR_MOUNTED_LOOKAT:
+			if (this.CurrentMountPoint == null)
+			{
+				this.SetRandomMountPoint();
+			}
+			this.UpdateMountPosition();
+			break;
+		case SpectatorMode.SPECTATOR_MOUNTED_FREELOOK:
+			base.transform.localPosition = Vector3.zero;
+			base.transform.localRotation = Quaternion.identity;
+			if (this.CurrentMountPoint == null)
+			{
+				this.SetRandomMountPoint();
+			}
+			break;
+		case SpectatorMode.SPECTATOR_FREECAM:
+			// Free-cam moves by forces on a gravity-free, damped rigidbody; unparenting keeps it
+			// from following the racer.
+			base.gameObject.AddComponent<Rigidbody>();
+			base.rigidbody.useGravity = false;
+			base.rigidbody.drag = 5f;
+			base.transform.parent = null;
+			base.transform.rotation = Quaternion.identity;
+			break;
+		}
+		// This is recorded last so UpdateCamTransform keeps running the old mode until the switch
+		// is complete.
+		this.currentSpectatorMode = this.SpectatorMode;
+	}
+
+	private void CollectRacerMountPoints()
+	{
+		if (this._spectatorTarget != null)
+		{
+			this.camRacerMounts.Clear();
+			GameObject[] array = GameObject.FindGameObjectsWithTag("CameraMount");
+			GameObject[] array2 = array;
+			for (int i = 0; i < array2.Length; i++)
+			{
+				GameObject gameObject = array2[i];
+				// Only mounts whose root is the watched racer are kept, so the target must be a
+				// root transform.
+				if (gameObject.transform.root == this._spectatorTarget.transform)
+				{
+					this.camRacerMounts.Add(gameObject.transform);
+				}
+			}
+		}
+	}
+
+	private void LookAtUpdate()
+	{
+		if (this._spectatorTarget != null)
+		{
+			if (this.Smooth)
+			{
+				Quaternion quaternion = Quaternion.LookRotation(this._spectatorTarget.position - base.transform.position);
+				base.transform.rotation = Quaternion.Slerp(base.transform.rotation, quaternion, Time.smoothDeltaTime * this.RotationSpeed);
+			}
+			else
+			{
+				base.transform.LookAt(this._spectatorTarget);
+			}
+		}
+	}
+
+	private void UpdateFreeMovement()
+	{
+		if (this.allowKeyControl)
+		{
+			// Force is multiplied by the drag, which cancels out the damping. With drag 5 and full
+			// throttle the force is 500 × power/100.
+			float num = Game.Instance.CustomInput[QRCustomInputs.InputKeys.Accelerate].Value * this.FreeCamForwardPower * base.rigidbody.drag;
+			base.rigidbody.AddForce(base.transform.forward * num);
+			float x = (Game.Instance.CustomInput[QRCustomInputs.InputKeys.Right].Value - Game.Instance.CustomInput[QRCustomInputs.InputKeys.Left].Value) * this.FreeCamSteerPower * base.rigidbody.drag;
+			base.rigidbody.AddRelativeForce(Vector3.right * x);
+		}
+	}
+
+	private void UpdateFreeLook()
+	{
+		if (Input.GetMouseButton(0))
+		{
+			if (this.Axes == RotationAxes.MOUSEXANDY)
+			{
+				// The factor 0.02 scales raw mouse delta to degrees; the single-axis branches do
+				// not apply it, so they turn 50 times faster.
+				this.lookXYZ.x += Input.GetAxis("Mouse X") * this.LookSensitivity.x * 0.02f;
+				if (this.InvertY)
+				{
+					this.lookXYZ.y -= Input.GetAxis("Mouse Y") * this.LookSensitivity.y * 0.02f;
+				}
+				else
+				{
+					this.lookXYZ.y += Input.GetAxis("Mouse Y") * this.LookSensitivity.y * 0.02f;
+				}
+				this.lookXYZ.x = LORVOLIASpectatorCamera.ClampAngle(this.lookXYZ.x, this.LookMinXY.x, this.LookMaxXY.x);
+				this.lookXYZ.y = LORVOLIASpectatorCamera.ClampAngle(this.lookXYZ.y, this.LookMinXY.y, this.LookMaxXY.y);
+			}
+			else if (this.Axes == RotationAxes.XONLY)
+			{
+				this.lookXYZ.x += Input.GetAxis("Mouse X") * this.LookSensitivity.x;
+				this.lookXYZ.x = LORVOLIASpectatorCamera.ClampAngle(this.lookXYZ.x, this.LookMinXY.x, this.LookMaxXY.x);
+			}
+			else
+			{
+				this.lookXYZ.y += Input.GetAxis("Mouse Y") * this.LookSensitivity.y;
+				this.lookXYZ.y = LORVOLIASpectatorCamera.ClampAngle(this.lookXYZ.y, this.LookMinXY.y, this.LookMaxXY.y);
+			}
+		}
+		if (this.SpectatorMode == SpectatorMode.SPECTATOR_FREECAM && this.allowKeyControl)
+		{
+			float num = Game.Instance.CustomInput[QRCustomInputs.InputKeys.AirbreakRight].Value - Game.Instance.CustomInput[QRCustomInputs.InputKeys.AirbreakLeft].Value;
+			// Lerp output is added to the accumulated value, not assigned, so roll builds up until
+			// the clamp stops it. Roll reuses the X look limits.
+			this.lookXYZ.z += Mathf.LerpAngle(this.lookXYZ.z, -num, Time.smoothDeltaTime * this.FreeCamBankPower);
+			this.lookXYZ.z = LORVOLIASpectatorCamera.ClampAngle(this.lookXYZ.z, this.LookMinXY.x, this.LookMaxXY.x);
+		}
+		Quaternion rhs = Quaternion.AngleAxis(this.lookXYZ.x, Vector3.up);
+		Quaternion rhs2 = Quaternion.AngleAxis(this.lookXYZ.y, Vector3.left);
+		Quaternion rhs3 = Quaternion.AngleAxis(this.lookXYZ.z, Vector3.forward);
+		Quaternion quaternion = rhs * rhs2 * rhs3;
+		base.transform.localRotation = Quaternion.Slerp(base.transform.localRotation, quaternion, Time.smoothDeltaTime * this.RotationSpeed);
+	}
+
+	private void OrbitUpdate()
+	{
+		if (this._spectatorTarget != null)
+		{
+			int num = LayerMask.NameToLayer("Track");
+			int num2 = LayerMask.NameToLayer("TrackWall");
+			// A layer bitmask of Track and TrackWall, so only those layers block the orbit camera.
+			int mask = 1 << num | 1 << num2;
+			if (Input.GetMouseButton(0))
+			{
+				// Horizontal orbit speed grows with the camera distance, so the on-screen sweep
+				// stays similar when zoomed out.
+				this.orbitXY.x += Input.GetAxis("Mouse X") * this.OrbitSpeedXY.x * this.currentCameraDistance * 0.02f;
+				if (this.InvertY)
+				{
+					this.orbitXY.y -= Input.GetAxis("Mouse Y") * this.OrbitSpeedXY.y * 0.02f;
+				}
+				else
+				{
+					this.orbitXY.y += Input.GetAxis("Mouse Y") * this.OrbitSpeedXY.y * 0.02f;
+				}
+				this.orbitXY.y = LORVOLIASpectatorCamera.ClampAngle(this.orbitXY.y, this.MinLimitY, this.MaxLimitY);
+			}
+			else if (this.allowKeyControl)
+			{
+				this.orbitXY.x += (Game.Instance.CustomInput[QRCustomInputs.InputKeys.Right].Value - Game.Instance.CustomInput[QRCustomInputs.InputKeys.Left].Value) * this.OrbitSpeedXY.y * 0.02f;
+				if (this.InvertY)
+				{
+					this.orbitXY.y -= Game.Instance.CustomInput[QRCustomInputs.InputKeys.Accelerate].Value * this.OrbitSpeedXY.y * 0.02f;
+				}
+				else
+				{
+					this.orbitXY.y += Game.Instance.CustomInput[QRCustomInputs.InputKeys.Accelerate].Value * this.OrbitSpeedXY.y * 0.02f;
+				}
+			}
+			Quaternion quaternion = Quaternion.Euler(this.orbitXY.y, this.orbitXY.x, 0f);
+			Quaternion quaternion2 = Quaternion.Slerp(base.transform.rotation, quaternion, Time.smoothDeltaTime * this.RotationSpeed);
+			// Zoom steps are proportional to the current distance, giving an even feel across the
+			// range. The result is then clamped to the minimum and maximum.
+			this.desiredCameraDistance -= Input.GetAxis("Mouse ScrollWheel") * Time.deltaTime * this.OrbitZoomSpeed * Mathf.Abs(this.desiredCameraDistance);
+			this.desiredCameraDistance = Mathf.Clamp(this.desiredCameraDistance, this.CameraDistanceMin, this.CameraDistanceMax);
+			this.currentCameraDistance = this.desiredCameraDistance;
+			RaycastHit raycastHit;
+			Vector3 vector = this._spectatorTarget.position - quaternion2 * Vector3.forward * this.desiredCameraDistance;
+			Vector3 normalized = (this._spectatorTarget.position - vector).normalized;
+			// The cast extends MinCollideDistance past the camera, so walls just behind it also
+			// pull it in.
+			if (Physics.Linecast(this._spectatorTarget.position, vector - normalized * this.MinCollideDistance, out raycastHit, mask))
+			{
+				Vector3 zero = Vector3.zero;
+				Vector3 vector2 = vector;
+				Vector3 zero2 = Vector3.zero;
+				float num3 = Vector3.Distance(raycastHit.point, vector);
+				if (raycastHit.distance < Vector3.Distance(this._spectatorTarget.position, vector))
+				{
+					normalized = (this._spectatorTarget.position - raycastHit.point).normalized;
+					num3 = this.MinCollideDistance;
+					zero2 = raycastHit.point;
+				}
+				else if (num3 < this.MinCollideDistance)
+				{
+					num3 = this.MinCollideDistance - num3;
+					zero2 = vector;
+				}
+				vector2 = zero2 + normalized * num3;
+				// The velocity is reset to zero on every call and the time is one frame, so this
+				// hardly smooths at all.
+				zero2 = Vector3.SmoothDamp(zero2, vector2, ref zero, Time.deltaTime);
+				vector = zero2;
+			}
+			this.spectatorCam.transform.position = vector;
+			this.spectatorCam.transform.rotation = quaternion2;
+		}
+	}
+
+	private void ResetMouseOrbitCamera()
+	{
+		Vector3 eulerAngles = base.transform.eulerAngles;
+		this.orbitXY.x = eulerAngles.y;
+		this.orbitXY.y = eulerAngles.x;
+		if (this._spectatorTarget != null)
+		{
+			base.transform.parent = this._spectatorTarget.transform;
+		}
+	}
+
+	public static float ClampAngle(float angle, float min, float max)
+	{
+		// Whole turns are removed by truncation, keeping the sign. For example, 370 becomes 10 and
+		// -370 becomes -10; then the value is clamped.
+		int num = (int)(angle / 360f);
+		angle -= (float)(num * 360);
+		return Mathf.Clamp(angle, min, max);
+	}
+
+	public void SetSpectatorTarget(Transform target)
+	{
+		if (target == null || this._spectatorTarget == target)
+		{
+			return;
+		}
+		this._spectatorTarget = target;
+		// The target is stored even while disabled, but mounts and the orbit are only rebuilt when
+		// the camera is enabled.
+		if (base.enabled)
+		{
+			this.CollectRacerMountPoints();
+			this.SetRandomMountPoint();
+			this.ResetMouseOrbitCamera();
+		}
+	}
+
+	public void SetCurrentCamSwapTrigger(CamSwapTrigger trigger)
+	{
+		if (this.CurrentCamSwapTrigger != trigger)
+		{
+			this.CurrentCamSwapTrigger = trigger;
+			trigger.LookAtUpdate(false);
+		}
+		if (trigger.CameraTarget != this._spectatorTarget)
+		{
+			trigger.CameraTarget = this._spectatorTarget;
+			trigger.LookAtUpdate(false);
+		}
+		if (this.SpectatorMode == SpectatorMode.SPECTATOR_STATIC_LOOKAT)
+		{
+			trigger.LookAtUpdate();
+			base.gameObject.transform.position = this.CurrentCamSwapTrigger.TriggerCamera.transform.position;
+			base.gameObject.transform.rotation = this.CurrentCamSwapTrigger.TriggerCamera.transform.rotation;
+		}
+	}
+
+	public void SetRandomMountPoint()
+	{
+		// This throws when the racer has no CameraMount children, since Range(0,0) returns 0 on an
+		// empty list.
+		Transform transform = this.camRacerMounts[UnityEngine.Random.Range(0, this.camRacerMounts.Count)];
+		if (transform != null)
+		{
+			this.CurrentMountPoint = transform;
+		}
+	}
+
+	public bool SetCurrentMountPoint(Transform mountPoint)
+	{
+		if (this.camRacerMounts.Contains(mountPoint))
+		{
+			this.CurrentMountPoint = mountPoint;
+			return true;
+		}
+		return false;
+	}
+
+	private void UpdateMountPosition()
+	{
+		if (this.CurrentMountPoint != null)
+		{
+			// Parenting is only set when it differs, so the log line appears once for each mount
+			// change.
+			if (base.transform.parent != this.CurrentMountPoint)
+			{
+				Debug.Log("Setting mount point to " + this.CurrentMountPoint.name);
+				base.transform.parent = this.CurrentMountPoint;
+			}
+			if (base.transform.localPosition != Vector3.zero)
+			{
+				base.transform.localPosition = Vector3.zero;
+			}
+			if (base.transform.localRotation != Quaternion.identity)
+			{
+				base.transform.localRotation = Quaternion.identity;
+			}
+		}
+	}
+
+	protected override void SetNewTarget(Transform newTarget)
+	{
+		this.SetSpectatorTarget(newTarget);
+	}
+
+	protected override void SetNewCameraMode(CameraModes newMode)
+	{
+		switch (newMode)
+		{
+		case CameraModes.Racer:
+		case CameraModes.Editor:
+			// Hands the camera back to its original parent and disables this script, which stops
+			// all spectator updates until Spectator mode comes back.
+			if (base.enabled)
+			{
+				if (this.originalCamParent != null)
+				{
+					this.spectatorCam.transform.parent = this.originalCamParent;
+				}
+				this.spectatorCam.transform.localPosition = Vector3.zero;
+				this.spectatorCam.transform.localRotation = Quaternion.identity;
+				base.enabled = false;
+			}
+			break;
+		case CameraModes.Spectator:
+			base.enabled = true;
+			break;
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using LORVOLIA.GameIndependent.Shared.EventSystem;
+
+public class ProfileEventDispatcher : AbstractEventDispatcher
+{
+	/// <summary>
+	/// Values are implicit from PROFILE_LOADED = 0, so inserting a member in the middle renumbers
+	/// every one after it.
+	/// </summary>
+	public enum EventType
+	{
+		PROFILE_LOADED = 0,
+		PROFILE_LOAD_ERROR,
+		PROFILE_SAVE_STARTED,
+		PROFILE_SAVE_FINISHED,
+		ITEMS_UNLOCKED,
+		COMPLETE_CHALLENGE,
+		TRIGGER_PENDING_UNLOCKS,
+		
+		REQUEST_MEDAL,
+		
+		
+		CHALLENGE_LIST,
+
+		FILTER_UNLOCKED_LIST,
+		CAMPAIGN_TIER_SHIP_CONFIG_LIST,
+		CAMPAIGN_RACER_CONFIG_CHANGED,
+		FETCH_PLAYER_NAME,
+
+		ARCADE_SHIP_CONFIG_LIST,
+		ARCADE_SHIP_CONFIG_CHANGED,
+
+		SAVE,
+		LOAD,
+
+		PROFILES_PEEK,
+
+		CAREER_STATE_UPDATE,
+		ARCADE_STATE_UPDATE,
+		REQUEST_CAREER_STATE_DATA,
+		REQUEST_ARCADE_STATE_DATA,
+		
+		LAST_PLAY_MODE_UPDATE,
+		REQUEST_LAST_PLAY_MODE,
+
+		REQUEST_ACHIEVEMENTS,
+	}
+}

@@ -1,0 +1,13 @@
+using Multiplayer;
+using UnityEngine;
+using QRCModuleInterface.RacerModifiers;
+
+/// <summary>
+/// Adds nothing of its own; all behaviour comes from ARacerShield.
+/// </summary>
+public class RacerShield : ARacerShield
+{
+    public RacerShield() {
+    
+    }
+}

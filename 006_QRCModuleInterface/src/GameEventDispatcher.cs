@@ -1,0 +1,54 @@
+using LORVOLIA.GameIndependent.Shared.EventSystem;
+
+public class GameEventDispatcher : AbstractEventDispatcher
+{
+	/// <summary>
+	/// The values are positional from 0, so inserting a member in the middle renumbers every later
+	/// event.
+	/// </summary>
+	public enum EventType
+	{
+		LEVEL_LOADED = 0,
+		GAME_STATE_CHANGED,
+		ADD_FEEDBACK,
+		RACER_CHANGED,
+		GOTO_LOGIN,
+		HIDE_LOADING_OVERLAY,
+		LOAD_COMPLETED,
+		UPDATE_LOADING_OVERLAY,
+		LEVEL_LOAD_START,
+		CONNECTED_TO_UNITY_SERVER,
+		CAMERA_MODE_CHANGE,
+		START_CAMERA_FAHRT,
+		CAMERA_FAHRT_ENDED,
+		SHIPLIST_UPDATED,
+		COUNTDOWN_STARTED,
+		LOAD_FADEOUT_START,
+		INPUT_METHOD_CHANGE,
+		LANGUAGE_CHANGE,
+		COUNTDOWN_ENDED,
+		AUDIOASSET_LOADED,
+		REMOTE_FEEDBACK,
+		WEAPONS_UNLOCKED,
+		RACE_ENDED,
+		FINISHED_FIRST,
+		FINISHED_SECOND,
+		FINISHED_THIRD,
+		FINISHED_OTHER,
+		NOT_FINISHED,
+		MATCH_PAUSE_CHANGED,
+		RACER_DIED,
+		COUNTDOWN_STEP,
+		SET_CAMERA_TARGET,
+		END_GAME_MODE,
+		END_MATCH,
+		RESTART_MATCH,
+		GET_PLAYER_STATS,
+        SET_PLAYER_STATS,
+		
+	}
+
+    public GameEventDispatcher()
+    {
+    }
+} 
