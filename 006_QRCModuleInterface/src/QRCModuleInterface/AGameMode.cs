@@ -338,7 +338,7 @@ namespace QRCModuleInterface
 
       // A user who did not finish gets no medal here, while GetMatchResultAnalysis below still
       // asks the subclass for the user's medal.
-      RewardMedals rewardMedal = HasFinished ? GetRewardMedalForPlayer(GetUserPlayer()) : RewardMedals.NO_MEDAL;
+      RewardMedals rewardMedal = HasFinished ? GetRewardMedalForPlayer(GetUserPlayer()) : RewardMedals.NONE;
       Hashtable args = new Hashtable();
       args.Add("RewardMedal", rewardMedal);
       // CreateResult forces a new sort, so the result order reflects positions at the moment the

@@ -173,7 +173,7 @@ namespace QRCModuleInterface
             // the race a second time.
             if (countdownGo != null)
             {
-                Destroy(countdownGo);
+                Object.Destroy(countdownGo);
             }
 
             countdownGo = new GameObject("RacePreparation");
@@ -384,7 +384,7 @@ namespace QRCModuleInterface
             {
                 if (countdownGo != null)
                 {
-                    Destroy(countdownGo);
+                    Object.Destroy(countdownGo);
                 }
                 utilities.GetGameEventDispatcher()
                     .UnsubscribeBroadcast(GameEventDispatcher.EventType.CAMERA_FAHRT_ENDED, HandleCameraFartEnded);

@@ -82,7 +82,7 @@ namespace QRCModuleInterface
 		}
 		
 		// Explicit initializer for traffic light! This will setup data silently!
-		public GameModeParameter(string name, FormatValueLvDelegate formatterDelegate) : this()
+		public GameModeParameter(string name, FormatValueLvDelegate formatterDelegate = null) : this()
 		{
 			SetupDefaultValues(name, true);
 			formatter = formatterDelegate;
@@ -117,19 +117,19 @@ namespace QRCModuleInterface
 				
 					switch(container.Data["Default"].ValueType)
 					{
-						case BinaryDataMap.Value.Type.BOOLEAN:
+						case BinaryDataMap.Value.Type.Bool:
 							// The type must be set before the setters below, since they check
 							// values against it.
 							vType = typeof(bool);
 							DefaultValue = (bool)container.Data["Default"];
 							HideValue = (bool)container.Data["HideValue"];
 						break;
-						case BinaryDataMap.Value.Type.CHAR_ARR:
+						case BinaryDataMap.Value.Type.String:
 							vType = typeof(string);
 							DefaultValue = (string)container.Data["Default"];
 							HideValue = (string)container.Data["HideValue"];
 						break;
-						case BinaryDataMap.Value.Type.INT:
+						case BinaryDataMap.Value.Type.Int:
 							vType = typeof(int);
 							// Minimum and Maximum are read before Default so the default is
 							// clamped into range.
@@ -138,7 +138,7 @@ namespace QRCModuleInterface
 							DefaultValue = (int)container.Data["Default"];
 							HideValue = (int)container.Data["HideValue"];
 						break;
-						case BinaryDataMap.Value.Type.FLOAT:
+						case BinaryDataMap.Value.Type.Float:
 							vType = typeof(float);
 							MinimumValue = ((float)container.Data["Minimum"]);
 							MaximumValue = ((float)container.Data["Maximum"]);

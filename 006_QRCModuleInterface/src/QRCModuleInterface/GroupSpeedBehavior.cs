@@ -1,5 +1,4 @@
 using QRCModuleInterface.Racer;
-using QRCModuleInterface.Racer.Events;
 using QRCModuleInterface.RacerModifiers;
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.EventSystem;

@@ -61,7 +61,7 @@ namespace QRCModuleInterface
                 rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, HandlePlayerDeath);
             }
             race = match;
-            direction = (race != null) ? race.Direction : TrackDirection.FORWARDS;
+            direction = (race != null) ? race.Direction : TrackDirection.FORWARD;
             if (race != null)
             {
                 // The user's player and NPCs can have different respawn limits.

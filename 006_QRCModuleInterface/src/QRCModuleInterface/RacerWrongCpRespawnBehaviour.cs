@@ -36,7 +36,7 @@ namespace QRCModuleInterface
                     Quaternion respawnRotation = Quaternion.LookRotation(lastValid.GetForward(rt.RaceDirection), lastValid.RespawnNormal);
 
                     // Unlike a death respawn, no invulnerability is granted.
-                    rBase.Respawn(respawnPoint, respawnRotation, false);
+                    rBase.Respawn(respawnPoint, respawnRotation, false, 0f);
                 }
             }
         }

@@ -5,9 +5,6 @@ using UnityEngine;
 
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using LORVOLIA.GameIndependent.Shared.ParameterMapping;
-using LORVOLIA.UnityEngine;
-using LORVOLIA.UnityEngine.Extern.Extensions;
 
 using QRCModuleInterface;
 

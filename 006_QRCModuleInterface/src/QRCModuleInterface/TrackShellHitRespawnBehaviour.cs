@@ -40,7 +40,7 @@ namespace QRCModuleInterface
                 Vector3 respawnPoint = mine.RespawnPoint;
                 Quaternion respawnRotation = Quaternion.LookRotation(mine.GetForward(direction), mine.RespawnNormal);
 
-                racer.Respawn(respawnPoint, respawnRotation, false);
+                racer.Respawn(respawnPoint, respawnRotation, false, 0f);
 
                 if (OnRespawn != null)
                 {

@@ -1,10 +1,8 @@
 using System;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using MagicMath;
 using QRCModuleInterface.Ai.Behaviours;
 using QRCModuleInterface.Ai.BehaviourData;
-using QRCModuleInterface.Module;
 using QRCModuleInterface.Racer;
 using UnityEngine;
 using Random = UnityEngine.Random;
@@ -394,7 +392,7 @@ namespace QRCModuleInterface.Ai
         private void OnModifierAdded(object sender, RacerModifiers.ModifierListChangedEventArgs e)
         {
             if (e.Modifier.GetModifierTypeAsInt() ==
-                (int) RacerModifiers.ModifierTypes.VISION_SCRAMBLER_MODIFIER_TYPE)
+                (int) RacerAttributesEventDispatcher.EventTypes.VISIONSCRAMBLER_CHANGED)
             {
                 // Restarting the timer turns the airbrakes off for VisionScramblerDuration
                 // seconds.

@@ -1,5 +1,3 @@
-using MagicMath;
-using QRCModuleInterface.Module;
 using UnityEngine;
 
 namespace QRCModuleInterface.Ai
@@ -13,7 +11,7 @@ namespace QRCModuleInterface.Ai
         return;
       GameObject gameObject = new GameObject();
       this.tractor = gameObject.AddComponent<Tractor>();
-      this.tractor.Init((RaceAi) this, this.racer, this.trackDirection);
+      this.tractor.Init(this, this.racer, this.trackDirection);
       this.tractor.keepDistance = this.racer.ExternalEngine.MaxNominalSpeed;
     }
 

@@ -3,7 +3,7 @@ using QRCModuleInterface.Racer;
 using QRCModuleInterface.RacerModifiers;
 using System;
 using UnityEngine;
-using static AFuzzyPilot;
+using static QRCModuleInterface.Ai.AFuzzyPilot;
 
 namespace QRCModuleInterface.Ai.Behaviours
 {
