@@ -1,7 +1,4 @@
-namespace LORVOLIA.Cutscenes
-{
 	/// <summary>
 	/// Takes no arguments, so no camera position is passed to the handler.
 	/// </summary>
 	public delegate void CameraPositionCallback();
-}

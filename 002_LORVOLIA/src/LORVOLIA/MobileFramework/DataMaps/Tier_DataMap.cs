@@ -8,7 +8,6 @@
 // </auto-generated>
 //------------------------------------------------------------------------------
 
-namespace LORVOLIA.MobileFramework.DataMaps {
     using LORVOLIA.GameIndependent.Shared.DataMapping;
     using System;
     
@@ -87,5 +86,4 @@ namespace LORVOLIA.MobileFramework.DataMaps {
         }
         #endregion
     }
-}
 #pragma warning restore 1591
