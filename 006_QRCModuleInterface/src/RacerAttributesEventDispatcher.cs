@@ -50,7 +50,10 @@ public class RacerAttributesEventDispatcher : AbstractEventDispatcher
 		LOCKON_FAIL,
 		
 		//HUD LockOn event
-		LOCKON_WARNING
+		LOCKON_WARNING,
+		
+		//Shielder mode: its shield visual on or off, {"Enabled":bool}
+		SHIELD
 	}
 	
 	

@@ -13,6 +13,7 @@ namespace QRCModuleInterface
             CENTER,
             LEFT,
             RIGHT,
+            Upper,
         }
 
         [SerializeField]
