@@ -3,6 +3,7 @@ using System.Linq;
 using UnityEngine;
 using System.Collections;
 using QRCModuleInterface;
+using QRCModuleInterface.Racer;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 
 /// <summary>
@@ -52,7 +53,7 @@ public class AgainstTheClock : ARace
 
     protected override void DeactivateRacer(IPlayer player)
     {
-        IRacer racer = player.Racer;
+        IRacerBase racer = player.Racer;
         if (racer != null)
         {
             RemoveComponentSafe<AgainstTheClockRespawnBehaviour>(racer);
@@ -72,7 +73,7 @@ public class AgainstTheClock : ARace
         hashtable.Add(RacerPickupsGuiID, true);
         hashtable.Add(RacerTotalTimeGuiID, true);
 
-        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SetupAdditionalGui, new ActionEventArgs(hashtable));
+        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new ActionEventArgs(hashtable));
     }
 
     protected override void OnRaceStart()
@@ -256,7 +257,7 @@ public class AgainstTheClock : ARace
 
     protected override void UpdateStats(StatsUpdater updater)
 	{
-        updater.UpdateStatsValue("AgainstTheClock", "count", 1);
+        updater.UpdateStatsValue("AgainstTheClock", "count", 1, StatsUpdater.StatsUpdateMode.Add);
 
         if (HasFinished)
         {
@@ -264,20 +265,20 @@ public class AgainstTheClock : ARace
             int opponentCnt = Players.Count - 1;
             if (opponentCnt > 3 && playerCnt < 4)
             {
-                updater.UpdateStatsValue("AgainstTheClock", "top3", 1);
+                updater.UpdateStatsValue("AgainstTheClock", "top3", 1, StatsUpdater.StatsUpdateMode.Add);
             }
         }
 
         CountingRacerDeathRespawnBehaviour kills = this.GetUserPlayer().Racer.UnityObject.GetComponent<CountingRacerDeathRespawnBehaviour>();
-        updater.UpdateStatsValue("AgainstTheClock", "kills", kills.Kills);
-        updater.UpdateStatsValue("AgainstTheClock", "deaths", kills.Deaths);
-        updater.UpdateStatsValue("AgainstTheClock", "damage", kills.DamageDealt);
+        updater.UpdateStatsValue("AgainstTheClock", "kills", kills.Kills, StatsUpdater.StatsUpdateMode.Add);
+        updater.UpdateStatsValue("AgainstTheClock", "deaths", kills.Deaths, StatsUpdater.StatsUpdateMode.Add);
+        updater.UpdateStatsValue("AgainstTheClock", "damage", kills.DamageDealt, StatsUpdater.StatsUpdateMode.Add);
 
         if (kickedPlayersCount > 0)
         {
             Debug.Log("kicked players: " + kickedPlayersCount);
             // The last kickout counted is the user player, so it is subtracted.
-            updater.UpdateStatsValue("AgainstTheClock", "elim", kickedPlayersCount - 1); // userplayer is not included
+            updater.UpdateStatsValue("AgainstTheClock", "elim", kickedPlayersCount - 1, StatsUpdater.StatsUpdateMode.Add); // userplayer is not included
         }
         
         base.UpdateStats(updater);

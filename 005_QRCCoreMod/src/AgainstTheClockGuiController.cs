@@ -1,6 +1,5 @@
 using QRCModuleInterface;
 using UnityEngine;
-using CoreShared;
 
 /// <summary>
 /// HUD for the kickout countdown. It also plays a warning while the user is in last place.

@@ -1,6 +1,4 @@
 using System.Collections.Generic;
-using FMOD.Studio;
-using LORVOLIA.Core.SimpleAudio;
 using QRCModuleInterface;
 
 public class AgainstTheClockMeta : ARaceMeta

@@ -1,4 +1,3 @@
-using LORVOLIA.Core.Math;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using QRCModuleInterface;
 using System.Collections.Generic;
@@ -15,7 +14,7 @@ class BombSpawnBehavior : ISpawnBehaviour
     public List<GameObject> Spawn(ICheckpoint checkpoint, Spawnable spawn)
     {
         // One position centred on the checkpoint is requested, so usually a single bomb is made.
-        List<Vector3> positions = spawn.GetPositions(1, CheckpointSpawner.Align.CenterOnCheckpoint, checkpoint);
+        List<Vector3> positions = spawn.GetPositions(1, CheckpointSpawner.Align.CENTER, checkpoint);
         List<GameObject> goList = new List<GameObject>();
 
         GameObject g;

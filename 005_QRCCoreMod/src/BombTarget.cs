@@ -79,7 +79,7 @@ public class BombTarget : DefeatTheEnemy, ITimeLimitedRace
         guiInfo.Add(TimeLimitGuiID, true);
         guiInfo.Add(CountdownGuiID, true);
         guiInfo.Add(BossEnergyGuiID, true);
-        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.ExecuteGuiActions, new ActionEventArgs(guiInfo));
+        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new ActionEventArgs(guiInfo));
     }
 
     protected override void OnRaceStart()
@@ -96,8 +96,8 @@ public class BombTarget : DefeatTheEnemy, ITimeLimitedRace
 
         if (player == GetUserPlayer())
         {
-            player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupAdded, OnPickupAdded);
-            player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupChanged, OnPickupChanged);
+            player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUP_ADDED, OnPickupAdded);
+            player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUPS_CHANGED, OnPickupChanged);
         }
     }
 
@@ -114,8 +114,8 @@ public class BombTarget : DefeatTheEnemy, ITimeLimitedRace
                 {
                     bombAddTimes[i] = -1.0f;
                 }
-                player.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupAdded, OnPickupAdded);
-                player.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupChanged, OnPickupChanged);
+                player.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUP_ADDED, OnPickupAdded);
+                player.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUPS_CHANGED, OnPickupChanged);
             }
         }
 
@@ -204,8 +204,8 @@ public class BombTarget : DefeatTheEnemy, ITimeLimitedRace
         {
             // The explosion is placed slightly ahead of the racer, with speed capped at 50. At 80
             // units/s the offset is 50 × 0.025 = 1.25 units.
-            Vector3 vel = rb.Velocity.normalized * Mathf.Min(rb.Speed, 50.0f);
-            AssetControlledGameObject expl = explPool.SpawnObject(rb.Position + vel * 0.025f);
+            Vector3 vel = rb.UnityObject.transform.forward * Mathf.Min(rb.ExternalEngine.CurrentSpeed, 50.0f);
+            AssetControlledGameObject expl = explPool.SpawnObject(rb.UnityObject.transform.position + vel * 0.025f);
             if (expl != null && expl.GameObject != null)
             {
                 expl.GameObject.transform.rotation = rb.UnityObject.transform.rotation;

@@ -6,6 +6,11 @@ using QRCModuleInterface;
 /// the entries touched in GetParameterInfo.
 /// </summary>
 public class BombTargetMeta : DefeatTheEnemyMeta {
+    private const string NPC_RESPAWN_LIMIT = "NpcRespawnLimit";
+    private const string NUM_TARGET_AI = "NumTargetAI";
+    private const string DURATION = "Duration";
+    private const string TARGET_CONFIG_ID = "TargetConfigID";
+
     public override string InternalName {
         get { return "BombTarget"; }
     }

@@ -76,7 +76,7 @@ public class Courier : ARace, ITimeLimitedRace {
         foreach (IPlayer p in Players) {
             // Removes the handler added in ActivateRacer, so it does not stay attached after the
             // match.
-            p.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RacerRespawned, OnRacerRespawned);
+            p.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         }
         return base.EndMatch();
     }
@@ -101,7 +101,7 @@ public class Courier : ARace, ITimeLimitedRace {
             boxVisual.Init(crb, () => holoPool);
         }
 
-        player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RacerRespawned, OnRacerRespawned);
+        player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         // Applies the respawn modifier once at activation as well, so the racer starts the same
         // way it does after each respawn.
         OnRacerRespawned(player.Racer, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs());
@@ -134,7 +134,7 @@ public class Courier : ARace, ITimeLimitedRace {
         data.Add(COURIER_GUI, true);
         data.Add(RacerPickupsGuiID, true);
 
-        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.ActivateGUI, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(data));
+        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(data));
     }
 
     protected override void OnRaceStart() {

@@ -14,7 +14,7 @@ public class CourierModifier : ARacerModifier
 		this.engine = target;
 		this.speedFactor = speedFactor;
 		this.steerFactor = steerFactor;
-		this.character = ModifierCharacter.Other;
+		this.character = ModifierCharacter.NONE;
 
 		// Priority 4 decides where this modifier runs relative to others on the same engine.
 		priority = 4;

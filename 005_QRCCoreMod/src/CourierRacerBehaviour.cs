@@ -2,10 +2,7 @@ using System;
 using System.Linq;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
-using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using LORVOLIA.GameIndependent.Shared.Track;
-using LORVOLIA.GameIndependent.Shared.Physics;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using UnityEngine;
 
@@ -99,7 +96,7 @@ public class CourierRacerBehaviour : MonoBehaviour
 
 		checkpointRecorder = racer.UnityObject.GetComponentFromInterface<ICheckpointRecorder>();
 
-		racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawn, OnPlayerDeath);
+		racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, OnPlayerDeath);
 		racer.UnityObject.GetComponent<RacerTimer>().LapChanged += OnLapChange;
 		racer.UnityObject.GetComponent<TrackShellHitRespawnBehaviour>().OnRespawn += ObjectsToLastCheckpoint;
 		currentlyHeldObjects = 0;
@@ -199,7 +196,7 @@ public class CourierRacerBehaviour : MonoBehaviour
 	{
 		if (racer != null)
 		{
-			racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawn, OnPlayerDeath);
+			racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, OnPlayerDeath);
 
 			var timer = racer.UnityObject.GetComponent<RacerTimer>();
 			if (timer != null)

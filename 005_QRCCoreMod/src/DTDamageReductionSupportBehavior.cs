@@ -44,7 +44,7 @@ internal class DTDamageReductionSupportBehavior : MonoBehaviour, IAssetObserver 
 		this.rBase = (this.player != null ? this.player.Racer : null);
 
 		if (this.rBase != null) {
-			this.rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Dying, this.OnRacerDead);
+			this.rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, this.OnRacerDead);
 		}
 
 		this.supportedRacers = others ?? new IRacerBase[0];
@@ -52,8 +52,8 @@ internal class DTDamageReductionSupportBehavior : MonoBehaviour, IAssetObserver 
 		this.mods = new DTSupportDamageModifier[this.supportedRacers.Length];
 
 		foreach (var r in this.supportedRacers) {
-			r.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.SpawningDone, OnOtherRespawned);
-			r.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Dying, OnOtherDead);
+			r.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnOtherRespawned);
+			r.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, OnOtherDead);
 			// Applies the shield modifier right away, without waiting for a spawn event.
 			OnOtherRespawned(r, null);
 		}
@@ -77,14 +77,14 @@ internal class DTDamageReductionSupportBehavior : MonoBehaviour, IAssetObserver 
 
 	void OnDestroy() {
 		if (this.rBase != null) {
-			this.rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Dying, this.OnRacerDead);
+			this.rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, this.OnRacerDead);
 			this.rBase = null;
 		}
 		this.player = null;
 
 		foreach (var r in this.supportedRacers) {
-			r.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.SpawningDone, OnOtherRespawned);
-			r.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Dying, OnOtherDead);
+			r.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnOtherRespawned);
+			r.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, OnOtherDead);
 		}
 		this.supportedRacers = null;
 

@@ -18,7 +18,7 @@ internal class DTHeatupZoneBehavior : MonoBehaviour, IAssetObserver {
 		this.rBase = (this.player != null ? this.player.Racer : null);
 
 		if (this.rBase != null) {
-			this.rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Dying, this.OnRacerDead);
+			this.rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, this.OnRacerDead);
 		}
 
 		this.triggerObj = new GameObject();
@@ -70,7 +70,7 @@ internal class DTHeatupZoneBehavior : MonoBehaviour, IAssetObserver {
 		this.player = null;
 
 		if (this.rBase != null) {
-			this.rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Dying, this.OnRacerDead);
+			this.rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, this.OnRacerDead);
 			this.rBase = null;
 		}
 

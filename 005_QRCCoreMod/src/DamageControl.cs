@@ -46,7 +46,7 @@ public class DamageControl : ARace
 		dcBehaviour.requiredSpeedFraction = requiredSpeedFraction;
 		dcBehaviour.enabled = false;
 
-		player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RacerRespawned, OnRacerRespawned);
+		player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
 		// Called once by hand so the blocks also cover the first spawn, not only later respawns.
 		OnRacerRespawned(player.Racer, new ActionEventArgs());
 	}
@@ -55,7 +55,7 @@ public class DamageControl : ARace
 		foreach (IPlayer player in Players) {
 			// Respawn handlers are dropped here so block modifiers are not added after the match
 			// ends.
-			player.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RacerRespawned, OnRacerRespawned);
+			player.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
 		}
 		return base.EndMatch();
 	}
@@ -79,7 +79,7 @@ public class DamageControl : ARace
 		guiEnabled.Add(DamageControlGuiID, true);
 		guiEnabled.Add(RacerFullTimesGuiID, true);
 		guiEnabled.Add(RacerPickupsGuiID, true);
-		utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SetupMainScreen, new ActionEventArgs(guiEnabled));
+		utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new ActionEventArgs(guiEnabled));
 	}
 
 	/// <summary>
@@ -143,16 +143,16 @@ public class DamageControl : ARace
 	}
 
 	protected override RewardMedals GetRewardMedalForPlayer(IPlayer player) {
-		RewardMedals medal = RewardMedals.None;
+		RewardMedals medal = RewardMedals.NONE;
 		var dcBehaviour = player.Racer.UnityObject.GetComponent<DamageControlBehaviour>();
 		// Medals use the highest stage reached, checked from gold down, so the best matching medal
 		// wins.
 		if(dcBehaviour.MaxBoostStage >= goldTarget)
-			medal = RewardMedals.Gold;
+			medal = RewardMedals.GOLD;
 		else if(dcBehaviour.MaxBoostStage >= silverTarget)
-			medal = RewardMedals.Silver;
+			medal = RewardMedals.SILVER;
 		else if(dcBehaviour.MaxBoostStage >= bronzeTarget)
-			medal = RewardMedals.Bronze;
+			medal = RewardMedals.BRONZE;
 		return medal;
 	}
 

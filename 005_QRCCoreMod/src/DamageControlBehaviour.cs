@@ -29,8 +29,8 @@ internal class DamageControlBehaviour : MonoBehaviour
 
 	public void Init(IRacerBase racer) {
 		rBase = racer;
-		rBase?.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RacerRespawned, OnRacerRespawned);
-		rBase?.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RacerDamaged, OnDamage);
+		rBase?.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
+		rBase?.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.DAMAGE_RECIEVED, OnDamage);
 	}
 
 	private void UpdateModifier(int newStage) {
@@ -59,8 +59,8 @@ internal class DamageControlBehaviour : MonoBehaviour
 
 	void OnDestroy() {
 		if (rBase != null) {
-			rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RacerRespawned, OnRacerRespawned);
-			rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RacerDamaged, OnDamage);
+			rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
+			rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.DAMAGE_RECIEVED, OnDamage);
 		}
 		rBase = null;
 	}

@@ -15,7 +15,7 @@ public class DamageControlBoostModifier : ARacerModifier
 		engine = target;
 		speedFactor = boostSpeedFactor;
 		forceFactor = boostForceFactor;
-		character = ModifierCharacter.Boost;
+		character = ModifierCharacter.POSITIVE;
 		priority = 4;
 	}
 

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using System;
-using Melletor.Common;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using UnityEngine;
 using QRCModuleInterface;
@@ -42,7 +41,7 @@ public class DeathMatchRace : ARace
         // The final flag is true only for the local user's racer.
         wp.Init(player.Racer, utilities.GetGameEventDispatcher(), 5.0f, player.Equals(GetUserPlayer()));
 
-        player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawned, OnRacerRespawned);
+        player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         // Called once by hand so the racer gets its damage modifier at activation, before any real
         // respawn event.
         OnRacerRespawned(player.Racer, null);
@@ -57,7 +56,7 @@ public class DeathMatchRace : ARace
             // deactivation runs either way.
             RemoveComponentSafe<CountingRacerDeathRespawnBehaviour>(racer);
             RemoveComponentSafe<WeaponDelayedReleaseBehavior>(racer);
-            racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawned, OnRacerRespawned);
+            racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         }
 
         base.DeactivateRacer(player);
@@ -80,7 +79,7 @@ public class DeathMatchRace : ARace
         dict.Add(DeathMatchGuiID, true);
         dict.Add(RacerTotalTimeGuiID, true);
         dict.Add(RacerPickupsGuiID, true);
-        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.ToggleInGameObjects, new ActionEventArgs(dict));
+        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new ActionEventArgs(dict));
     }
 
     private void OnRacerRespawned(object sender, ActionEventArgs args)
@@ -143,11 +142,11 @@ public class DeathMatchRace : ARace
 
         // Targets are checked from highest to lowest, so the best medal reached wins.
         if (drb.Kills >= goldTarget)
-            rewardMedal = RewardMedals.Gold;
+            rewardMedal = RewardMedals.GOLD;
         else if (drb.Kills >= silverTarget)
-            rewardMedal = RewardMedals.Silver;
+            rewardMedal = RewardMedals.SILVER;
         else if (drb.Kills >= bronzeTarget)
-            rewardMedal = RewardMedals.Bronze;
+            rewardMedal = RewardMedals.BRONZE;
 
         return rewardMedal;
     }
@@ -228,7 +227,7 @@ public class DeathMatchRace : ARace
 
     protected override void UpdateStats(StatsUpdater updater)
     {
-        updater.UpdateStatsValue("DeathMatch", "count", 1, StatsUpdater.StatsUpdateMode.Increase);
+        updater.UpdateStatsValue("DeathMatch", "count", 1, StatsUpdater.StatsUpdateMode.Add);
 
         if (HasFinished)
         {
@@ -242,32 +241,32 @@ public class DeathMatchRace : ARace
                 object ovar = null;
                 // ovar receives the new count of qualifying matches and is used to update the
                 // running average.
-                updater.UpdateStatsValue("DeathMatch", "3npcs", 1, StatsUpdater.StatsUpdateMode.Increase, ref ovar);
+                updater.UpdateStatsValue("DeathMatch", "3npcs", 1, StatsUpdater.StatsUpdateMode.Add, out ovar);
                 int count = (int)ovar;
                 if (count > 1)
                 {
-                    updater.UpdateStatsValue("DeathMatch", "avgRank", 0.0, StatsUpdater.StatsUpdateMode.Increase, ref ovar);
+                    updater.UpdateStatsValue("DeathMatch", "avgRank", 0.0, StatsUpdater.StatsUpdateMode.Add, out ovar);
                     // Running mean over count matches. With an old average of 2.0 over 2 matches
                     // and a new rank of 5, count is 3 and the result is (2.0*2+5)/3 = 3.0.
                     avg = (((double)ovar) * (count - 1) + avg) / count;
                 }
 
-                updater.UpdateStatsValue("DeathMatch", "avgRank", avg, StatsUpdater.StatsUpdateMode.Replace, ref ovar);
+                updater.UpdateStatsValue("DeathMatch", "avgRank", avg, StatsUpdater.StatsUpdateMode.Set, out ovar);
             }
         }
 
-        if (IsPlayerTop3()) updater.UpdateStatsValue("DeathMatch", "top3", 1, StatsUpdater.StatsUpdateMode.Increase);
+        if (IsPlayerTop3()) updater.UpdateStatsValue("DeathMatch", "top3", 1, StatsUpdater.StatsUpdateMode.Add);
 
         CountingRacerDeathRespawnBehaviour drb = GetUserPlayer().Racer.UnityObject.GetComponent<CountingRacerDeathRespawnBehaviour>();
-        updater.UpdateStatsValue("DeathMatch", "kills", drb.Kills, StatsUpdater.StatsUpdateMode.Increase);
-        updater.UpdateStatsValue("DeathMatch", "deaths", drb.Deaths, StatsUpdater.StatsUpdateMode.Increase);
-        updater.UpdateStatsValue("DeathMatch", "damage", drb.DamageDealt, StatsUpdater.StatsUpdateMode.Increase);
+        updater.UpdateStatsValue("DeathMatch", "kills", drb.Kills, StatsUpdater.StatsUpdateMode.Add);
+        updater.UpdateStatsValue("DeathMatch", "deaths", drb.Deaths, StatsUpdater.StatsUpdateMode.Add);
+        updater.UpdateStatsValue("DeathMatch", "damage", drb.DamageDealt, StatsUpdater.StatsUpdateMode.Add);
 
         // Returns true only when this kill count beats the stored best, and only then is the ship
         // body saved.
-        if (updater.UpdateStatsValue("DeathMatch", "best", drb.Kills, StatsUpdater.StatsUpdateMode.IncreaseBetter))
+        if (updater.UpdateStatsValue("DeathMatch", "best", drb.Kills, StatsUpdater.StatsUpdateMode.Max))
         {
-            updater.UpdateStatsValue("DeathMatch", "bestRacer", GetUserPlayer().Racer.ShipInfo.BodyID, StatsUpdater.StatsUpdateMode.Replace);
+            updater.UpdateStatsValue("DeathMatch", "bestRacer", GetUserPlayer().Racer.ShipInfo.BodyID, StatsUpdater.StatsUpdateMode.Set);
         }
 
         base.UpdateStats(updater);

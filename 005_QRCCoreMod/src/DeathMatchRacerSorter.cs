@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Melletor.Common;
 using QRCModuleInterface;
 
 public class DeathMatchRacerSorter : IComparer<IPlayer>

@@ -43,7 +43,7 @@ public class DefeatTheEnemy : ARace
         guiInfo.Add(RacerTotalTimeGuiID, true);
         guiInfo.Add(RacerPickupsGuiID, true);
         guiInfo.Add(NametagsGuiID, true);
-        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.ExecuteGuiActions, new ActionEventArgs(guiInfo));
+        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new ActionEventArgs(guiInfo));
     }
 
     protected override void ActivateRacer(IPlayer player)
@@ -254,19 +254,19 @@ public class DefeatTheEnemy : ARace
         // The racer body is stored only when the GreaterThan update reports a new best, which
         // keeps the two stats paired.
         if (updater.UpdateStatsValue("DefeatTheEnemy", "bestKills", deathBehaviour.Kills,
-            StatsUpdater.StatsUpdateMode.GreaterThan))
+            StatsUpdater.StatsUpdateMode.Max))
         {
             updater.UpdateStatsValue("DefeatTheEnemy", "bestKillsRacer", GetUserPlayer().Racer.ShipInfo.BodyID,
-                    StatsUpdater.StatsUpdateMode.SetNew);
+                    StatsUpdater.StatsUpdateMode.Set);
         }
 
         // A kill time is only recorded when all targets died, so bestTime is only compared on runs
         // that finished with a positive time.
         if (HasFinished && killTime > 0 && updater.UpdateStatsValue("DefeatTheEnemy", "bestTime", killTime,
-            StatsUpdater.StatsUpdateMode.LowerThan))
+            StatsUpdater.StatsUpdateMode.Min))
         {
             updater.UpdateStatsValue("DefeatTheEnemy", "bestTimeRacer", GetUserPlayer().Racer.ShipInfo.BodyID,
-                    StatsUpdater.StatsUpdateMode.SetNew);
+                    StatsUpdater.StatsUpdateMode.Set);
         }
 
         base.UpdateStats(updater);

@@ -70,7 +70,7 @@ public class DevilsTriplet : DefeatTheEnemy {
 		// spawn.
 		if (this.Players.IndexOf(player) == 1) {
 			// boss
-			player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.SpawningDone, OnBossRespawned);
+			player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnBossRespawned);
 		}
 		if (this.Players.IndexOf(player) == 2) {
 			// shield dude
@@ -133,7 +133,7 @@ public class DevilsTriplet : DefeatTheEnemy {
 			// Matches the subscription made in ActivateRacer, so the handler does not outlive the
 			// boss.
 			if (this.Players.IndexOf(player) == 1) {
-				r.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.SpawningDone, OnBossRespawned);
+				r.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnBossRespawned);
 			}
 		}
 		base.DeactivateRacer(player);
@@ -171,17 +171,17 @@ public class DevilsTriplet : DefeatTheEnemy {
 	/// silver branch.
 	/// </summary>
 	protected override RewardMedals GetRewardMedalForPlayer(IPlayer player) {
-		RewardMedals medal = RewardMedals.None;
+		RewardMedals medal = RewardMedals.NONE;
 		if (this.Players.Count > 1) {
 			var targetCmp = this.Players[1].Racer.UnityObject.GetComponent<RacerDeathRespawnBehaviour>();
 			if (targetCmp != null && targetCmp.FinalDeathTime >= 0.0f) {
 				// defeated
-				medal = RewardMedals.Bronze;
+				medal = RewardMedals.BRONZE;
 				if (targetCmp.FinalDeathTime <= this.silverTarget) {
 					if (targetCmp.FinalDeathTime <= this.goldTarget) {
-						medal = RewardMedals.Gold;
+						medal = RewardMedals.GOLD;
 					} else {
-						medal = RewardMedals.Silver;
+						medal = RewardMedals.SILVER;
 					}
 				}
 			}

@@ -8,7 +8,7 @@ using System;
 /// </summary>
 public class DisableTargetBehaviour : MonoBehaviour {
     private QRCModuleInterface.Racer.IRacerBase rBase;
-    private RacerModifiers.ARacerModifier[] blocks;
+    private QRCModuleInterface.RacerModifiers.ARacerModifier[] blocks;
 
     public event EventHandler DisabledChanged;
 
@@ -26,7 +26,7 @@ public class DisableTargetBehaviour : MonoBehaviour {
     public virtual void DisableTarget() {
         // Slot 0 holds the booster block and each weapon gets one slot after it, so two weapons
         // give three modifiers.
-        blocks = new RacerModifiers.ARacerModifier[rBase.ExternalWeapons.Length + 1];
+        blocks = new QRCModuleInterface.RacerModifiers.ARacerModifier[rBase.ExternalWeapons.Length + 1];
         blocks[0] = new BoosterBlockModifier(rBase.ExternalBooster, -1f);
         for (int i = 0; i < rBase.ExternalWeapons.Length; ++i) {
             blocks[i + 1] = new WeaponBlockModifier(rBase.ExternalWeapons[i], -1f);

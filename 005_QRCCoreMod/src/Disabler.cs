@@ -55,22 +55,22 @@ public class Disabler : SingleRace {
 
         utilities.GetGUIEventDispatcher().TriggerEvent(
             this,
-            GUIEventDispatcher.EventType.GUIInitialization,
+            GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI,
             new ActionEventArgs(initialization)
         );
     }
 
     protected override RewardMedals GetRewardMedalForPlayer(IPlayer player)
     {
-		RewardMedals result = RewardMedals.None;
+		RewardMedals result = RewardMedals.NONE;
 		// Only first place earns a medal, starting at bronze. The finish time then upgrades it:
 		// with silver 90 and gold 75, a time of 80 gives silver.
 		if (GetPlayerPlacements(true, false)[0].Equals(player)) {
-			result = RewardMedals.Bronze;
+			result = RewardMedals.BRONZE;
 			float time = player.Racer.UnityObject.GetComponent<RacerTimer>().EndTime;
 			// A negative end time stays at bronze.
 			if (time >= 0.0f && time <= this.silverTarget)
-	        	result = time <= this.goldTarget ? RewardMedals.Gold : RewardMedals.Silver;
+	        	result = time <= this.goldTarget ? RewardMedals.GOLD : RewardMedals.SILVER;
 		}
 
 		return result;

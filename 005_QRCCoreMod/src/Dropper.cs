@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using QRCModuleInterface;
-using QRCModuleInterface.Meta;
 using QRCModuleInterface.Racer;
 using QRCModuleInterface.RacerModifiers;
 using UnityEngine;
@@ -175,7 +174,7 @@ public class Dropper : ARace, IBuffRace, IAssetObserver
 
 			SetEffectParent(getEffect, GetUserPlayer());
 
-			player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawned, OnRacerRespawned);
+			player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
 		}
 
 		// The racer at index 1 is treated as the boss throughout this mode.
@@ -184,7 +183,7 @@ public class Dropper : ARace, IBuffRace, IAssetObserver
 			boss = player;
 			SetEffectParent(dropEffect, boss);
 
-			player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawned, OnRacerRespawned);
+			player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
 		}
     }
 
@@ -222,7 +221,7 @@ public class Dropper : ARace, IBuffRace, IAssetObserver
 			RemoveComponentSafe<DropperRacerBehaviour>(racer);
             RemoveComponentSafe<CountingRacerDeathRespawnBehaviour>(racer);
             RemoveComponentSafe<EndMatchByRoundsBehaviour>(racer);
-			racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawned, OnRacerRespawned);
+			racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         }
 
         base.DeactivateRacer(player);
@@ -277,15 +276,15 @@ public class Dropper : ARace, IBuffRace, IAssetObserver
         // A lower time is better, so each target is an upper bound on the finish time.
         if (goldTarget >= time)
         {
-            medal = RewardMedals.MEDAL_GOLD;
+            medal = RewardMedals.GOLD;
         }
         else if (silverTarget >= time)
         {
-            medal = RewardMedals.MEDAL_SILVER;
+            medal = RewardMedals.SILVER;
         }
         else if (bronzeTarget >= time)
         {
-            medal = RewardMedals.MEDAL_BRONZE;
+            medal = RewardMedals.BRONZE;
         }
         return medal;
     }
@@ -323,7 +322,7 @@ public class Dropper : ARace, IBuffRace, IAssetObserver
 		values.Add(RacerLapsGuiID, true);
 		values.Add(BufferCounterGuiID, true);
 
-		utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.EnableGuiElements, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(values));
+		utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(values));
 	}
 
 	private void CreatePools()

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using QRCModuleInterface;
-using QRCModuleInterface.Meta;
 using UnityEngine;
 
 /// <summary>

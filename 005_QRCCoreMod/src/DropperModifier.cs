@@ -17,7 +17,7 @@ using QRCModuleInterface.RacerModifiers;
 			engine = target;
 			this.speedFactor = speedFactor;
 			this.steerFactor = steerFactor;
-			character = ModifierCharacter.NUTRAL;
+			character = ModifierCharacter.NONE;
 			priority = 4;
 		}
 

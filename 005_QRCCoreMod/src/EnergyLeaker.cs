@@ -3,9 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using LORVOLIA.GameIndependent.Platform.Client.Modules;
-using LORVOLIA.GameIndependent.Platform.BusinessEntities;
-using LORVOLIA.GameIndependent.Shared.Extensions;
 
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
@@ -61,7 +58,7 @@ public class EnergyLeaker : SingleRace
         singleRaceParameters.Add(RacerPickupsGuiID, true);
 
         this.utilities.GetGUIEventDispatcher().TriggerEvent(this,
-            GUIEventDispatcher.EventType.SHOW_SINGLE_RACE_ELEMENTS,
+            GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI,
             new ActionEventArgs(singleRaceParameters));
     }
 
@@ -82,7 +79,7 @@ public class EnergyLeaker : SingleRace
         // Only the top-placed player can earn any medal; everyone else gets 0 (none).
         if (GetPlayerPlacements(true, false)[0].Equals(player))
         {
-            medal = RewardMedals.bronze;
+            medal = RewardMedals.BRONZE;
             float time = player.Racer.UnityObject.GetComponent<RacerTimer>().EndTime;
 
             // A negative EndTime is treated as having no finish time, so the player stays at
@@ -91,11 +88,11 @@ public class EnergyLeaker : SingleRace
             {
                 if (time <= this.goldTarget)
                 {
-                    medal = RewardMedals.gold;
+                    medal = RewardMedals.GOLD;
                 }
                 else
                 {
-                    medal = RewardMedals.silver;
+                    medal = RewardMedals.SILVER;
                 }
             }
         }

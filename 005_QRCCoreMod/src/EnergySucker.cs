@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using QRCModuleInterface;
-using QRCModuleInterface.Meta;
 using QRCModuleInterface.Racer;
 using UnityEngine;
 
@@ -62,7 +61,7 @@ public class EnergySucker : DefeatTheEnemy
 
 		Hashtable values = new Hashtable();
 		values.Add(BossEnergyGuiID, true);
-		utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.EnableGuiElements, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(values));
+		utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(values));
 	}
 
 	protected override void ActivateRacer(IPlayer player)
@@ -127,17 +126,17 @@ public class EnergySucker : DefeatTheEnemy
 			// faster kills earn silver or gold.
 			if (bossRespawn != null && bossRespawn.FinalDeathTime >= 0.0f)
 			{
-				medal = RewardMedals.MEDAL_BRONZE;
+				medal = RewardMedals.BRONZE;
 				
 				if (bossRespawn.FinalDeathTime <= silverTarget)
 				{
 		            if (bossRespawn.FinalDeathTime <= goldTarget)
 		            {
-		                medal = RewardMedals.MEDAL_GOLD;
+		                medal = RewardMedals.GOLD;
 		            }
 		            else
 		            {
-		                medal = RewardMedals.MEDAL_SILVER;
+		                medal = RewardMedals.SILVER;
 		            }
 				}
 			}

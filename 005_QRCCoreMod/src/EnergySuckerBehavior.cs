@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using UnityEngine;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
-using QRCModuleInterface.Racer.Upgrades;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using GameInfo;
 
 /// <summary>
 /// Watches the boss; after its energy runs out and the delay passes, it kills the nearest live
@@ -52,7 +50,7 @@ public class EnergySuckerBehavior : MonoBehaviour, IAssetObserver
 		rBase = (this.player != null) ? this.player.Racer : null;
 		if (rBase != null)
 		{
-			rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.EnergyEmpty, OnEnergyEmpty);
+			rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.ENERGY_DEPLETED, OnEnergyEmpty);
 		}
 		this.range = range;
 		delay = absorbtionDelay;
@@ -67,7 +65,7 @@ public class EnergySuckerBehavior : MonoBehaviour, IAssetObserver
 		BossEnergyDepleted = null;
 		if (rBase != null)
 		{
-			rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.EnergyEmpty, OnEnergyEmpty);
+			rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.ENERGY_DEPLETED, OnEnergyEmpty);
 			rBase = null;
 		}
 		player = null;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 
-using LORVOLIA.GameIndependent.Platform.Client.Modules;
 
 using QRCModuleInterface;
 

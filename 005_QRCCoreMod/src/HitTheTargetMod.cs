@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using QRCModuleInterface;
-using QRCModuleInterface.Gui;
-using QRCModuleInterface.Gui.Formats;
 using QRCModuleInterface.Racer;
 
 /// <summary>
@@ -186,12 +184,12 @@ public class HitTheTarget : ARace, IAssetObserver
         // Checked from best to worst, so the first threshold the time meets wins; this assumes
         // gold is at most silver, which is at most bronze.
         if (goldTarget >= time)
-            return RewardMedals.Gold;
+            return RewardMedals.GOLD;
         if (silverTarget >= time)
-            return RewardMedals.Silver;
+            return RewardMedals.SILVER;
         if (bronzeTarget >= time)
-            return RewardMedals.Bronze;
-        return RewardMedals.None;
+            return RewardMedals.BRONZE;
+        return RewardMedals.NONE;
     }
 
     protected override void SetupGui()
@@ -203,7 +201,7 @@ public class HitTheTarget : ARace, IAssetObserver
         overrideConfig.Add(RacerTotalTimeGuiID, true);
 
         // Forces the target-count display and the total-time display on for this mode.
-        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.GuiControllerLoadingOverride, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(overrideConfig));
+        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(overrideConfig));
     }
 
     public override void SetupGuiController(int templateId, GameObject go, IGuiHelper guiHelper)
@@ -257,9 +255,9 @@ public class HitTheTarget : ARace, IAssetObserver
             double endTime = userRacer.UnityObject.GetComponent<RacerTimer>().EndTime;
             // The best racer is replaced only when UpdateStatsValue reports that the best time
             // changed.
-            if (updater.UpdateStatsValue("HitTheTarget", key + "bestTime", endTime, StatsUpdater.StatsUpdateMode.KeepIfSmaller))
+            if (updater.UpdateStatsValue("HitTheTarget", key + "bestTime", endTime, StatsUpdater.StatsUpdateMode.Min))
             {
-                updater.UpdateStatsValue("HitTheTarget", key + "bestRacer", userRacer.ShipInfo.BodyID, StatsUpdater.StatsUpdateMode.Replace);
+                updater.UpdateStatsValue("HitTheTarget", key + "bestRacer", userRacer.ShipInfo.BodyID, StatsUpdater.StatsUpdateMode.Set);
             }
            
         }
@@ -372,7 +370,7 @@ public class HitTheTargetMeta : ARaceMeta
                     String timeString = null;
                     // Expects values[0] to be a boxed double, the time in seconds, and values[1] a
                     // boxed int, the body ID.
-                    DefaultParameterFormatting.FormatParamTimeFull(TimeSpan.FromSeconds((double)values[0]), ref timeString);
+                    DefaultParameterFormatting.FormatParamTimeFull(TimeSpan.FromSeconds((double)values[0]), out timeString);
                     ValueText = timeString + " (" + GlobalStatsFormatter.FormatDatamap((int)values[1]) + ")";
                 }
                 return true;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using QRCModuleInterface.Gui;
 
 public class HttGuiController : AbstractRacerGuiController
 {

@@ -46,7 +46,7 @@ class KillsByManufacturerObserver : IAchievementObserver
             return;
 
         StatsUpdater updater = new StatsUpdater(match.Utilities);
-        updater.UpdateStatsValue("achievements", key, respawn.Kills);
+        updater.UpdateStatsValue("achievements", key, respawn.Kills, StatsUpdater.StatsUpdateMode.Add);
         updater.Commit();
     }
 }

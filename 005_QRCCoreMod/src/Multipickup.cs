@@ -3,12 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using LORVOLIA.GameIndependent.Platform.Client.Modules;
-using LORVOLIA.GameIndependent.Platform.BusinessEntities;
-using LORVOLIA.GameIndependent.Shared.Extensions;
 
 using QRCModuleInterface;
-using QRCModuleInterface.Games;
 using QRCModuleInterface.Racer;
 
 /// <summary>
@@ -50,7 +46,7 @@ public class Multipickup : SingleRace
         {
             // Racers get the pickups again when a respawn completes, so they are rearmed after
             // being wrecked.
-            player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RESPAWN_COMPLETED, OnRacerRespawned);
+            player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         }
     }
 
@@ -61,7 +57,7 @@ public class Multipickup : SingleRace
         {
             // Unsubscribing here matches the subscription in ActivateRacer, so the handler is not
             // left registered after the racer is deactivated.
-            racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RESPAWN_COMPLETED, OnRacerRespawned);
+            racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         }
         base.DeactivateRacer(player);
     }
@@ -95,18 +91,18 @@ public class Multipickup : SingleRace
         // bronze.
         if (GetPlayerPlacements(true, false)[0].Equals(player))
         {
-            medal = RewardMedals.bronze;
+            medal = RewardMedals.BRONZE;
             float time = player.Racer.UnityObject.GetComponent<RacerTimer>().EndTime;
 
             if (time >= 0 && time <= this.silverTarget)
             {
                 if (time <= this.goldTarget)
                 {
-                    medal = RewardMedals.gold;
+                    medal = RewardMedals.GOLD;
                 }
                 else
                 {
-                    medal = RewardMedals.silver;
+                    medal = RewardMedals.SILVER;
                 }
             }
         }

@@ -138,16 +138,16 @@ public class PrecisionSlam : ARace, ITimeLimitedRace
         RewardMedals medal = 0;
         if (finishedLap != -1)
         {
-            medal = RewardMedals.bronze;
+            medal = RewardMedals.BRONZE;
             // Fewer laps is better here; gold is checked first, so a result that meets both
             // targets gets gold.
             if (finishedLap <= goldTarget)
             {
-                medal = RewardMedals.gold;
+                medal = RewardMedals.GOLD;
             }
             else if (finishedLap <= silverTarget)
             {
-                medal = RewardMedals.silver;
+                medal = RewardMedals.SILVER;
             }
         }
         return medal;
@@ -196,7 +196,7 @@ public class PrecisionSlam : ARace, ITimeLimitedRace
         singleRaceParameters.Add(TimeLimitGuiID, true);
 
         this.utilities.GetGUIEventDispatcher().TriggerEvent(this,
-            GUIEventDispatcher.EventType.SHOW_SINGLE_RACE_ELEMENTS,
+            GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI,
             new ActionEventArgs(singleRaceParameters));
     }
 

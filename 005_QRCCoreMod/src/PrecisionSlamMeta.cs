@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using LORVOLIA.GameIndependent.Platform.BusinessEntities;
-using LORVOLIA.GameIndependent.Platform.Client.Modules;
 
 using QRCModuleInterface;
 

@@ -95,8 +95,8 @@ public class Shielder : DefeatTheEnemy, ITimeLimitedRace
 			boss = player;
 			shielderBehaviour = boss.Racer.UnityObject.AddComponent<ShielderBehaviour>();
 			shielderBehaviour.Init(boss.Racer, shieldDurations, shieldDamageFactors, this);
-			// The boss's first respawn is treated as its death and ends the match.
-			boss.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RESPAWN, HandleBossDeath);
+			// The boss's first death ends the match.
+			boss.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, HandleBossDeath);
 		}
 	}
 
@@ -107,7 +107,7 @@ public class Shielder : DefeatTheEnemy, ITimeLimitedRace
 		{
 			// Removing the behaviour destroys its effect objects through OnDestroy.
 			RemoveComponentSafe<ShielderBehaviour>(racer);
-			racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RESPAWN, HandleBossDeath);
+			racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, HandleBossDeath);
 		}
 		base.DeactivateRacer(player);
 	}
@@ -163,7 +163,7 @@ public class Shielder : DefeatTheEnemy, ITimeLimitedRace
 		guiAdd.Add(RacerPickupsGuiID, true);
 		guiAdd.Add(TimeLimitGuiID, true);
 		guiAdd.Add(BossEnergyGuiID, true);
-		utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.GAME_MODE_SETUP_GUIS, new ActionEventArgs(guiAdd));
+		utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new ActionEventArgs(guiAdd));
 	}
 
 	public override void SetupGuiController(int templateId, GameObject go, IGuiHelper guiHelper)
@@ -187,7 +187,7 @@ public class Shielder : DefeatTheEnemy, ITimeLimitedRace
 	private void HandleBossDeath(object sender, ActionEventArgs args)
 	{
 		// Unsubscribe first so a second respawn event cannot end the match twice.
-		boss.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RESPAWN, HandleBossDeath);
+		boss.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, HandleBossDeath);
 		shielderBehaviour.StopShieldRotation();
 		HasFinished = true;
 		// Calls the base EndMatch directly, skipping any override here.
@@ -509,7 +509,7 @@ public class ShielderModifier : ARacerModifier
 		this.damageFactor = damageFactor;
 		this.reactionFire = reactionFire;
 		this.match = match;
-		character = ModifierCharacter.DEF_WEAPONS;
+		character = ModifierCharacter.POSITIVE;
 		// Priority 4 among defensive weapon modifiers decides the order in which damage is scaled.
 		priority = 4;
 	}

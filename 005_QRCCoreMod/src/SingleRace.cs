@@ -72,7 +72,7 @@ public class SingleRace : ARace {
 
 		utilities.GetGUIEventDispatcher().TriggerEvent(
 			this,
-			GUIEventDispatcher.EventType.GUIInitialization,
+			GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI,
 			new ActionEventArgs(initialization)
 		);
 	}
@@ -100,10 +100,10 @@ public class SingleRace : ARace {
 		// Targets are placements and a lower place is better. With goldTarget 1 and silverTarget
 		// 3, place 2 gets silver.
 		int place = (int)GetResultForPlayer(player);
-		if      (this.goldTarget   >= place) return RewardMedals.Gold;
-        else if (this.silverTarget >= place) return RewardMedals.Silver;
-        else if (this.bronzeTarget >= place) return RewardMedals.Bronze;
-        else return RewardMedals.None;
+		if      (this.goldTarget   >= place) return RewardMedals.GOLD;
+        else if (this.silverTarget >= place) return RewardMedals.SILVER;
+        else if (this.bronzeTarget >= place) return RewardMedals.BRONZE;
+        else return RewardMedals.NONE;
     }
 
 	protected override bool IsPlayerTop3() {

@@ -20,7 +20,7 @@ public class TargetSpawnBehaviour : ISpawnBehaviour
         // order checkpoints spawn.
         bool isCenterSpawn = (Count % 2 == 0);
         
-        List<Vector3> positions = spawn.GetPositions(1, isCenterSpawn ? CheckpointSpawner.Align.Center : CheckpointSpawner.Align.Upper, checkpoint);
+        List<Vector3> positions = spawn.GetPositions(1, isCenterSpawn ? CheckpointSpawner.Align.CENTER : CheckpointSpawner.Align.Upper, checkpoint);
         
         List<GameObject> goList = new List<GameObject>();
 

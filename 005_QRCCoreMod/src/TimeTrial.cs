@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using Melletor.Common;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
@@ -25,7 +24,7 @@ public class TimeTrial : ARace
         EndMatchByRoundsBehaviour em = player.Racer.UnityObject.AddComponent<EndMatchByRoundsBehaviour>();
         em.Init(this, player);
 
-        player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawned, OnRacerRespawned);
+        player.Racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         // Applies the weapon block once at activation; each later respawn adds new block
         // modifiers.
         OnRacerRespawned(player.Racer, new ActionEventArgs());
@@ -37,7 +36,7 @@ public class TimeTrial : ARace
         {
             // The handler is unsubscribed for every player when the match ends, not in
             // DeactivateRacer.
-            player.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Respawned, OnRacerRespawned);
+            player.Racer.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, OnRacerRespawned);
         }
 
         return base.EndMatch();
@@ -75,7 +74,7 @@ public class TimeTrial : ARace
         dict.Add(RacerPickupsGuiID, true);
         dict.Add(RacerLapsGuiID, true);
         dict.Add(RacerPlacementsGuiID, true);
-        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.ToggleInGameObjects, new ActionEventArgs(dict));
+        utilities.GetGUIEventDispatcher().TriggerEvent(this, GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, new ActionEventArgs(dict));
     }
 
     private void OnRacerRespawned(object sender, ActionEventArgs args)
@@ -109,12 +108,12 @@ public class TimeTrial : ARace
         // Lower times are better: a time at or under a target earns that medal, checked from gold
         // down.
         if (goldTarget >= time)
-            return RewardMedals.Gold;
+            return RewardMedals.GOLD;
         else if (silverTarget >= time)
-            return RewardMedals.Silver;
+            return RewardMedals.SILVER;
         else if (bronzeTarget >= time)
-            return RewardMedals.Bronze;
-        else return RewardMedals.None;
+            return RewardMedals.BRONZE;
+        else return RewardMedals.NONE;
     }
 
     protected override bool IsPlayerTop3()
@@ -127,16 +126,16 @@ public class TimeTrial : ARace
     {
         // Stats are keyed per tier, track and direction, e.g. "2:7:1:bestTime".
         string tPrefix = tier + ":" + trackId + ":" + Direction + ":";
-        updater.UpdateStatsValue("TimeTrial", tPrefix + "count", 1, StatsUpdater.StatsUpdateMode.Increase);
+        updater.UpdateStatsValue("TimeTrial", tPrefix + "count", 1, StatsUpdater.StatsUpdateMode.Add);
 
         if (HasFinished)
         {
             IRacerBase ur = this.GetUserPlayer().Racer;
             double time = ur.UnityObject.GetComponent<RacerTimer>().EndTime;
             // Only a faster time than the stored one replaces the best time and its racer.
-            if (updater.UpdateStatsValue("TimeTrial", tPrefix + "bestTime", time, StatsUpdater.StatsUpdateMode.DecreaseBetter))
+            if (updater.UpdateStatsValue("TimeTrial", tPrefix + "bestTime", time, StatsUpdater.StatsUpdateMode.Min))
             {
-                updater.UpdateStatsValue("TimeTrial", tPrefix + "bestRacer", ur.ShipInfo.BodyID, StatsUpdater.StatsUpdateMode.Replace);
+                updater.UpdateStatsValue("TimeTrial", tPrefix + "bestRacer", ur.ShipInfo.BodyID, StatsUpdater.StatsUpdateMode.Set);
             }
         }
 

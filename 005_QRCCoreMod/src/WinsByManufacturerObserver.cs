@@ -61,7 +61,7 @@ class WinsByManufacturerObserver : IAchievementObserver
         }
         
         StatsUpdater updater = new StatsUpdater(match.Utilities);
-        updater.UpdateStatsValue("achievements", key, 1);
+        updater.UpdateStatsValue("achievements", key, 1, StatsUpdater.StatsUpdateMode.Add);
         updater.Commit();
     }
 }

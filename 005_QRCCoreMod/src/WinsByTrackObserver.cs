@@ -49,7 +49,7 @@ class WinsByTrackObserver : IAchievementObserver
         }
 
         StatsUpdater updater = new StatsUpdater(match.Utilities);
-        updater.UpdateStatsValue("achievements", key, 1);
+        updater.UpdateStatsValue("achievements", key, 1, StatsUpdater.StatsUpdateMode.Add);
         updater.Commit();
     }
 }

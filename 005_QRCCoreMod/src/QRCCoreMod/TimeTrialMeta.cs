@@ -65,7 +65,7 @@ namespace QRCCoreMod
                         object[] o = Value as object[];
                         // o[0] holds the best time in seconds as a double, and o[1] holds the
                         // racer id as an int.
-                        DefaultParameterFormatting.FormatParamTimeFull(TimeSpan.FromSeconds((double)o[0]), ref s);
+                        DefaultParameterFormatting.FormatParamTimeFull(TimeSpan.FromSeconds((double)o[0]), out s);
                         ValueText = s + " (" + GlobalStatsFormatter.FormatDatamap((int)o[1]) + ")";
                     }
                     return true;
