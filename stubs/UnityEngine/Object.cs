@@ -1,0 +1,223 @@
+// Stand-in for the Unity engine (4.x API): Object (naming, destroy, instantiate, find, null-equality), ScriptableObject, UnityException, SendMessageOptions.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine.Hosting;
+
+namespace UnityEngine
+{
+    public class Object
+    {
+        string objectName = "";
+        internal bool destroyed;
+
+        public string name
+        {
+            get { Component c = this as Component; return c != null && c.owner != null ? c.owner.name : objectName; }
+            set { Component c = this as Component; if (c != null && c.owner != null) c.owner.name = value; else objectName = value ?? ""; }
+        }
+
+        static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
+
+        public static bool operator ==(Object a, Object b)
+        {
+            bool an = IsNull(a), bn = IsNull(b);
+            if (an || bn) return an && bn;
+            return ReferenceEquals(a, b);
+        }
+
+        public static bool operator !=(Object a, Object b) { return !(a == b); }
+
+        public static implicit operator bool(Object o) { return !IsNull(o); }
+
+        public override bool Equals(object other)
+        {
+            if (other != null && !(other is Object)) return false;
+            return this == (Object)other;
+        }
+
+        public override int GetHashCode() { return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this); }
+
+        public override string ToString() { return name + " (" + GetType().FullName + ")"; }
+
+        public static void Destroy(Object obj) { Destroy(obj, 0f); }
+
+        public static void Destroy(Object obj, float t)
+        {
+            if (IsNull(obj)) return;
+            Engine.ScheduleDestroy(obj, Time.time + t);
+        }
+
+        public static void DestroyImmediate(Object obj)
+        {
+            if (IsNull(obj)) return;
+            Engine.DestroyNow(obj);
+        }
+
+        public static void DontDestroyOnLoad(Object target)
+        {
+            GameObject go = target as GameObject;
+            if (go == null && target is Component) go = ((Component)target).gameObject;
+            if (go != null) go.transform.root.gameObject.keepOnLoad = true;
+        }
+
+        public static Object FindObjectOfType(Type type)
+        {
+            Object[] all = FindObjectsOfType(type);
+            return all.Length > 0 ? all[0] : null;
+        }
+
+        public static Object[] FindObjectsOfType(Type type)
+        {
+            List<Object> found = new List<Object>();
+            foreach (GameObject go in Engine.objects.ToArray())
+            {
+                if (go.destroyed || !go.activeInHierarchy) continue;
+                if (type.IsInstanceOfType(go)) found.Add(go);
+                foreach (Component c in go.components)
+                    if (!c.destroyed && type.IsInstanceOfType(c)) found.Add(c);
+            }
+            foreach (Object o in Engine.assets)
+                if (!o.destroyed && type.IsInstanceOfType(o)) found.Add(o);
+            return typeof(Object).IsAssignableFrom(type) ? (Object[])Engine.TypedArray(type, found) : found.ToArray();
+        }
+
+        public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
+
+        public static Object Instantiate(Object original)
+        {
+            if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
+            GameObject go = original as GameObject;
+            Component comp = original as Component;
+            if (go == null && comp == null)
+            {
+                Object copy = (Object)original.MemberwiseClone();
+                copy.objectName = original.name + "(Clone)";
+                return copy;
+            }
+            GameObject source = go ?? comp.gameObject;
+            Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
+            GameObject clone = CloneTree(source, null, map);
+            clone.name = source.name + "(Clone)";
+            foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
+                if (pair.Key is Component && !(pair.Key is Transform))
+                    CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
+            Engine.Activate(clone, true);
+            return go != null ? (Object)clone : (Object)map[comp];
+        }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
+        {
+            Object o = Instantiate(original);
+            GameObject go = o as GameObject;
+            if (go == null && o is Component) go = ((Component)o).gameObject;
+            if (go != null)
+            {
+                go.transform.position = position;
+                go.transform.rotation = rotation;
+            }
+            return o;
+        }
+
+        static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map)
+        {
+            GameObject clone = new GameObject(source.name, true);
+            map[source] = clone;
+            clone.tag = source.tag;
+            clone.layer = source.layer;
+            clone.activeSelfFlag = source.activeSelfFlag;
+            Transform st = source.transform, ct = clone.transform;
+            map[st] = ct;
+            ct.SetParentRaw(parent);
+            ct.localPositionRaw = st.localPositionRaw;
+            ct.localRotationRaw = st.localRotationRaw;
+            ct.localScaleRaw = st.localScaleRaw;
+            foreach (Component c in source.components)
+            {
+                if (c is Transform || c.destroyed) continue;
+                Component cc = clone.CreateComponent(c.GetType());
+                Behaviour b = c as Behaviour;
+                if (b != null) ((Behaviour)cc).enabledFlag = b.enabledFlag;
+                map[c] = cc;
+            }
+            foreach (Transform child in st.children.ToArray())
+                CloneTree(child.gameObject, ct, map);
+            return clone;
+        }
+
+        static readonly Type[] coreTypes = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(GameObject) };
+
+        static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
+        {
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+            {
+                if (Array.IndexOf(coreTypes, t) >= 0) continue;
+                bool engineType = t.Assembly == typeof(Object).Assembly;
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (!engineType && ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized || f.IsInitOnly)) continue;
+                    f.SetValue(to, CloneValue(f.GetValue(from), map, 0));
+                }
+            }
+        }
+
+        static object CloneValue(object value, Dictionary<object, object> map, int depth)
+        {
+            if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum) return value;
+            object mapped;
+            if (value is Object) return map.TryGetValue(value, out mapped) ? mapped : value;
+            if (depth > 8 || value is Delegate) return value;
+            Type type = value.GetType();
+            if (type.IsArray)
+            {
+                Array src = (Array)value;
+                if (src.Rank != 1) return src.Clone();
+                Array dst = Array.CreateInstance(type.GetElementType(), src.Length);
+                for (int i = 0; i < src.Length; i++) dst.SetValue(CloneValue(src.GetValue(i), map, depth + 1), i);
+                return dst;
+            }
+            if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
+            {
+                IList list = (IList)Activator.CreateInstance(type);
+                foreach (object item in (IList)value) list.Add(CloneValue(item, map, depth + 1));
+                return list;
+            }
+            if (type.IsValueType || !type.IsSerializable || type.Assembly == typeof(Object).Assembly || type.Assembly == typeof(object).Assembly) return value;
+            if (map.TryGetValue(value, out mapped)) return mapped;
+            object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            map[value] = copy;
+            for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    f.SetValue(copy, f.IsNotSerialized ? f.GetValue(value) : CloneValue(f.GetValue(value), map, depth + 1));
+            return copy;
+        }
+    }
+
+    public class ScriptableObject : Object
+    {
+        public static ScriptableObject CreateInstance(Type type)
+        {
+            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
+            Engine.assets.Add(so);
+            Engine.CallMessage(so, "Awake");
+            Engine.CallMessage(so, "OnEnable");
+            return so;
+        }
+
+        public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
+    }
+
+    public class UnityException : Exception
+    {
+        public UnityException() { }
+        public UnityException(string message) : base(message) { }
+        public UnityException(string message, Exception inner) : base(message, inner) { }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver = 0,
+        DontRequireReceiver = 1
+    }
+}
