@@ -139,9 +139,9 @@ public class FeedbackSystem : MonoBehaviour, IAssetObserver {
 	private void ConnectEventHandlers() {
 		if (first) {
 			first = false;
-			Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeBroadcast(EventType.AddFeedback, HandleAddFeedback);
-			Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeBroadcast(EventType.LevelLoadStart, HandleLevelLoadStart);
-			Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeBroadcast(EventType.LevelLoaded, HandleLevelLoaded);
+			Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeBroadcast(EventType.ADD_FEEDBACK, HandleAddFeedback);
+			Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeBroadcast(EventType.LEVEL_LOAD_START, HandleLevelLoadStart);
+			Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeBroadcast(EventType.LEVEL_LOADED, HandleLevelLoaded);
 		}
 	}
 

@@ -39,13 +39,13 @@ public class GUIArcadeGameModeState : GUIGridState {
 		}
 		// Subscribed only while active so a racer created elsewhere can update the preview; the
 		// subscription is removed on deactivation.
-		EventSystem.GameEvents.SubscribeFrom(racerHolder,GameEventDispatcher.EventType.RacerCreated, OnRacerCreated);
+		EventSystem.GameEvents.SubscribeFrom(racerHolder,GameEventDispatcher.EventType.RACER_CHANGED, OnRacerCreated);
 	}
 	
 	protected override void OnDeactivate ()
 	{
 		base.OnDeactivate ();
-		EventSystem.GameEvents.UnsubscribeFrom(racerHolder,GameEventDispatcher.EventType.RacerCreated, OnRacerCreated);
+		EventSystem.GameEvents.UnsubscribeFrom(racerHolder,GameEventDispatcher.EventType.RACER_CHANGED, OnRacerCreated);
 	}
 
 	protected override void Setup (System.Collections.Hashtable details)

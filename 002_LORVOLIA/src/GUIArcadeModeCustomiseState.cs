@@ -147,7 +147,7 @@ public class GUIArcadeModeCustomiseState : AbstractWindowLoadingGUIState
 		}
 		
 		EventSystem.GameEvents.SubscribeFrom(
-			racerHolder, GameEventDispatcher.EventType.HOLDER_RACER_CREATED,
+			racerHolder, GameEventDispatcher.EventType.RACER_CHANGED,
 			OnRacerCreated);
 		
 		//this is how we show the racer! ok
@@ -171,7 +171,7 @@ public class GUIArcadeModeCustomiseState : AbstractWindowLoadingGUIState
 		UIEventListener.Get(GridGUI.BackButton.gameObject).onClick -= OnBackClicked;
 		UIEventListener.Get(GridGUI.CustomButton.gameObject).onClick -= OnCustomClicked;
 		
-		EventSystem.GameEvents.UnsubscribeFrom(racerHolder, GameEventDispatcher.EventType.HOLDER_RACER_CREATED,
+		EventSystem.GameEvents.UnsubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CHANGED,
 			OnRacerCreated);
 		
 		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELL_SKELETON_CREATED,

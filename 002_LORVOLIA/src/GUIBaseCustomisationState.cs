@@ -67,12 +67,12 @@ public class GUIBaseCustomisationState : GUIGridState, IAssetObserver
             // again.
             EventSystem.GameEvents.UnsubscribeFrom(
                     racerHolder,
-                    GameEventDispatcher.EventType.RACER_CREATED,
+                    GameEventDispatcher.EventType.RACER_CHANGED,
                     this.OnRacerCreated);
 
             EventSystem.GameEvents.SubscribeFrom(
                     racerHolder,
-                    GameEventDispatcher.EventType.RACER_CREATED,
+                    GameEventDispatcher.EventType.RACER_CHANGED,
                     this.OnRacerCreated);
 
             MountRacerDisplay();
@@ -98,7 +98,7 @@ public class GUIBaseCustomisationState : GUIGridState, IAssetObserver
         {
             EventSystem.GameEvents.UnsubscribeFrom(
                     racerHolder,
-                    GameEventDispatcher.EventType.RACER_CREATED,
+                    GameEventDispatcher.EventType.RACER_CHANGED,
                     this.OnRacerCreated);
         }
         if (GridGUI != null)

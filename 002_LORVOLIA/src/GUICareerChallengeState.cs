@@ -50,14 +50,14 @@ public class GUICareerChallengeState : GUIGridState
 
         // Both subscriptions are made per activation and removed in OnDeactivate, so they stay
         // balanced across repeated visits.
-        EventSystem.GameEvents.SubscribeFrom(racerHolder, GameEventDispatcher.EventType.RacerCreated, OnRacerCreated);
-        EventSystem.GameEvents.SubscribeFrom(bossHolder, GameEventDispatcher.EventType.RacerCreated, OnBossRacerCreated);
+        EventSystem.GameEvents.SubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CHANGED, OnRacerCreated);
+        EventSystem.GameEvents.SubscribeFrom(bossHolder, GameEventDispatcher.EventType.RACER_CHANGED, OnBossRacerCreated);
     }
 
     protected override void OnDeactivate()
     {
-        EventSystem.GameEvents.UnsubscribeFrom(racerHolder, GameEventDispatcher.EventType.RacerCreated, OnRacerCreated);
-        EventSystem.GameEvents.UnsubscribeFrom(bossHolder, GameEventDispatcher.EventType.RacerCreated, OnBossRacerCreated);
+        EventSystem.GameEvents.UnsubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CHANGED, OnRacerCreated);
+        EventSystem.GameEvents.UnsubscribeFrom(bossHolder, GameEventDispatcher.EventType.RACER_CHANGED, OnBossRacerCreated);
 
         // Clears the previewed boss so it doesn't remain once this page is left.
         bossHolder.SetRacer(null);

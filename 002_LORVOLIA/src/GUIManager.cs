@@ -123,7 +123,7 @@ public class GUIManager : MonoBehaviour
     private void ConnectHandlers()
     {
         //Listen for event that will confirm that the NGUI base object has been created.
-        Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.EVENT_LEVELLOADED, HandleLevelLoaded);
+        Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.LEVEL_LOADED, HandleLevelLoaded);
         // Attach and detach both come in as events whose sender is the window itself.
         Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GuiEventDispatcher.EventType.EVENT_ATTACH_WINDOW, HandleAttachWindow);
 
@@ -139,7 +139,7 @@ public class GUIManager : MonoBehaviour
     {
         // Unsubscribing before subscribing lets Initialise be called again without adding
         // duplicate handlers.
-        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.EVENT_LEVELLOADED, HandleLevelLoaded);
+        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.LEVEL_LOADED, HandleLevelLoaded);
 
         Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GuiEventDispatcher.EventType.EVENT_ATTACH_WINDOW, HandleAttachWindow);
         Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GuiEventDispatcher.EventType.EVENT_DETACH_WINDOW, HandleDetachWindow);

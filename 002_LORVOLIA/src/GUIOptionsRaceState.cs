@@ -36,7 +36,7 @@ public class GUIOptionsRaceState : AbstractWindowLoadingGUIState {
 	{
 		Hashtable e = new Hashtable(1);
 		e.Add("Enabled", pauseState);
-		EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.RequestPause, new ActionEventArgs(e));
+		EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.MATCH_PAUSE_CHANGED, new ActionEventArgs(e));
 	}
 	
 	protected override void OnEnter (Hashtable details)
@@ -74,7 +74,7 @@ public class GUIOptionsRaceState : AbstractWindowLoadingGUIState {
 		if(IsActive) {
 			// The reset event fires before leaving, so the race is reset up before deactivation
 			// triggers the unpause.
-			EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.RequestResetup);
+			EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.RESTART_MATCH);
 			RequestLeave("backClicked");
 		}
 	}
@@ -82,7 +82,7 @@ public class GUIOptionsRaceState : AbstractWindowLoadingGUIState {
 	public void LeaveRace ()
 	{
 		if(IsActive) {
-			EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.RequestLeaveRace);
+			EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.END_GAME_MODE);
 			RequestLeave("backClicked");
 		}
 	}

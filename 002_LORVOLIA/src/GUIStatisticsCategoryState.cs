@@ -47,7 +47,7 @@ public class GUIStatisticsCategoryState : GUIGridState
 		// Get Racer Stats
 		Hashtable stats = new Hashtable();
 		ActionEventArgs args = new ActionEventArgs(stats);
-		EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.RACER_GET_STATS, args);
+		EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.GET_PLAYER_STATS, args);
 		allStats = stats;
 		SetupStatsGUI();
 

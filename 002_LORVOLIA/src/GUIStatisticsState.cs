@@ -80,7 +80,7 @@ public class GUIStatisticsState : GUIGridState
 	protected override void Setup(Hashtable Details)
 	{
 		Hashtable stats = new Hashtable();
-		EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.GET_GLOBAL_STATS, new ActionEventArgs(stats));
+		EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.GET_PLAYER_STATS, new ActionEventArgs(stats));
 
 		allStats = stats;
 

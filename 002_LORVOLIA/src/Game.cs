@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Runtime.Serialization.Formatters;
 using System.Runtime.Serialization.Formatters.Binary;
-using QRCBravivo.Commands;
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using LORVOLIA.GameIndependent.Shared.DebugLog.Unity;
@@ -12,7 +11,6 @@ using LORVOLIA.GameIndependent.Shared.EventLog;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared.StateMachine;
 using LORVOLIA.GameIndependent.Shared.LevelLoading;
-using LORVOLIA.GameIndependent.Shared.ErrorManagement;
 using LORVOLIA.GameIndependent.Shared.Utility;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 
@@ -34,7 +32,7 @@ public class Game : MonoBehaviour, IStateMachineEventHandler {
 
 	public int rounds = 5;
 
-	public TrackDirection trackDirection = TrackDirection.Forward;
+	public TrackDirection trackDirection = TrackDirection.FORWARD;
 	public int LogFrequency = 1;
 
 	bool loadTestRacerPrefab=false;
@@ -372,17 +370,17 @@ public class Game : MonoBehaviour, IStateMachineEventHandler {
 	private void SetDebugLevel()
 	{
 		if (Debug.isDebugBuild)
-			DebugLog.DebugLevel = Level.Debug;
+			DebugLog.DebugLevel = Level.DEBUG;
 		else
-			DebugLog.DebugLevel = Level.Info;
+			DebugLog.DebugLevel = Level.INFO;
 
 		// Later options override earlier ones, so "vv" wins over "v", which wins over the build
 		// default.
 		if (LORVOLIACommandLine.IsOption("v"))
-			DebugLog.DebugLevel = Level.Debug;
+			DebugLog.DebugLevel = Level.DEBUG;
 
 		if (LORVOLIACommandLine.IsOption("vv"))
-				DebugLog.DebugLevel = Level.Verbose;
+				DebugLog.DebugLevel = Level.VERBOSE;
 		
 		// Only non-debug builds add the Unity appender.
 		if (!Debug.isDebugBuild)
@@ -544,12 +542,12 @@ public class Game : MonoBehaviour, IStateMachineEventHandler {
 
 	void DisconnectEventHandlers()
 	{
-		this.centralDispatcher.GameEventDispatcher.UnsubscribeBroadcast(GameEventDispatcher.EventType.LevelLoaded, HandleLevelLoaded);
+		this.centralDispatcher.GameEventDispatcher.UnsubscribeBroadcast(GameEventDispatcher.EventType.LEVEL_LOADED, HandleLevelLoaded);
 	}
 	
 	void ConnectEventHandlers()
 	{
-		this.centralDispatcher.GameEventDispatcher.SubscribeBroadcast(GameEventDispatcher.EventType.LevelLoaded, HandleLevelLoaded);
+		this.centralDispatcher.GameEventDispatcher.SubscribeBroadcast(GameEventDispatcher.EventType.LEVEL_LOADED, HandleLevelLoaded);
 	}
 
 	void HandleLevelLoaded(object sender, ActionEventArgs args)

@@ -1,12 +1,8 @@
 using System.Collections;
-using LORVOLIA.Core;
-using LORVOLIA.GameDependent;
-using LORVOLIA.GameIndependent.Shared.Constants;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared.Lang;
 using LORVOLIA.GameIndependent.Shared.StateMachine;
-using LORVOLIA.GUI.Core;
 using UnityEngine;
 
 /// <summary>

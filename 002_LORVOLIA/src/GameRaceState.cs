@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using LORVOLIA.GameIndependent.Shared.Assets;
-using LORVOLIA.GameIndependent.Shared.CoroutineServices;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
@@ -68,11 +67,11 @@ public class GameRaceState : AbstractWindowLoadingGUIState, IGameModeUtilities {
     protected override void OnActivate() {
         DebugLog.Info("Entering GameRaceState");
 
-        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.TRACK_LOADED, OnTrackLoaded);
-        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.MATCH_END, OnMatchEnd);
-        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.MATCH_RESTART, OnRestartMatch);
-        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.LEAVE_RACE, OnEndGameMode);
-        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.MATCH_PAUSE, OnMatchPause);
+        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.LOAD_COMPLETED, OnTrackLoaded);
+        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.END_MATCH, OnMatchEnd);
+        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.RESTART_MATCH, OnRestartMatch);
+        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.END_GAME_MODE, OnEndGameMode);
+        EventSystem.GameEvents.SubscribeBroadcast(GameEventDispatcher.EventType.MATCH_PAUSE_CHANGED, OnMatchPause);
     }
 
     /// <summary>
@@ -81,11 +80,11 @@ public class GameRaceState : AbstractWindowLoadingGUIState, IGameModeUtilities {
     protected override void OnDeactivate() {
         raceGuiSystem.Disable();
 
-        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.TRACK_LOADED, OnTrackLoaded);
-        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.MATCH_END, OnMatchEnd);
-        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.MATCH_RESTART, OnRestartMatch);
-        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.LEAVE_RACE, OnEndGameMode);
-        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.MATCH_PAUSE, OnMatchPause);
+        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.LOAD_COMPLETED, OnTrackLoaded);
+        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.END_MATCH, OnMatchEnd);
+        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.RESTART_MATCH, OnRestartMatch);
+        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.END_GAME_MODE, OnEndGameMode);
+        EventSystem.GameEvents.UnsubscribeBroadcast(GameEventDispatcher.EventType.MATCH_PAUSE_CHANGED, OnMatchPause);
     }
 
     /// <summary>
@@ -257,10 +256,10 @@ public class GameRaceState : AbstractWindowLoadingGUIState, IGameModeUtilities {
         if (!string.IsNullOrEmpty(trackName)) {
             raceGuiSystem.Disable();
             SessionLogRequest.LogEvent(SessionLogRequest.EventType.INFO, "START LOADING SCENE " + trackName);
-            // -1 means no event is sent before loading; TRACK_LOADED after loading runs
+            // -1 means no event is sent before loading; LOAD_COMPLETED after loading runs
             // OnTrackLoaded, which finishes the race setup.
             Game.Instance.Levelloader.EventTypeToTriggerBeforeLoad = -1;
-            Game.Instance.Levelloader.EventTypeToTriggerAfterLoad = (int)GameEventDispatcher.EventType.TRACK_LOADED;
+            Game.Instance.Levelloader.EventTypeToTriggerAfterLoad = (int)GameEventDispatcher.EventType.LOAD_COMPLETED;
             Game.Instance.Levelloader.StartLoadScene("Track_Loading", trackName, true, false);
         } else {
             DebugLog.Error("Can't load Level, empty track name.");

@@ -60,8 +60,8 @@ internal class MatchBuilder
 
         // make sure all holders wait until the racer is present until they emit the Launch event
 
-        EventSystem.GameEvents.SubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CREATED, new ActionEventHandler(OnRacerCreated));
-        EventSystem.GameEvents.SubscribeFrom(bossHolder, GameEventDispatcher.EventType.RACER_CREATED, new ActionEventHandler(OnRacerCreated));
+        EventSystem.GameEvents.SubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventHandler(OnRacerCreated));
+        EventSystem.GameEvents.SubscribeFrom(bossHolder, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventHandler(OnRacerCreated));
     }
 
     /// <summary>
@@ -200,7 +200,7 @@ internal class MatchBuilder
 
                 // Subscribe before SetRacer so that a racer created synchronously still raises the
                 // handler.
-                EventSystem.GameEvents.SubscribeFrom(holder, GameEventDispatcher.EventType.RACER_CREATED, new ActionEventHandler(OnAiRacerCreated));
+                EventSystem.GameEvents.SubscribeFrom(holder, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventHandler(OnAiRacerCreated));
                 holder.SetRacer(info);
             }
         }
@@ -275,8 +275,8 @@ internal class MatchBuilder
     private void GotoRace()
     {
         // Unsubscribing here keeps later RACER_CREATED events from running GotoRace a second time.
-        EventSystem.GameEvents.UnsubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CREATED, new ActionEventHandler(OnRacerCreated));
-        EventSystem.GameEvents.UnsubscribeFrom(bossHolder, GameEventDispatcher.EventType.RACER_CREATED, new ActionEventHandler(OnRacerCreated));
+        EventSystem.GameEvents.UnsubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventHandler(OnRacerCreated));
+        EventSystem.GameEvents.UnsubscribeFrom(bossHolder, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventHandler(OnRacerCreated));
 
         // Emptying the map makes later OnAiRacerCreated calls do nothing.
         aiRacerHolders.Clear();
@@ -334,7 +334,7 @@ internal class MatchBuilder
         // actions the first time.
         if (aiRacerHolders.ContainsKey(holder) && aiRacerHolders[holder].PlayerRacer == null)
         {
-            EventSystem.GameEvents.UnsubscribeFrom(holder, GameEventDispatcher.EventType.RACER_CREATED, new ActionEventHandler(OnAiRacerCreated));
+            EventSystem.GameEvents.UnsubscribeFrom(holder, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventHandler(OnAiRacerCreated));
 
             aiRacerHolders[holder].PlayerRacer = holder.ReleaseRacer();
             aiRacerHolders[holder].Racer.UnityObject.name = "Racer of " + aiRacerHolders[holder].Name;

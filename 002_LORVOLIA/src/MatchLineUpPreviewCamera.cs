@@ -41,7 +41,7 @@ public class MatchLineUpPreviewCamera : LORVOLIAAbstractCamera
 	{
 		Hashtable data = new Hashtable();
 		data.Add("CameraMode", CameraModes.LorvoliaStatic);
-		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, GameEventDispatcher.EventType.CameraModeChangeRequest, new ActionEventArgs(data));
+		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, GameEventDispatcher.EventType.CAMERA_MODE_CHANGE, new ActionEventArgs(data));
  
 		data.Clear();
 		data.Add("RacerGUIVisible", false);

@@ -7,7 +7,6 @@ using System.IO;
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
-using LORVOLIA.GameIndependent.Interfaces.IO;
 
 
 
@@ -177,7 +176,7 @@ public class ProfileManager
             Hashtable data = new Hashtable();
             data.Add("Name", name);
             data.Add("Profile", this.activeProfile);
-            eventDispatcher.TriggerEvent( this, (int)ProfileEventDispatcher.EventType.ACTIVE_PROFILE_SELECTED, 
+            eventDispatcher.TriggerEvent( this, (int)ProfileEventDispatcher.EventType.PROFILE_LOADED, 
                                           new ActionEventArgs(data));
          }
          
@@ -187,7 +186,7 @@ public class ProfileManager
          
          Hashtable data = new Hashtable();
          data.Add("Name", name);
-         eventDispatcher.TriggerEvent( this, (int)ProfileEventDispatcher.EventType.ERROR,
+         eventDispatcher.TriggerEvent( this, (int)ProfileEventDispatcher.EventType.PROFILE_LOAD_ERROR,
                                        new ActionEventArgs(data));
          
          success = false;         
@@ -229,7 +228,7 @@ public class ProfileManager
             
             Hashtable data = new Hashtable();
             data.Add("Name", string.Empty);
-            eventDispatcher.TriggerEvent( this, (int)ProfileEventDispatcher.EventType.ERROR,
+            eventDispatcher.TriggerEvent( this, (int)ProfileEventDispatcher.EventType.PROFILE_LOAD_ERROR,
                                           new ActionEventArgs(data));
             return false;
          }

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine;
 using Fabric;
-using LORVOLIA.Game.Shared;
-using LORVOLIA.GameIndependent.Shared.Containers;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
@@ -462,12 +460,12 @@ public class QRCGameSettings : MonoBehaviour
         // Unsubscribing first keeps HandleLevelLoaded from being registered twice. A new delegate
         // for the same method and target compares equal, so the unsubscribe matches.
         DisconnectEventHandlers();
-        Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((uint)EventID.LevelLoaded, new ActionEventHandler(HandleLevelLoaded));
+        Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.LEVEL_LOADED, new ActionEventHandler(HandleLevelLoaded));
     }
 
     private void DisconnectEventHandlers()
     {
-        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((uint)EventID.LevelLoaded, new ActionEventHandler(HandleLevelLoaded));
+        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.LEVEL_LOADED, new ActionEventHandler(HandleLevelLoaded));
     }
 
     // Use this for initialization

@@ -138,7 +138,7 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 			}
 		}
 		
-		Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.EVENT_FINISHED_PLAYING_AUDIO, HandleAudioLoaded);
+		Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.AUDIOASSET_LOADED, HandleAudioLoaded);
 		
 		DebugLog.Info("Start coroutine for audio load");
 		StartCoroutine(LoadSceneAudioAssets());
@@ -189,7 +189,7 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 		// starts.
 		GC.Collect();
 		
-		Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.EVENT_FINISHED_PLAYING_AUDIO, HandleAudioLoaded);
+		Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.AUDIOASSET_LOADED, HandleAudioLoaded);
 
 		// Trigger event that everything is done.
 		DebugLog.Info("Triggering event for scene load complete: " + msSceneLoading);
@@ -206,7 +206,7 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 	{
 		Hashtable ht = new Hashtable();
 		ht.Add("LoadingProgress", LoadingProgress);
-		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.EVENT_LEVEL_LOAD_PROGRESS_CHANGED, new ActionEventArgs(ht));
+		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.UPDATE_LOADING_OVERLAY, new ActionEventArgs(ht));
 	}
 
 	protected List<int> CollectPreloadAssets ()

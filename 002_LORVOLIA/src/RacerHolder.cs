@@ -110,6 +110,6 @@ public class RacerHolder
 	{
 		Hashtable args = new Hashtable();
 		args.Add("RacerObject", rb);
-		EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.EVENT_PLAYERSHIP_CHANGED, new ActionEventArgs(args));
+		EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventArgs(args));
 	}
 }

@@ -45,6 +45,8 @@ public class GameEventDispatcher : AbstractEventDispatcher
 		RESTART_MATCH,
 		GET_PLAYER_STATS,
         SET_PLAYER_STATS,
+		SET_RACE_BACKGROUND_MUSIC,
+		EVENT_NGUI_READY,
 		
 	}
 
