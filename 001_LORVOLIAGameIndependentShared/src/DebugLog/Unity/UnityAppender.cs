@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
  
-using LORVOLIA.GameIndependent.Shared.Logger; 
 namespace LORVOLIA.GameIndependent.Shared.DebugLog.Unity
 {
     /// <summary>
