@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using LORVOLIA.GameIndependent.Shared.DebugLog;
-using LORVOLIA.GameIndependent.Shared.Profile;
 
 public abstract class AbstractProfile
 {

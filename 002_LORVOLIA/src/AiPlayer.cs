@@ -4,8 +4,6 @@ using LORVOLIA.GameIndependent.Shared.DebugLog;
 
 using QRCModuleInterface;
 using QRCModuleInterface.Ai;
-using QRCModuleInterface.Ai.Steering;
-using QRCModuleInterface.Ai.SteeringFuzzy;
 using QRCModuleInterface.Ai.BehaviourData;
 
 public class AiPlayer : APlayer

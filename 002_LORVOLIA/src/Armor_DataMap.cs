@@ -4,7 +4,6 @@ using System.Xml.Schema;
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.Utility;
-using LORVOLIA.GameIndependent.Shared.DataMapping.Deprecated;
 
 /// <summary>
 /// GeneratedCode!

@@ -5,14 +5,10 @@ using LORVOLIA.GameIndependent;
 	#region Data_Structures
 	using System;
 
-	using Tac;
 
-	using LORVOLIA.GameDependent.Rat;
-	using LORVOLIA.GameDependent.Rat.AI;
 
 	using LORVOLIA.GameIndependent;
 	using LORVOLIA.GameIndependent.Shared.DataMapping;
-	using Tac.Base;
 	#endregion
 #endregion
 

@@ -5,7 +5,6 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using LORVOLIA.GameIndependent.Shared.Config;
 using QRCModuleInterface;
 using LORVOLIA.GameIndependent.Shared.Lang;
 	

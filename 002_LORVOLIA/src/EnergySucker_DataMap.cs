@@ -1,5 +1,4 @@
 using System;
-using CoreShared;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 
 /*

@@ -580,7 +580,7 @@ public class GameRaceState : AbstractWindowLoadingGUIState, IGameModeUtilities {
 
         // Assumes the loaded scene has an AbstractTrackBehaviour; otherwise null is passed to the
         // track.
-        return new LocalTrack(trackBehaviour, trackDm);
+        return new Track(trackBehaviour, trackDm);
     }
     #endregion
 

@@ -1,7 +1,6 @@
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 
 using QRCModuleInterface;
-using QRCModuleInterface.EventSystem;
 
 
 public class LocalPlayer : APlayer

@@ -152,6 +152,6 @@ public class LvSetup : Lv
        PlayerPrefs.SetString("language", Lv.CurrentLang);
        PlayerPrefs.Save();
        
-       Game.Instance.CentralDispatcher.TriggerEvent( null, (int)LORVOLIA.GameIndependent.Shared.Command.ClientCommands.CC_ON_LANGUAGE_CHANGE, new LanguageChangeEventArgs(oldLang, Lv.CurrentLang));
+       Game.Instance.CentralDispatcher.TriggerEvent( null, (int)GameEventDispatcher.EventType.LANGUAGE_CHANGE, new LanguageChangeEventArgs(oldLang, Lv.CurrentLang));
    }
 }

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
-using LORVOLIA.Coast.ShipConfig;
 
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
@@ -12,11 +11,7 @@ using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 
 using QRCModuleInterface;
-using QRCModuleInterface.Car;
-using QRCModuleInterface.Car.Data;
 using QRCModuleInterface.Racer;
-using QRCModuleInterface.EventSystem;
-using QRCModuleInterface.Record;
 
 /// <summary>
 /// Helper class to handle the different forms of building matches.

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using LORVOLIA.Coast.ShipConfig;
-using LORVOLIA.Coast.Loading;
 
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 

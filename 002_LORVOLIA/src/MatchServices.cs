@@ -3,15 +3,10 @@ using System.Collections.Generic;
 using System.Collections;
 
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.Coast;
-using LORVOLIA.Coast.ShipConfig;
-using LORVOLIA.Coast.Loading;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 
 using QRCModuleInterface;
-using QRCModuleInterface.Car;
-using QRCModuleInterface.Car.Data;
 using QRCModuleInterface.Racer;
 
 /// <summary>

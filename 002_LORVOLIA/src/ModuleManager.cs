@@ -9,7 +9,6 @@ using UnityEngine;
 using QRCModuleInterface;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
-using LORVOLIA.GameIndependent.Shared.ModuleLoading;
 
 public class ModuleManager
 {

@@ -1,9 +1,6 @@
 using System;
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.GameIndependent.Shared.Data;
-using LORVOLIA.GameIndependent.Shared.Data.Properties;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using Wipeout.Shared.Gamelogic.Data;
 
 /// <summary>
 /// Challenge record carrying two pickup IDs. Private field names form the [Serializable] state, so

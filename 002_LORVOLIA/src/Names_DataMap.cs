@@ -1,9 +1,6 @@
 using System;
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.GameIndependent.Shared.Data;
-using LORVOLIA.GameIndependent.Shared.Data.Properties;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using Wipeout.Shared.Gamelogic.Data;
 
 /// <summary>
 /// Name record holding only an LV string and its template ID.

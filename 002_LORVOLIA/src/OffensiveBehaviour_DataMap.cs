@@ -1,9 +1,6 @@
 using System;
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.GameIndependent.Shared.Data;
-using LORVOLIA.GameIndependent.Shared.Data.Properties;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using Wipeout.Shared.Gamelogic.Data;
 
 /// <summary>
 /// AI attack behaviour record; angle and range are whole numbers, as the int casts require.

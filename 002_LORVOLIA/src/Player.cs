@@ -3,14 +3,10 @@ using System.Collections;
 
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.Coast.Connection.iPacket;
 
 
 using QRCModuleInterface;
-using QRCModuleInterface.EventSystem;
-using QRCModuleInterface.Car.Data;
 
-using QRCModuleInterface.Car;
 
 using QRCModuleInterface.Racer;
 

@@ -1,9 +1,6 @@
 using System;
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.GameIndependent.Shared.Data;
-using LORVOLIA.GameIndependent.Shared.Data.Properties;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using Wipeout.Shared.Gamelogic.Data;
 
 /// <summary>
 /// Challenge record with slam timing and a target config ID on top of the common challenge fields.

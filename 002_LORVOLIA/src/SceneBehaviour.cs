@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using QRCModuleInterface.Ai.Paths;
-using ZALNETIX.Tools.PoseUtil;
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using LORVOLIA.GameIndependent.Shared.EventSystem;

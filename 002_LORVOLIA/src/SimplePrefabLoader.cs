@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
-using Launchie;
 
 /// <summary>
 /// Instantiates a prefab that is already in memory and raises GameObjectLoaded synchronously inside
