@@ -151,7 +151,7 @@ public abstract class ARacerArmor : RacerComponent, IRacerArmor {
             Hashtable t = new Hashtable();
             t.Add("armor", damage);
             t.Add("source", source);
-            Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.RACER_DAMAGED, t);
+            Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.DAMAGE_RECIEVED, t);
         }
     }
 

@@ -431,7 +431,7 @@ public abstract class ARacerBase : MonoBehaviour, IRacerBase
 	{
 		Hashtable table = new Hashtable();
 		table.Add("Enabled", grounded);
-		RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.GroundedChanged,
+		RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.GROUNDED_CHANGED,
 		                                  new ActionEventArgs(table));
 
 	}
@@ -440,7 +440,7 @@ public abstract class ARacerBase : MonoBehaviour, IRacerBase
 	{
 		if (InputSoundsActivated)
 		{
-			RacerEventDispatcher.TriggerEvent (this, RacerAttributesEventDispatcher.EventTypes.ActionDenied);
+			RacerEventDispatcher.TriggerEvent (this, RacerAttributesEventDispatcher.EventTypes.ACTION_DENIED);
 		}
 	}	
 
@@ -450,11 +450,11 @@ public abstract class ARacerBase : MonoBehaviour, IRacerBase
 		table.Add("Index", index);
 		table.Add("Name", pickupName);
 
-		RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.PickupUsed, new ActionEventArgs(table));
+		RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.PICKUP_USED, new ActionEventArgs(table));
 	}
 
 	public void TriggerPickupsChangedEvent()
 	{
-		RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.PickupListChanged);
+		RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.PICKUPS_CHANGED);
 	}
 }

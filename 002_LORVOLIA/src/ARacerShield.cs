@@ -91,7 +91,7 @@ public abstract class ARacerShield : RacerComponent, IRacerShield
             System.Collections.Hashtable t = new System.Collections.Hashtable();
             t.Add("shield", damage);
             t.Add("source", source);
-            Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.RACER_DAMAGED, t);
+            Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.DAMAGE_RECIEVED, t);
         }
     }
 

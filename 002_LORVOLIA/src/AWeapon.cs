@@ -156,7 +156,7 @@ public abstract class AWeapon : RacerComponent, IRacerWeapon
             Hashtable eventArgs = new Hashtable();
             eventArgs.Add("Enabled", enable);
             Racer.TriggerRacerEvent(
-                RacerAttributesEventDispatcher.EventTypes.ContinuousFireChanged, eventArgs);
+                RacerAttributesEventDispatcher.EventTypes.AUTOFIRE_CHANGED, eventArgs);
         }
     }
     

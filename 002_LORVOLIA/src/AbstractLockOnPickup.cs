@@ -124,7 +124,7 @@ public abstract class AbstractLockOnPickup : AbstractWeaponPickup
         {
             lockonStarted = false;
             FinishedUsage(false);
-            racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.LockonRunning, null);
+            racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.LOCKON_FAIL, null);
         }
     }
 
@@ -142,7 +142,7 @@ public abstract class AbstractLockOnPickup : AbstractWeaponPickup
         ARacerBase targetMachine = state ? target : null;
         data.Add("LockonTarget", targetMachine);
         data.Add("LockonTime", time);
-        racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.LockonTargetChanged, data);
+        racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.LOCKON_TO_TARGET, data);
 
         // send an info-event to the target vehicle
         if (target != null)
@@ -150,7 +150,7 @@ public abstract class AbstractLockOnPickup : AbstractWeaponPickup
             Hashtable info = new Hashtable();
             info.Add("Show", state);
             info.Add("Duration", time);
-            target.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.LockonTargetReceived, info);
+            target.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.LOCKON_WARNING, info);
         }
     }
 	
@@ -170,7 +170,7 @@ public abstract class AbstractLockOnPickup : AbstractWeaponPickup
 		{
 			lockonStarted = false;
 			FinishedUsage(false);
-			racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.LockonRunning, null);
+			racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.LOCKON_FAIL, null);
 		}
 	}
 

@@ -116,7 +116,7 @@ public abstract class AbstractProjectile : MonoBehaviour, IProjectile
 					// The shield effect fires only while the shield is active and the engine has
 					// energy left, which matches an absorbed hit.
 					if(shield != null && shield.enabled && hitRacerBase.Engine.CurrentEnergy > 0 )
-						hitRacerBase.RacerEventDispatcher.TriggerEvent(hitRacerBase, RacerAttributesEventDispatcher.EventTypes.seHIT);
+						hitRacerBase.RacerEventDispatcher.TriggerEvent(hitRacerBase, RacerAttributesEventDispatcher.EventTypes.SHIELD_DAMAGE_EFFECT_IMPACT);
 				}
 			}
 		}

@@ -36,7 +36,7 @@ public class CoolingSystemPart : ACoolingSystemPart
                     Hashtable eventArgs = new Hashtable();
                     eventArgs.Add("Enabled", heatBlock);
                     Racer.RacerEventDispatcher.TriggerEvent(
-                        Racer, RacerAttributesEventDispatcher.EventTypes.CoolingSystemOverheated,
+                        Racer, RacerAttributesEventDispatcher.EventTypes.HEATBLOCKADE_CHANGED,
                         new ActionEventArgs(eventArgs));
                 }
             }

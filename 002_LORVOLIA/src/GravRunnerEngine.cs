@@ -348,7 +348,7 @@ public class GravRunnerEngine : AEngine
 		
 		// NoEnergy fires once, on the step that reaches 0 from above.
 		if ( currEnergy == 0 && prev > 0 )
-			Racer.RacerEventDispatcher.TriggerEvent( Racer, RacerAttributesEventDispatcher.EventTypes.NoEnergy );
+			Racer.RacerEventDispatcher.TriggerEvent( Racer, RacerAttributesEventDispatcher.EventTypes.ENERGY_DEPLETED );
 	}
 	
 	/// <summary>

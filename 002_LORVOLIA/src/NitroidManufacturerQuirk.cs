@@ -39,7 +39,7 @@ public class NitroidManufacturerQuirk : DefaultManufacturerQuirk
                 {
                     var tmp = new System.Collections.Hashtable();
                     tmp.Add("Enabled", true);
-                    racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.FieryEngineExhaustEvent, tmp);
+                    racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.NITROID_OVERHEAT_CHANGED, tmp);
                 }
             }
         }
@@ -50,7 +50,7 @@ public class NitroidManufacturerQuirk : DefaultManufacturerQuirk
             {
                 var tmp = new System.Collections.Hashtable();
                 tmp.Add("Enabled", false);
-                racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.FieryEngineExhaustEvent, tmp);
+                racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.NITROID_OVERHEAT_CHANGED, tmp);
             }
         }
 

@@ -124,7 +124,7 @@ public class RacerAudioEventTrigger : EventTrigger
                 }
 
                 // Special case logic to determine which collision sounds to use
-                if (subscribedTrigger == RacerAttributesEventDispatcher.EventTypes.COLLISION_STAT)
+                if (subscribedTrigger == RacerAttributesEventDispatcher.EventTypes.ARMOR_DAMAGE_EFFECT_IMPACT)
                 {
                     // Missing "Damage" counts as zero, which silences the crash.
                     float damage = 0f;

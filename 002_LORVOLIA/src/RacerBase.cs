@@ -372,8 +372,8 @@ public class RacerBase : ARacerBase
             soundOff = 0;
             System.Collections.Hashtable hash = new System.Collections.Hashtable();
             hash.Add("Enabled", false);
-            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.SCRAPE, new ActionEventArgs(hash));
-            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.BODYSCRAPE, new ActionEventArgs(hash));
+            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.SHIELD_DAMAGE_EFFECT_ONSTAY, new ActionEventArgs(hash));
+            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.ARMOR_DAMAGE_EFFECT_ONSTAY, new ActionEventArgs(hash));
         }
 
         // Booster and weapons are only toggled when the overheat state changes, not every frame.
@@ -463,7 +463,7 @@ public class RacerBase : ARacerBase
             // With shield up and energy left, the shield block is reported instead of a collision.
             if (Shield != null && Shield.enabled && Engine.CurrentEnergy > 0)
             {
-                RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.SHIELD_BLOCK);
+                RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.SHIELD_DAMAGE_EFFECT_IMPACT);
             }
             else
             {
@@ -472,7 +472,7 @@ public class RacerBase : ARacerBase
                 hash.Add("Collision", other);
                 hash.Add("Damage", body_dmg);
 
-                RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.COLLISION, new ActionEventArgs(hash));
+                RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.ARMOR_DAMAGE_EFFECT_IMPACT, new ActionEventArgs(hash));
             }
         }
 	}
@@ -510,8 +510,8 @@ public class RacerBase : ARacerBase
             }
 
             
-            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.BODYSCRAPE, new ActionEventArgs(hashEffectBreak));
-            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.SCRAPE, new ActionEventArgs(hashEffectOff));
+            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.ARMOR_DAMAGE_EFFECT_ONSTAY, new ActionEventArgs(hashEffectBreak));
+            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.SHIELD_DAMAGE_EFFECT_ONSTAY, new ActionEventArgs(hashEffectOff));
         }
 
 
@@ -553,8 +553,8 @@ public class RacerBase : ARacerBase
             Hashtable hashEffectOff = new Hashtable();
             hashEffectBreak.Add("Enabled", false);
             hashEffectOff.Add("Enabled", false);
-            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.BODYSCRAPE, new ActionEventArgs(hashEffectBreak));
-            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.SCRAPE, new ActionEventArgs(hashEffectOff));
+            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.ARMOR_DAMAGE_EFFECT_ONSTAY, new ActionEventArgs(hashEffectBreak));
+            RacerEventDispatcher.TriggerEvent(this, RacerAttributesEventDispatcher.EventTypes.SHIELD_DAMAGE_EFFECT_ONSTAY, new ActionEventArgs(hashEffectOff));
         }
 	}
 
@@ -757,7 +757,7 @@ public class RacerBase : ARacerBase
 
         Hashtable hash = new Hashtable();
         hash.Add("source", source);
-        TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.DEATH, hash);
+        TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, hash);
     }
 
     public override int PlayerId
@@ -830,7 +830,7 @@ public class RacerBase : ARacerBase
             AddInvulnerableModifier(invulnerabilityDuration, true);
         }
 
-        TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.RESPAWN, null);
+        TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, null);
     }
 
     public void SetShipInfo(ShipConfigInfo info)
@@ -859,7 +859,7 @@ public class RacerBase : ARacerBase
     {
         Hashtable hash = new Hashtable();
         hash.Add("Enabled", nowEnabled);
-        TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.STATE_CHANGE, hash);
+        TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.CHANGE_STATE, hash);
     }
 
     private void ResetThrusterEffects()

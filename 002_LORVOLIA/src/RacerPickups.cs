@@ -72,7 +72,7 @@ public class RacerPickups : ARacerPickups
             {
                 Racer.Logger.LogEvent(new RacerPickupItemEvent(Racer, item.TemplateId, true));
             }
-            Racer.RacerEventDispatcher.TriggerEvent(this, Racer, (int)RacerAttributesEventDispatcher.EventTypes.PickupRetrieved, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs());
+            Racer.RacerEventDispatcher.TriggerEvent(this, Racer, (int)RacerAttributesEventDispatcher.EventTypes.PICKUP_ADDED, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs());
             return true;
         }
         else {
@@ -128,11 +128,11 @@ public class RacerPickups : ARacerPickups
 		bool flag = AddPickup(item, charges);
 		if (flag)
 		{
-            Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.PickupRetrieved, null);
+            Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.PICKUP_ADDED, null);
 		}
 		else if (firstEntered)
 		{
-            Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.InventoryFull, null);
+            Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.PICKUP_ADD_FAILED, null);
 		}
 		return flag;
 	}

@@ -59,19 +59,19 @@ public class RacerPickupsGuiController : AbstractRacerGuiController
                 SetupContents(i);
             }
 
-            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupsChanged, OnPickupsChanged);
+            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUPS_CHANGED, OnPickupsChanged);
 
-            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupUsed, OnPickupUsed);
+            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUP_USED, OnPickupUsed);
 
-            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Death, HandleRacerDead);
+            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, HandleRacerDead);
 
-            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupAdded, OnPickupAdded);
+            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUP_ADDED, OnPickupAdded);
 
-            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LockonTargetFound, HandleTargetLockon);
+            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LOCKON_TO_TARGET, HandleTargetLockon);
 
-            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LockonFail, HandleLockonFail);
+            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LOCKON_FAIL, HandleLockonFail);
 
-            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LockonWarning, HandleLockonWarning);
+            rBase.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LOCKON_WARNING, HandleLockonWarning);
         }
 
         // Subscribed even without a racer, so finishedRace can still turn off warnings once the
@@ -83,19 +83,19 @@ public class RacerPickupsGuiController : AbstractRacerGuiController
     {
         if (rBase != null)
         {
-            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupsChanged, OnPickupsChanged);
+            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUPS_CHANGED, OnPickupsChanged);
 
-            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupUsed, OnPickupUsed);
+            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUP_USED, OnPickupUsed);
 
-            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.Death, HandleRacerDead);
+            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, HandleRacerDead);
 
-            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PickupAdded, OnPickupAdded);
+            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.PICKUP_ADDED, OnPickupAdded);
 
-            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LockonTargetFound, HandleTargetLockon);
+            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LOCKON_TO_TARGET, HandleTargetLockon);
 
-            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LockonFail, HandleLockonFail);
+            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LOCKON_FAIL, HandleLockonFail);
 
-            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LockonWarning, HandleLockonWarning);
+            rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LOCKON_WARNING, HandleLockonWarning);
         }
 
         EventSystem.GUI.UnsubscribeEventHandler(GuiEvents.RaceEnd, HandleRaceEnd);

@@ -500,18 +500,18 @@ public class RacerVisualEffects : MonoBehaviour
             return;
         }
 
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.ARMOR_CHANGED, HandleArmorChanged);
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.SHIELDED_ARMOR_CHANGED, HandleArmorChanged);
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.SHIELD_CHANGED, HandleDamagedShield);
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.SHIELDED_SHIELD_CHANGED, HandleDamagedShield);
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.ARMOR_DAMAGE_EFFECT_IMPACT, HandleArmorChanged);
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.ARMOR_DAMAGE_EFFECT_ONSTAY, HandleArmorChanged);
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.SHIELD_DAMAGE_EFFECT_IMPACT, HandleDamagedShield);
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.SHIELD_DAMAGE_EFFECT_ONSTAY, HandleDamagedShield);
         racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, HandleRacerDead);
         racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, HandleRacerRespawned);
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.BLINKING_CHANGED, HandleBlinkingChanged);
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.INVULNERABILITY_CHANGED, HandleBlinkingChanged);
         racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.FIREWALL_CHANGED, HandleFirewallChanged);
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.BODY_SLAM_CHANGED, HandleBodySlamChanged);
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.TANK_COOLING_CHANGED, HandleCoolingTankChanged);
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.CELL_BOOST_CHANGED, HandleEnergyCellChanged);
-        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.SMOKE_GRENADE_CHANGED, HandleSmokeGrenadeChanged);   
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.BODYSLAM_CHANGED, HandleBodySlamChanged);
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.NITROGENCOOLING_CHANGED, HandleCoolingTankChanged);
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.BOOSTERENERGYCELL_CHANGED, HandleEnergyCellChanged);
+        racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.SMOKE_GRENADE_CHANGE, HandleSmokeGrenadeChanged);   
 
         // race end event
         Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler(GUIVariablesEventDispatcher.EventTypes.PLAYER_FINISHED_RACE, HandleRaceEnd);
@@ -1177,7 +1177,7 @@ public class RacerVisualEffects : MonoBehaviour
         Hashtable args = new Hashtable();
         args.Add("Enabled", pEnabled);
         args.Add("PadEffectType", (int)pType);
-        this.racer.RacerEventDispatcher.TriggerEvent(racer, RacerAttributesEventDispatcher.EventTypes.PAD_EFFECT_CHANGED, new ActionEventArgs(args));
+        this.racer.RacerEventDispatcher.TriggerEvent(racer, RacerAttributesEventDispatcher.EventTypes.PADEFFECT_CHANGED, new ActionEventArgs(args));
     }
 
     private void LateAwake()

@@ -18,7 +18,7 @@ public class ShellTrigger : TriggerAbstract
 		ARacerBase racerRoot = other.gameObject.GetComponent<ARacerBase>();
 		if (racerRoot != null)
 		{
-			racerRoot.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.CollisionTrackShell, null);
+			racerRoot.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.TRACKSHELL_HIT, null);
 		}
 	}
 }

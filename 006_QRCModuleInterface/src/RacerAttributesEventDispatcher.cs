@@ -53,7 +53,9 @@ public class RacerAttributesEventDispatcher : AbstractEventDispatcher
 		LOCKON_WARNING,
 		
 		//Shielder mode: its shield visual on or off, {"Enabled":bool}
-		SHIELD
+		SHIELD,
+		WATER_STATUS_RACER,
+		SHIP_THRUST_EFFECT
 	}
 	
 	
