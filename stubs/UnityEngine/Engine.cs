@@ -15,7 +15,7 @@ namespace UnityEngine.Hosting
         static readonly List<Invocation> invokes = new List<Invocation>();
         static readonly List<LevelLoad> pendingLoads = new List<LevelLoad>();
         static readonly List<string> levelNames = new List<string> { "" };
-        static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
+        static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
 
         internal static float time, fixedTime, realTime, levelLoadTime, timeScale = 1f, fixedDeltaTime = 0.02f;
         internal static bool inFixedStep;
@@ -30,7 +30,7 @@ namespace UnityEngine.Hosting
         /// <summary>True once Application.Quit() was called.</summary>
         public static bool QuitRequested { get; internal set; }
 
-        /// <summary>Raised when a level is loaded, after the old scene is destroyed and before OnLevelWasLoaded.</summary>
+        /// <summary>Raised when a level is loaded, after the old scene is destroyed and before OnLevelWasLoaded (Reset drops the handlers).</summary>
         public static event Action<string> LevelLoading;
 
         class Invocation { public MonoBehaviour owner; public string name; public float at, repeat; }
@@ -61,6 +61,7 @@ namespace UnityEngine.Hosting
             inFixedStep = false;
             loadedLevelName = "";
             QuitRequested = quitSent = false;
+            LevelLoading = null;
             InputState.Clear();
             Application.logCallback = null;
             PlayerPrefs.Clear();
@@ -132,6 +133,7 @@ namespace UnityEngine.Hosting
             {
                 quitSent = true;
                 ForAwake(b => CallMessage(b, "OnApplicationQuit"));
+                PlayerPrefs.Save();
             }
         }
 
@@ -264,7 +266,7 @@ namespace UnityEngine.Hosting
 
         internal static MethodInfo FindMethod(Type type, string name, bool withArg)
         {
-            string key = type.AssemblyQualifiedName + ":" + name + ":" + withArg;
+            var key = (type, name, withArg);
             MethodInfo found;
             if (methods.TryGetValue(key, out found)) return found;
             for (Type t = type; t != null && found == null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
@@ -430,7 +432,7 @@ namespace UnityEngine.Hosting
             if (c.phase == Coroutine.Phase.EndOfFrame) return frameCount >= c.yieldFrame;
             if (frameCount <= c.yieldFrame) return false;
             object y = c.waitFor;
-            if (y is WaitForSeconds) return time >= c.resumeAt;
+            if (y is WaitForSeconds) return time + 1e-4f >= c.resumeAt;
             if (y is Coroutine) return ((Coroutine)y).done;
             if (y is AsyncOperation) return ((AsyncOperation)y).isDone;
             if (y is WWW) return ((WWW)y).isDone;
@@ -460,7 +462,7 @@ namespace UnityEngine.Hosting
             {
                 if (!invokes.Contains(i)) continue;
                 if (i.owner.destroyed) { invokes.Remove(i); continue; }
-                if (i.at > time) continue;
+                if (i.at > time + 1e-4f) continue;
                 if (i.repeat > 0f) i.at += i.repeat;
                 else invokes.Remove(i);
                 CallMethod(i.owner, i.name, null, false);

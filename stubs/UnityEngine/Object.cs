@@ -148,6 +148,10 @@ namespace UnityEngine
 
         static readonly Type[] coreTypes = { typeof(Object), typeof(Component), typeof(Behaviour), typeof(MonoBehaviour), typeof(Transform), typeof(GameObject) };
 
+        static readonly object skip = new object();
+
+        // Unity copies what it serialises: public or [SerializeField] fields of plain, engine, [Serializable] or list types;
+        // engine components are copied whole. References into the cloned tree are pointed at the copies.
         static void CopyFields(object from, object to, Type type, Dictionary<object, object> map)
         {
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
@@ -156,41 +160,65 @@ namespace UnityEngine
                 bool engineType = t.Assembly == typeof(Object).Assembly;
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (!engineType && ((!f.IsPublic && !f.IsDefined(typeof(SerializeField), true)) || f.IsNotSerialized || f.IsInitOnly)) continue;
-                    f.SetValue(to, CloneValue(f.GetValue(from), map, 0));
+                    object value = f.GetValue(from), mapped;
+                    if (engineType)
+                        f.SetValue(to, value is Object && map.TryGetValue(value, out mapped) ? mapped : value);
+                    else if (Serialized(f) && (value = CloneValue(value, map, 0)) != skip)
+                        f.SetValue(to, value);
                 }
             }
         }
 
+        static bool Serialized(FieldInfo f)
+        {
+            return !f.IsInitOnly && !f.IsNotSerialized && (f.IsPublic || f.IsDefined(typeof(SerializeField), true));
+        }
+
         static object CloneValue(object value, Dictionary<object, object> map, int depth)
         {
-            if (value == null || value is string || value.GetType().IsPrimitive || value.GetType().IsEnum) return value;
+            if (value == null) return null;
+            Type type = value.GetType();
             object mapped;
             if (value is Object) return map.TryGetValue(value, out mapped) ? mapped : value;
-            if (depth > 8 || value is Delegate) return value;
-            Type type = value.GetType();
+            if (value is string || type.IsPrimitive || type.IsEnum || type.Assembly == typeof(Object).Assembly) return value;
+            if (depth > 8) return skip;
             if (type.IsArray)
             {
                 Array src = (Array)value;
-                if (src.Rank != 1) return src.Clone();
+                if (src.Rank != 1) return skip;
                 Array dst = Array.CreateInstance(type.GetElementType(), src.Length);
-                for (int i = 0; i < src.Length; i++) dst.SetValue(CloneValue(src.GetValue(i), map, depth + 1), i);
+                for (int i = 0; i < src.Length; i++)
+                {
+                    object item = CloneValue(src.GetValue(i), map, depth + 1);
+                    if (item == skip) return skip;
+                    dst.SetValue(item, i);
+                }
                 return dst;
             }
             if (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList list = (IList)Activator.CreateInstance(type);
-                foreach (object item in (IList)value) list.Add(CloneValue(item, map, depth + 1));
+                foreach (object item in (IList)value)
+                {
+                    object copy = CloneValue(item, map, depth + 1);
+                    if (copy == skip) return skip;
+                    list.Add(copy);
+                }
                 return list;
             }
-            if (type.IsValueType || !type.IsSerializable || type.Assembly == typeof(Object).Assembly || type.Assembly == typeof(object).Assembly) return value;
+            if (!type.IsSerializable || type.Assembly == typeof(object).Assembly || value is Delegate) return skip;
+            if (type.IsValueType) return value;
             if (map.TryGetValue(value, out mapped)) return mapped;
-            object copy = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
-            map[value] = copy;
+            object clone = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+                ? Activator.CreateInstance(type, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(type);
+            map[value] = clone;
             for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    f.SetValue(copy, f.IsNotSerialized ? f.GetValue(value) : CloneValue(f.GetValue(value), map, depth + 1));
-            return copy;
+                {
+                    object v;
+                    if (Serialized(f) && (v = CloneValue(f.GetValue(value), map, depth + 1)) != skip) f.SetValue(clone, v);
+                }
+            return clone;
         }
     }
 
