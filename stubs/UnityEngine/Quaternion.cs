@@ -83,30 +83,25 @@ namespace UnityEngine
             get
             {
                 Quaternion q = Normalize(this);
-                // Rotation matrix entries of q (column j = image of axis j).
-                float m12 = 2f * (q.y * q.z - q.w * q.x);
-                float m02 = 2f * (q.x * q.z + q.w * q.y);
-                float m22 = 1f - 2f * (q.x * q.x + q.y * q.y);
-                float m10 = 2f * (q.x * q.y + q.w * q.z);
-                float m11 = 1f - 2f * (q.x * q.x + q.z * q.z);
-                float m00 = 1f - 2f * (q.y * q.y + q.z * q.z);
-                float m20 = 2f * (q.x * q.z - q.w * q.y);
-                // R = Ry * Rx * Rz: m12 = -sin(x), m02 = cos x sin y, m22 = cos x cos y, m10 = cos x sin z, m11 = cos x cos z.
-                float sx = Mathf.Clamp(-m12, -1f, 1f);
-                float ex = (float)Math.Asin(sx);
-                float ey, ez;
-                if (Math.Abs(sx) < 0.9999f)
+                double x = q.x, y = q.y, z = q.z, w = q.w;
+                // Rotation matrix entries of q; R = Ry * Rx * Rz gives m12 = -sin(ex), m02 = cos ex sin ey,
+                // m22 = cos ex cos ey, m10 = cos ex sin ez, m11 = cos ex cos ez.
+                double m12 = 2 * (y * z - w * x), m02 = 2 * (x * z + w * y), m22 = 1 - 2 * (x * x + y * y);
+                double m10 = 2 * (x * y + w * z), m11 = 1 - 2 * (x * x + z * z);
+                double m00 = 1 - 2 * (y * y + z * z), m20 = 2 * (x * z - w * y);
+                double ex = Math.Asin(Math.Max(-1.0, Math.Min(1.0, -m12))), ey, ez;
+                if (Math.Sqrt(m02 * m02 + m22 * m22) > 1E-06)
                 {
-                    ey = (float)Math.Atan2(m02, m22);
-                    ez = (float)Math.Atan2(m10, m11);
+                    ey = Math.Atan2(m02, m22);
+                    ez = Math.Atan2(m10, m11);
                 }
                 else
                 {
-                    // Gimbal lock: put all of the remaining turn into y.
-                    ez = 0f;
-                    ey = (float)Math.Atan2(-m20, m00);
+                    // Gimbal lock (looking straight up or down): put all of the remaining turn into y.
+                    ez = 0;
+                    ey = Math.Atan2(-m20, m00);
                 }
-                return new Vector3(Wrap(ex * Mathf.Rad2Deg), Wrap(ey * Mathf.Rad2Deg), Wrap(ez * Mathf.Rad2Deg));
+                return new Vector3(Wrap((float)(ex * (180 / Math.PI))), Wrap((float)(ey * (180 / Math.PI))), Wrap((float)(ez * (180 / Math.PI))));
             }
             set { this = Euler(value); }
         }
