@@ -168,8 +168,6 @@ namespace UnityEngine.Hosting
             if (!go.destroyed) SyncTree(go.transform, go.activeInHierarchy);
         }
 
-        internal static void Activate(GameObject go, bool unused) { Sync(go); }
-
         static void SyncTree(Transform t, bool active)
         {
             GameObject go = t.gameObject;

@@ -85,7 +85,11 @@ namespace UnityEngine
 
         public static Object[] FindSceneObjectsOfType(Type type) { return FindObjectsOfType(type); }
 
-        public static Object Instantiate(Object original)
+        public static Object Instantiate(Object original) { return Clone(original, false, Vector3.zero, Quaternion.identity); }
+
+        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) { return Clone(original, true, position, rotation); }
+
+        static Object Clone(Object original, bool place, Vector3 position, Quaternion rotation)
         {
             if (IsNull(original)) throw new ArgumentException("The Object you want to instantiate is null.");
             GameObject go = original as GameObject;
@@ -100,24 +104,13 @@ namespace UnityEngine
             Dictionary<object, object> map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             GameObject clone = CloneTree(source, null, map);
             clone.name = source.name + "(Clone)";
+            clone.transform.localPositionRaw = place ? position : source.transform.position;
+            clone.transform.localRotationRaw = place ? rotation : source.transform.rotation;
             foreach (KeyValuePair<object, object> pair in new List<KeyValuePair<object, object>>(map))
                 if (pair.Key is Component && !(pair.Key is Transform))
                     CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
-            Engine.Activate(clone, true);
+            Engine.Sync(clone);
             return go != null ? (Object)clone : (Object)map[comp];
-        }
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-        {
-            Object o = Instantiate(original);
-            GameObject go = o as GameObject;
-            if (go == null && o is Component) go = ((Component)o).gameObject;
-            if (go != null)
-            {
-                go.transform.position = position;
-                go.transform.rotation = rotation;
-            }
-            return o;
         }
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map)
