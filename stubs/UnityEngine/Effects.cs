@@ -95,7 +95,6 @@ namespace UnityEngine
         public string name { get; set; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
-        public float weight { get; set; }
         public bool enabled { get; set; }
         public WrapMode wrapMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
@@ -117,7 +116,6 @@ namespace UnityEngine
         public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }
 
         public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
-        public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.enabled; }
 
         public void AddClip(AnimationClip clip, string newName)
         {
@@ -137,7 +135,6 @@ namespace UnityEngine
             AnimationState state = this[animation];
             if (state == null) return false;
             foreach (AnimationState s in m_States) s.enabled = s == state;
-            state.weight = 1f;
             return true;
         }
 

@@ -28,9 +28,6 @@ namespace UnityEngine
 
     public struct NetworkMessageInfo
     {
-        public double timestamp { get; set; }
-        public NetworkPlayer sender { get; set; }
-        public NetworkViewID networkView { get; set; }
     }
 
     public class NetworkView : Behaviour

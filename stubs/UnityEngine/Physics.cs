@@ -16,8 +16,6 @@ namespace UnityEngine
 
     public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
 
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-
     /// <summary>Holds the body's values; forces change the velocities at once as one physics step would.</summary>
     public class Rigidbody : Component
     {
@@ -33,7 +31,6 @@ namespace UnityEngine
         public bool freezeRotation { get; set; }
         public RigidbodyConstraints constraints { get; set; }
         public CollisionDetectionMode collisionDetectionMode { get; set; }
-        public RigidbodyInterpolation interpolation { get; set; }
 
         public Vector3 position { get { return transform.position; } set { transform.position = value; } }
         public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
@@ -85,7 +82,6 @@ namespace UnityEngine
             set { m_Material = value; }
         }
         public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; } }
-        public Rigidbody attachedRigidbody { get { return gameObject.GetComponent<Rigidbody>(); } }
 
         // The collider's box in its own space.
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
@@ -162,11 +158,10 @@ namespace UnityEngine
         public Collision() { contacts = new ContactPoint[0]; }
 
         public Collider collider { get; set; }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
+        public Rigidbody rigidbody { get { return collider != null ? collider.gameObject.GetComponent<Rigidbody>() : null; } }
         public Transform transform { get { return collider != null ? collider.transform : null; } }
         public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
         public ContactPoint[] contacts { get; set; }
-        public Vector3 relativeVelocity { get; set; }
         public Vector3 impactForceSum { get; set; }
     }
 
@@ -176,15 +171,10 @@ namespace UnityEngine
         public Vector3 normal { get; set; }
         public float distance { get; set; }
         public Collider collider { get; set; }
-        public Transform transform { get { return collider != null ? collider.transform : null; } }
-        public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
     }
 
     public class Joint : Component
     {
-        public Rigidbody connectedBody { get; set; }
-        public float breakForce { get; set; } = Mathf.Infinity;
-        public float breakTorque { get; set; } = Mathf.Infinity;
     }
 
     public class FixedJoint : Joint { }

@@ -38,7 +38,6 @@ namespace UnityEngine
             get { return m_Aspect > 0f ? m_Aspect : (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
             set { m_Aspect = value; }
         }
-        public void ResetAspect() { m_Aspect = -1f; }
 
         /// <summary>The first enabled camera tagged "MainCamera".</summary>
         public static Camera main
@@ -106,7 +105,6 @@ namespace UnityEngine
     {
         public float intensity { get; set; } = 1f;
         public float range { get; set; } = 10f;
-        public Color color { get; set; } = Color.white;
         public LightShadows shadows { get; set; }
     }
 
@@ -131,11 +129,9 @@ namespace UnityEngine
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-        public bool HasProperty(string propertyName) { return m_Props.ContainsKey(propertyName); }
         public void SetColor(string propertyName, Color color) { m_Props[propertyName] = color; }
         public Color GetColor(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) && v is Color ? (Color)v : Color.white; }
         public void SetFloat(string propertyName, float value) { m_Props[propertyName] = value; }
-        public float GetFloat(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) && v is float ? (float)v : 0f; }
         public void SetTexture(string propertyName, Texture texture) { m_Props[propertyName] = texture; }
         public Texture GetTexture(string propertyName) { object v; return m_Props.TryGetValue(propertyName, out v) ? v as Texture : null; }
     }
@@ -152,7 +148,6 @@ namespace UnityEngine
             get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
             set { m_Materials = new Material[] { value }; m_Instanced = false; }
         }
-        public Material[] sharedMaterials { get { return (Material[])m_Materials.Clone(); } set { m_Materials = (Material[])value.Clone(); m_Instanced = false; } }
 
         /// <summary>The renderer's own copies of its materials (made on first use).</summary>
         public Material material
@@ -217,7 +212,6 @@ namespace UnityEngine
     public class MeshFilter : Component
     {
         public Mesh sharedMesh { get; set; }
-        public Mesh mesh { get { return sharedMesh; } set { sharedMesh = value; } }
     }
 
     public class Texture : Object
