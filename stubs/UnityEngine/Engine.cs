@@ -116,7 +116,7 @@ namespace UnityEngine.Hosting
             ResumeCoroutines(Coroutine.Phase.EndOfFrame);
 
             foreach (KeyValuePair<Object, float> d in pendingDestroys.ToArray())
-                if (d.Value <= time)
+                if (d.Value <= time + 1e-4f)
                 {
                     pendingDestroys.Remove(d);
                     DestroyNow(d.Key);
