@@ -6,7 +6,7 @@ public class AreaOfDefectPickup : AbstractSelfPickup<AreaOfDefectModifier>
 {
     public AreaOfDefectPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Action;
+        category = PickupCategories.OFFENSIVE;
     }
 
     protected override AreaOfDefectModifier GetModifier()

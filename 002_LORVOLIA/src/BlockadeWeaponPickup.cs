@@ -6,7 +6,7 @@ public class BlockadeWeaponPickup : AbstractWeaponPickup
     public BlockadeWeaponPickup(Int32 weaponID, int tier)
         : base(weaponID, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     /// <summary>

@@ -17,7 +17,7 @@ public class BodySlamModifier : AbstractDurableModifier
     public BodySlamModifier(IRacerGravMechanics gravMechs, IRacerEngine engine, float duration, float maxSpeed, float hoverHeight)
         : base(duration)
     {
-        character = ModifierCharacter.DEBUFF;
+        character = ModifierCharacter.NEGATIVE;
         prohibitors = new Type[] { typeof(FirewallModifier) };
         this.maxSpeed = maxSpeed;
         this.hoverHeight = hoverHeight;

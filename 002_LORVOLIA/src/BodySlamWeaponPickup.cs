@@ -6,7 +6,7 @@ public class BodySlamWeaponPickup : AbstractWeaponPickup
     public BodySlamWeaponPickup(Int32 weaponID, int tier)
         : base(weaponID, tier)
     {
-        category = PickupCategories.Action;
+        category = PickupCategories.OFFENSIVE;
     }
     /// <summary>
     /// Only the projectile type differs from the base weapon pickup.

@@ -15,7 +15,7 @@ public class BoomBoomHitDebuffModifier : AbstractDurableModifier
         this.maxSpeed = maxSpeed;
         this.completeMass = completeMass;
         this.engine = engine;
-        character = ModifierCharacter.DEBUFF;
+        character = ModifierCharacter.NEGATIVE;
         prohibitors = new System.Type[] { typeof(FirewallModifier) };
     }
 

@@ -17,7 +17,7 @@ public class BoomBoomTriggerModifier : ARacerModifier {
         PickupUser = pickupUser;
         boomboomProjectileData = projectileData;
         // Counted as a debuff even though it is held by the user of the pickup.
-        character = ModifierCharacter.DEBUFF;
+        character = ModifierCharacter.NEGATIVE;
 	}
 
     private ProjectileProperties boomboomProjectileData;

@@ -4,7 +4,7 @@ public class BoosterEnergyCellPickup : AbstractSelfPickup<BoosterEnergyCellModif
 {
     public BoosterEnergyCellPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Booster;
+        category = PickupCategories.MANIP_POSITIVE;
     }
 
     protected override BoosterEnergyCellModifier GetModifier()

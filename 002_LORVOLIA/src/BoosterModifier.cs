@@ -32,7 +32,7 @@ public class BoosterModifier : ARacerModifier {
 		engine = target;
 		speedFactor = boostSpeedFactor;
 		forceFactor = boostForceFactor;
-		character = ModifierCharacter.BENEFIT;
+		character = ModifierCharacter.POSITIVE;
 
 		// While any enabled SpeedBoostModifier is in the same list, this booster is disabled and
 		// both engine handlers leave their values untouched.

@@ -20,7 +20,7 @@ public class CheckpointBoomBoomPickup : AbstractPickup
 
     public CheckpointBoomBoomPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
         InitProjectile();
     }
 

@@ -186,7 +186,7 @@ public class CheckpointManager : MonoBehaviour, ICheckpointManager
 	{
 		foreach (ICheckpoint cp in Checkpoints)
 		{
-			if (cp.GetSuccessors(TrackDirection.Forward).Length == 0)
+			if (cp.GetSuccessors(TrackDirection.FORWARD).Length == 0)
 			{
 				return cp.ID;
 			}

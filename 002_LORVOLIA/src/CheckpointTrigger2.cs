@@ -48,7 +48,7 @@ public class CheckpointTrigger2 : TriggerAbstract, ICheckpoint
 
 	public Vector3 GetForward(TrackDirection dir) {
 		Vector3 fwd = this.transform.forward;
-		if (dir == TrackDirection.Backward)
+		if (dir == TrackDirection.BACKWARD)
 			fwd = -fwd;
 		return fwd;
 	}
@@ -186,21 +186,21 @@ public class CheckpointTrigger2 : TriggerAbstract, ICheckpoint
 	public ICheckpoint[] GetSuccessors(TrackDirection dir)
 	{
 		// For Backward the arrays swap, so GetSuccessors(Backward) returns predecessors.
-		if (dir == TrackDirection.Forward)
+		if (dir == TrackDirection.FORWARD)
 			return successors;
 		return predecessors;
 	}
 
 	public ICheckpoint[] GetPredecessors(TrackDirection dir)
 	{
-		if (dir == TrackDirection.Forward)
+		if (dir == TrackDirection.FORWARD)
 			return predecessors;
 		return successors;
 	}
 
 	public IWaypoint GetWaypoint(TrackDirection dir)
 	{
-		if (dir == TrackDirection.Forward)
+		if (dir == TrackDirection.FORWARD)
 		{
 			if (forwardWaypoint == null)
 			{

@@ -10,7 +10,7 @@ public class CoolingTankPickup : AbstractSelfPickup<CoolingTankModifier>
 {
     public CoolingTankPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.SelfBuff;
+        category = PickupCategories.MANIP_POSITIVE;
     }
 
     protected override CoolingTankModifier GetModifier()

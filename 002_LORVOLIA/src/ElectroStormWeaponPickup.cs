@@ -11,7 +11,7 @@ public class ElectroStormWeaponPickup : AbstractWeaponPickup
     /// </summary>
     public ElectroStormWeaponPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     protected override Transform GetSpawnTransform()

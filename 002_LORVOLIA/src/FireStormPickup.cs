@@ -11,7 +11,7 @@ public class FireStormPickup : AbstractWeaponPickup
     /// </summary>
     public FireStormPickup(int id, int tier) :  base(id, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     protected override Transform GetSpawnTransform()

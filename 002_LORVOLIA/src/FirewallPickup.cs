@@ -9,7 +9,7 @@ public class FirewallPickup : AbstractSelfPickup<FirewallModifier>
     public FirewallPickup(int id, int tier)
         : base(id, tier)
     {
-        category = PickupCategories.Defense;
+        category = PickupCategories.DEFENSIVE;
     }
 
     protected override FirewallModifier GetModifier()

@@ -132,7 +132,7 @@ using QRCModuleInterface.Ai.Paths;
 			{
 				if(path.direction == TrackDirection.FORWARD)
 				{
-					direction = TrackDirection.REVERSE;				
+					direction = TrackDirection.BACKWARD;				
 				}
 				else
 				{

@@ -188,11 +188,11 @@ public sealed class FuzzySteer: ISteeringInferenceSystem {
     private void InitInputAngleFuzzySets() {
         float angle;
         switch (SteeringAbility) {
-            case SteeringAbility.sloth: angle = minTurn * 0.7f;
+            case SteeringAbility.POOR: angle = minTurn * 0.7f;
                 break;
-            case SteeringAbility.lumberjack: angle = minTurn * 0.9f;
+            case SteeringAbility.MEDIUM: angle = minTurn * 0.9f;
                 break;
-            case SteeringAbility.shinkansen: angle = minTurn;
+            case SteeringAbility.GOOD: angle = minTurn;
                 break;
             default: angle = minTurn * 0.9f;
                 break;

@@ -104,7 +104,7 @@ public class GravityDirectionModifier : ARacerModifier {
 		flipPush = push;
 		flipDuration = duration;
 		gravHoldTime = holdTime;
-		character = ModifierCharacter.NEUTRAL;
+		character = ModifierCharacter.NONE;
 		prohibitors = new Type[0];
 	}
 	

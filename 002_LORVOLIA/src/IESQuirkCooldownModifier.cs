@@ -8,7 +8,7 @@ using QRCModuleInterface.Racer;
 public class IESQuirkCooldownModifier : AbstractDurableModifier {
 	
 	public IESQuirkCooldownModifier(float duration) : base(duration) {
-		character = ModifierCharacter.DEBUFF;
+		character = ModifierCharacter.NEGATIVE;
 	}
 	
 	public override void OnAdd(IRacerModifierList list) {

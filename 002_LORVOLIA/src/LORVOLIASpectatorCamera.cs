@@ -100,7 +100,7 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 		// The same table is reused for both events; clearing it between them keeps CameraMode out
 		// of the GUI event.
 		Hashtable hashtable = new Hashtable();
-		hashtable.Add("CameraMode", CameraModes.Spectator);
+		hashtable.Add("CameraMode", CameraModes.SPECTATOR);
 		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, 10, new ActionEventArgs(hashtable));
 		hashtable.Clear();
 		hashtable.Add("RacerGUIVisible", false);
@@ -578,8 +578,8 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 	{
 		switch (newMode)
 		{
-		case CameraModes.Racer:
-		case CameraModes.Editor:
+		case CameraModes.FOLLOW:
+		case CameraModes.FREE:
 			// Hands the camera back to its original parent and disables this script, which stops
 			// all spectator updates until Spectator mode comes back.
 			if (base.enabled)
@@ -593,7 +593,7 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 				base.enabled = false;
 			}
 			break;
-		case CameraModes.Spectator:
+		case CameraModes.SPECTATOR:
 			base.enabled = true;
 			break;
 		}

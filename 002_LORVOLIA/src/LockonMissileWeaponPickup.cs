@@ -8,7 +8,7 @@ public class LockonMissileWeaponPickup : AbstractLockOnPickup
 {
     public LockonMissileWeaponPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ public class MatchLineUpPreviewCamera : LORVOLIAAbstractCamera
 	void OnEnable()
 	{
 		Hashtable data = new Hashtable();
-		data.Add("CameraMode", CameraModes.LorvoliaStatic);
+		data.Add("CameraMode", CameraModes.SCRIPTED_MOVEMENT);
 		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, GameEventDispatcher.EventType.CAMERA_MODE_CHANGE, new ActionEventArgs(data));
  
 		data.Clear();
@@ -73,11 +73,11 @@ public class MatchLineUpPreviewCamera : LORVOLIAAbstractCamera
 	{
 		switch (newMode)
 		{
-		case CameraModes.LorvoliaStatic:
+		case CameraModes.SCRIPTED_MOVEMENT:
 			enabled = true;
 			break;
-		case CameraModes.LorvoliaDriver:
-		case CameraModes.LorvoliaSpectator:
+		case CameraModes.FOLLOW:
+		case CameraModes.SPECTATOR:
 			// Leaving the sweep puts the camera back under its old parent, resets its local pose,
 			// and disables this component.
 			if (enabled)

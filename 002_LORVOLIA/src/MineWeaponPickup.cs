@@ -8,7 +8,7 @@ public class MineWeaponPickup : AbstractWeaponPickup
 {
     public MineWeaponPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     protected override Transform GetSpawnTransform()

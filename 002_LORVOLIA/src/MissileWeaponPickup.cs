@@ -9,7 +9,7 @@ public class MissileWeaponPickup : AbstractWeaponPickup
 
     public MissileWeaponPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     protected override AbstractProjectile CreateProjectile(IRacerBase owner, IRacerWeapon weapon)

@@ -10,7 +10,7 @@ public class PrecisionSlamWeaponPickup : AbstractWeaponPickup
     /// </summary>
     public PrecisionSlamWeaponPickup(int weaponID, int tier) : base(weaponID, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     protected override AbstractProjectile.AddProjectileTypeHandler GetAddProjectileHandler()

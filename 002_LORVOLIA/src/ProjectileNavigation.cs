@@ -113,7 +113,7 @@ public class ProjectileNavigation : MonoBehaviour, IProjectileNavigation
 
         // Steering is rebuilt for this projectile's speed; the value set in Awake is zero until
         // now.
-        FuzzySteer.Init(OwnerProjectile.Properties.projectileSpeed, 90f, QRCModuleInterface.Ai.SteeringAbility.ADVANCED);
+        FuzzySteer.Init(OwnerProjectile.Properties.projectileSpeed, 90f, QRCModuleInterface.Ai.SteeringAbility.GOOD);
 
         InitPathfinding(checkpointSystem.CurrentCheckpoint);
     }
@@ -368,7 +368,7 @@ public class ProjectileNavigation : MonoBehaviour, IProjectileNavigation
 
     void Awake()
     {
-        FuzzySteer = new FuzzySteer(0, 90f, SteeringAbility.ADVANCED);
+        FuzzySteer = new FuzzySteer(0, 90f, SteeringAbility.GOOD);
     }
 
     void OnDisable()

@@ -452,7 +452,7 @@ public class RacerBase : ARacerBase
             }
 
             //apply dash
-            if (DashMechanics != null && DashMechanics.DashDirection != TrackDirection.NONE)
+            if (DashMechanics != null && DashMechanics.DashDirection != 0)
             {
                 DashMechanics.HandleCollision(avgColNormal);
             }
@@ -532,7 +532,7 @@ public class RacerBase : ARacerBase
                 OnStayScrapeDamage += ratio * collisionDamageModifier;
             }
         }
-        if (DashMechanics != null && DashMechanics.DashDirection != TrackDirection.NONE)
+        if (DashMechanics != null && DashMechanics.DashDirection != 0)
         {
             Vector3 avgColNormal = CalculateCollisionNormal(other);
             DashMechanics.HandleCollision(avgColNormal);

@@ -183,16 +183,16 @@ public class RacerPickupsGuiController : AbstractRacerGuiController
 
                 switch (pickup.Category)
                 {
-                    case PickupCategories.Defensive:
+                    case PickupCategories.DEFENSIVE:
                         pickupIcons[index].color = colorDefensive;
                         break;
-                    case PickupCategories.ManipulationNegative:
+                    case PickupCategories.MANIP_NEGATIVE:
                         pickupIcons[index].color = colorManipNegative;
                         break;
-                    case PickupCategories.ManipulationPositive:
+                    case PickupCategories.MANIP_POSITIVE:
                         pickupIcons[index].color = colorManipPositive;
                         break;
-                    case PickupCategories.Offensive:
+                    case PickupCategories.OFFENSIVE:
                     // Unknown categories fall back to the offensive colour.
                     default:
                         pickupIcons[index].color = colorOffensive;

@@ -8,7 +8,7 @@ public class RocketWeaponPickup : AbstractWeaponPickup
 { 
     public RocketWeaponPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     protected override AbstractProjectile.AddProjectileTypeHandler GetAddProjectileHandler()

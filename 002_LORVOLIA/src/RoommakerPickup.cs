@@ -13,7 +13,7 @@ public class RoommakerPickup : AbstractPickup
 {
     public RoommakerPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Weapon;
+        category = PickupCategories.OFFENSIVE;
     }
 
     public override void Use(QRCModuleInterface.Racer.IRacerBase owner, QRCModuleInterface.Racer.IRacerWeapon weapon, UsageComplete callback)

@@ -5,7 +5,7 @@ public class SmokeGrenadeWeaponPickup : AbstractSelfPickup<SmokeGrenadeModifier>
 {
     public SmokeGrenadeWeaponPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Defense;
+        category = PickupCategories.DEFENSIVE;
     }
 
    /// <summary>

@@ -15,7 +15,7 @@ using LORVOLIA.GameIndependent.Shared.DataMapping;
 public class TestAi : BasicAi
 {
     public int typeId = 300005;
-    public TrackDirection direction = TrackDirection.Forward;
+    public TrackDirection direction = TrackDirection.FORWARD;
     public bool putToWork = false;
     public bool manual = false;
     public bool dropPickups = false;

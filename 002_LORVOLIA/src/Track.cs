@@ -326,13 +326,13 @@ public class Track : ITrack
 		int mask = includeWalls ? LORVOLIAGameObject.GetLayerMask("TrackWall") : 0;
 		switch (direction)
 		{
-			case TrackDirection.TRACK_DIRECTION_FORWARDS:
+			case TrackDirection.FORWARD:
 				mask |= LORVOLIAGameObject.GetLayerMask("Track", "TrackForward");
 				break;
-			case TrackDirection.TRACK_DIRECTION_BACKWARDS:
+			case TrackDirection.BACKWARD:
 				mask |= LORVOLIAGameObject.GetLayerMask("Track", "TrackBackward");
 				break;
-			case TrackDirection.TRACK_DIRECTION_BOTH:
+			case TrackDirection.BOTH:
 				mask |= LORVOLIAGameObject.GetLayerMask("Track", "TrackForward", "TrackBackward");
 				break;
 			default:

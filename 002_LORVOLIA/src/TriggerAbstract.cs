@@ -16,7 +16,7 @@ public abstract class TriggerAbstract : MonoBehaviour, ITrigger
     /// <summary>
     /// Direction for which forward, backward in the level this or objects of this class should trigger.
     /// </summary>
-    public TriggerDirectionMode directionMode = TriggerDirectionMode.TRIGGER_BOTH;
+    public TriggerDirectionMode directionMode = TriggerDirectionMode.BOTH;
 
     /// <summary>
     /// The ID of the pad.
@@ -61,38 +61,38 @@ public abstract class TriggerAbstract : MonoBehaviour, ITrigger
     {
 		// Pads for both directions stay as they are when the race runs both ways or direction does
 		// not matter.
-		if (directionMode == TriggerDirectionMode.TRIGGER_BOTH) {
-			if (dir == TrackDirection.TRACK_DIRECTION_BOTH ||
-				dir == TrackDirection.TRACK_DIRECTION_NOT_IMPORTANT) {
+		if (directionMode == TriggerDirectionMode.BOTH) {
+			if (dir == TrackDirection.BOTH ||
+				dir == TrackDirection.NONE) {
 				return;
 			}
 		}
 
-        if (directionMode != TriggerDirectionMode.TRIGGER_BOTH)
+        if (directionMode != TriggerDirectionMode.BOTH)
         {
             switch (dir)
             {
                 // A one-way pad is turned off, along with all its children, when the race runs the
                 // other way or both ways; nothing here turns it back on.
-                case TrackDirection.TRACK_DIRECTION_FORWARDS:
+                case TrackDirection.FORWARD:
                     {
-                        if (directionMode != TriggerDirectionMode.TRIGGER_FORWARD)
+                        if (directionMode != TriggerDirectionMode.FORWARD)
                         {
                             gameObject.SetActiveRecursively(false);
                         }
                         break;
                     }
-                case TrackDirection.TRACK_DIRECTION_BACKWARDS:
+                case TrackDirection.BACKWARD:
                     {
-                        if (directionMode != TriggerDirectionMode.TRIGGER_BACKWARD)
+                        if (directionMode != TriggerDirectionMode.BACKWARD)
                         {
                             gameObject.SetActiveRecursively(false);
                         }
                         break;
                     }
-                case TrackDirection.TRACK_DIRECTION_BOTH:
+                case TrackDirection.BOTH:
                     {
-                        if (directionMode != TriggerDirectionMode.TRIGGER_BOTH)
+                        if (directionMode != TriggerDirectionMode.BOTH)
                         {
                             gameObject.SetActiveRecursively(false);
                         }

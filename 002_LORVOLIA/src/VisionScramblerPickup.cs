@@ -10,7 +10,7 @@ public class VisionScramblerPickup : AbstractLockOnPickup
     private float duration = 3f;
     public VisionScramblerPickup(int id, int tier) : base(id, tier)
     {
-        category = PickupCategories.Jammer;
+        category = PickupCategories.MANIP_NEGATIVE;
     }
 
     protected override AbstractProjectile.AddProjectileTypeHandler GetAddProjectileHandler()

@@ -64,7 +64,7 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
     /// </summary>
     public QRCModuleInterface.Ai.Paths.IPathSegment[] GetPathSegments(TrackDirection direction)
     {
-        return direction == TrackDirection.Forward ?
+        return direction == TrackDirection.FORWARD ?
             ForwardSegments.Where(ps => GetSuccessors(direction).Contains(ps.nextPoint)).ToArray() :
             BackwardSegments.Where(ps => GetSuccessors(direction).Contains(ps.nextPoint)).ToArray();
     }
@@ -74,14 +74,14 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
         return this.GetComponents<FuzzyPath>().Where(p => p.direction == direction).ToArray();
     }
 
-    public int GetID(QRCModuleInterface.TrackDirection dir)
+    public int GetID(TrackDirection dir)
     {
-        return dir == QRCModuleInterface.TrackDirection.Forward ? forwardID : backwardID;
+        return dir == TrackDirection.FORWARD ? forwardID : backwardID;
     }
 
-    public void SetID(int id, QRCModuleInterface.TrackDirection dir)
+    public void SetID(int id, TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             forwardID = id;
         else
             backwardID = id;
@@ -138,8 +138,8 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
     /// </summary>
     public void InitSegments()
     {
-        ForwardSegments = this.GetComponents<PathSegment>().Where(ps => ps.direction == TrackDirection.Forward).ToArray();
-        BackwardSegments = this.GetComponents<PathSegment>().Where(ps => ps.direction == TrackDirection.Backward).ToArray();
+        ForwardSegments = this.GetComponents<PathSegment>().Where(ps => ps.direction == TrackDirection.FORWARD).ToArray();
+        BackwardSegments = this.GetComponents<PathSegment>().Where(ps => ps.direction == TrackDirection.BACKWARD).ToArray();
     }
 
     /// <summary>
@@ -212,43 +212,43 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
         Disable();
     }
 
-    public bool IsSuccessorOf(QRCModuleInterface.IWaypoint cp, QRCModuleInterface.TrackDirection direction)
+    public bool IsSuccessorOf(QRCModuleInterface.IWaypoint cp, TrackDirection direction)
     {
         return cp.GetSuccessors(direction).Contains(this);
     }
 
-    public bool IsPredecessorOf(QRCModuleInterface.IWaypoint cp, QRCModuleInterface.TrackDirection direction)
+    public bool IsPredecessorOf(QRCModuleInterface.IWaypoint cp, TrackDirection direction)
     {
         return cp.GetPredecessors(direction).Contains(this);
     }
 
-    public void SetSuccessors(Waypoint[] waypoints, QRCModuleInterface.TrackDirection dir)
+    public void SetSuccessors(Waypoint[] waypoints, TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             forwardSuccessors = waypoints;
         else
             backwardSuccessors = waypoints;
     }
 
-    public void SetPredecessors(Waypoint[] waypoints, QRCModuleInterface.TrackDirection dir)
+    public void SetPredecessors(Waypoint[] waypoints, TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             forwardPredecessors = waypoints;
         else
             backwardPredecessors = waypoints;
     }
 
-    public QRCModuleInterface.IWaypoint[] GetSuccessors(QRCModuleInterface.TrackDirection dir)
+    public QRCModuleInterface.IWaypoint[] GetSuccessors(TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             return forwardSuccessors;
         else
             return backwardSuccessors;
     }
 
-    public QRCModuleInterface.IWaypoint[] GetPredecessors(QRCModuleInterface.TrackDirection dir)
+    public QRCModuleInterface.IWaypoint[] GetPredecessors(TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             return forwardPredecessors;
         else
             return backwardPredecessors;
@@ -257,17 +257,17 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
     /// <summary>
     /// Appends without a duplicate check; CheckConsistency removes duplicates later.
     /// </summary>
-    public void AddSuccessor(Waypoint wp, QRCModuleInterface.TrackDirection dir)
+    public void AddSuccessor(Waypoint wp, TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             this.forwardSuccessors = this.forwardSuccessors.Concat(new Waypoint[] { wp }).ToArray();
         else
             this.backwardSuccessors = this.backwardSuccessors.Concat(new Waypoint[] { wp }).ToArray();
     }
 
-    public void AddPredecessor(Waypoint wp, QRCModuleInterface.TrackDirection dir)
+    public void AddPredecessor(Waypoint wp, TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             this.forwardPredecessors = this.forwardPredecessors.Concat(new Waypoint[] { wp }).ToArray();
         else
             this.backwardPredecessors = this.backwardPredecessors.Concat(new Waypoint[] { wp }).ToArray();
@@ -276,25 +276,25 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
     /// <summary>
     /// Except also removes any duplicates in the remaining array.
     /// </summary>
-    public void RemoveSuccessor(Waypoint wp, QRCModuleInterface.TrackDirection dir)
+    public void RemoveSuccessor(Waypoint wp, TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             this.forwardSuccessors = this.forwardSuccessors.Except(new Waypoint[] { wp }).ToArray();
         else
             this.backwardSuccessors = this.backwardSuccessors.Except(new Waypoint[] { wp }).ToArray();
     }
 
-    public void RemovePredecessor(Waypoint wp, QRCModuleInterface.TrackDirection dir)
+    public void RemovePredecessor(Waypoint wp, TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
             this.forwardPredecessors = this.forwardPredecessors.Except(new Waypoint[] { wp }).ToArray();
         else
             this.backwardPredecessors = this.backwardPredecessors.Except(new Waypoint[] { wp }).ToArray();
     }
 
-    public PathSegment[] GetSegments(QRCModuleInterface.TrackDirection dir)
+    public PathSegment[] GetSegments(TrackDirection dir)
     {
-        if (dir == QRCModuleInterface.TrackDirection.Forward)
+        if (dir == TrackDirection.FORWARD)
         {
             if (ForwardSegments == null)
                 this.InitSegments();
@@ -361,7 +361,7 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
 
     public void SetPredecessors(IWaypoint[] waypoints, TrackDirection direction)
     {
-        if (direction == TrackDirection.Forward)
+        if (direction == TrackDirection.FORWARD)
             this.forwardPredecessors = AsWaypoints(waypoints);
         else
             this.backwardPredecessors = AsWaypoints(waypoints);
@@ -369,7 +369,7 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
 
     public void SetSuccessors(IWaypoint[] waypoints, TrackDirection direction)
     {
-        if (direction == TrackDirection.Forward)
+        if (direction == TrackDirection.FORWARD)
             this.forwardSuccessors = AsWaypoints(waypoints);
         else
             this.backwardSuccessors = AsWaypoints(waypoints);
@@ -434,14 +434,14 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
     public bool Equals(IWaypoint wp)
     {
         if (wp != null)
-            return (this.GetID(TrackDirection.Forward) == wp.GetID(TrackDirection.Forward)) && (this.GetID(TrackDirection.Backward) == wp.GetID(TrackDirection.Backward));
+            return (this.GetID(TrackDirection.FORWARD) == wp.GetID(TrackDirection.FORWARD)) && (this.GetID(TrackDirection.BACKWARD) == wp.GetID(TrackDirection.BACKWARD));
         else
             return false;
     }
 
     public override int GetHashCode()
     {
-        return GetID(TrackDirection.Forward).GetHashCode() + GetID(TrackDirection.Backward).GetHashCode();
+        return GetID(TrackDirection.FORWARD).GetHashCode() + GetID(TrackDirection.BACKWARD).GetHashCode();
     }
     #endregion
 }

@@ -122,7 +122,7 @@ public class WaypointsRoot : Waypoint, QRCModuleInterface.IWaypointsRoot
         // Ensure root is set in editor.
         base.Awake();
         this.root = this;
-        this.showDirection = TrackDirection.Forward;
+        this.showDirection = TrackDirection.FORWARD;
 
         this.numberStyle = new GUIStyle();
         this.numberStyle.contentOffset.Set(2, 2);
