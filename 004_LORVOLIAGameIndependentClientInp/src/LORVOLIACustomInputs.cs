@@ -111,6 +111,14 @@ namespace LORVOLIA.GameIndependent.Client.Input
             }
         }
 
+        void LateUpdate()
+        {
+            if (IsProcessingInput)
+            {
+                lateUpdateKeys();
+            }
+        }
+
         /// <summary>
         /// resets the keyboard buttons to default Action buttons
         /// </summary>

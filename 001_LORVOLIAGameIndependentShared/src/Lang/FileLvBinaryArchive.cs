@@ -53,9 +53,8 @@ namespace LORVOLIA.GameIndependent.Shared.Lang
         {
             this.create = create;
 
-            // Unlike the array constructor, the stored path is dataPath + dir with no separator,
-            // while existence is checked on dir itself.
-            paths = new string[] { Application.dataPath + dir };
+            // Unlike the array constructor, dir is used as given (not resolved against dataPath).
+            paths = new string[] { dir };
 
             if (!Directory.Exists(dir) && create)
             {

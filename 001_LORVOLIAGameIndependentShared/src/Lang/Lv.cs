@@ -430,6 +430,7 @@ namespace LORVOLIA.GameIndependent.Shared.Lang {
     }
 
     public static void ClearGlobalVar(string name) {
+      if (ImportAllKeysToUpper) name = name.ToUpper();
       if (globals.ContainsKey(name)) globals.Remove(name);
     }
 
@@ -541,7 +542,7 @@ namespace LORVOLIA.GameIndependent.Shared.Lang {
     protected static void ClearLang(string lang) {
       if (allById.ContainsKey(lang)) allById.Remove(lang);
       if (allByName.ContainsKey(lang)) allByName.Remove(lang);
-      if (groups.ContainsKey(lang)) groups.Remove(lang);
+      foreach (Dictionary<string, Dictionary<int, Lv>> byLang in groups.Values) byLang.Remove(lang);
       if (importedLangs.Contains(lang)) importedLangs.Remove(lang);
     }
 
@@ -601,7 +602,7 @@ namespace LORVOLIA.GameIndependent.Shared.Lang {
           foreach (string path in archive.GetPaths()) {
             try {
               byte[] data = archive.GetGroup(path, lang, group);              
-              ImportGroup(lang, group, data, 0, replace: true);
+              ImportGroup(lang, group, data, archive.GetGroupReadPos(lang, group), replace: true);
               
             } catch (IOException e) {
               // An unreadable group is skipped unless ThrowIOException is set. `throw e` resets
@@ -636,6 +637,7 @@ namespace LORVOLIA.GameIndependent.Shared.Lang {
             }
           }
         }
+        importedLangs.Add(lang);
     }
 
     protected static void Init(string archivedir, string lang, bool forgetCurrent = true) {           

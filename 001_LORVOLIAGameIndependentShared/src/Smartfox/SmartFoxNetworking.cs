@@ -472,7 +472,7 @@ namespace LORVOLIA.GameIndependent.Shared.Smartfox
 			}
 			else if(channel[0] == cRoomChatPrefix)
 			{
-				mSmartFox.Send(new PublicMessageRequest(message, null, JoinedChannels[ActiveChannel].room));
+				mSmartFox.Send(new PublicMessageRequest(message, null, JoinedChannels[channel].room));
 			}
 		}
 		public void SendChatMessage(string message)
