@@ -41,7 +41,7 @@ namespace LORVOLIA.GameIndependent.Shared.Utility
         /// <summary>
         /// Nearest T on a parent of component (the component's own object not included).
         /// </summary>
-        public static T FindFirstParent<T>(Component component) where T : Component
+        public static T FindFirstParent<T>(this Component component) where T : Component
         {
             for (Transform t = component.transform.parent; t != null; t = t.parent)
             {
