@@ -1,7 +1,5 @@
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
-using nl.draritec.afebf;
-using LORVOLIA.GameIndependent.Surface;
 
 /// <summary>
 /// Base for the tuning panels; each derived panel picks one component from the racer and binds the

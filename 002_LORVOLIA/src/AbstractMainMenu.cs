@@ -104,21 +104,21 @@ public abstract class AbstractMainMenu : AbstractGUIWindow
     {
         Hashtable args = new Hashtable();
         args.Add("Command", "Resume");
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)EngineEvents.MainMenuCommand, new ActionEventArgs(args));
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.MAINMENU_BTNCLK, new ActionEventArgs(args));
     }
 
     private void OnoptionsButtonClick(GameObject go)
     {
         Hashtable args = new Hashtable();
         args.Add("Command", "Options");
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)EngineEvents.MainMenuCommand, new ActionEventArgs(args));
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.MAINMENU_BTNCLK, new ActionEventArgs(args));
     }
 
     private void OnlogoutButtonClick(GameObject go)
     {
         Hashtable args = new Hashtable();
         args.Add("Command", "Logout");
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)EngineEvents.MainMenuCommand, new ActionEventArgs(args));
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.MAINMENU_BTNCLK, new ActionEventArgs(args));
     }
 
     private void OnleaveGameButtonClick(GameObject go)
@@ -126,6 +126,6 @@ public abstract class AbstractMainMenu : AbstractGUIWindow
         Hashtable args = new Hashtable();
         // The leave game button sends "Quit", not "Leave".
         args.Add("Command", "Quit");
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)EngineEvents.MainMenuCommand, new ActionEventArgs(args));
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.MAINMENU_BTNCLK, new ActionEventArgs(args));
     }
 }

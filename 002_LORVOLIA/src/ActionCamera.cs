@@ -42,14 +42,14 @@ public class ActionCamera : MonoBehaviour
 
     public void Awake()
     {
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.WINDOW_FINISHED_DISABLE, SetInActive);
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.WINDOW_FINISHED_ENABLE, SetActive);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_DESTROY, SetInActive);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_CREATED, SetActive);
     }
 
     public void OnDestroy()
     {
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.WINDOW_FINISHED_DISABLE, SetInActive);
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.WINDOW_FINISHED_ENABLE, SetActive);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_DESTROY, SetInActive);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_CREATED, SetActive);
     }
 
     // Only LateUpdate reflects the most updated state for target position.

@@ -167,7 +167,7 @@ public class CellManager : MonoBehaviour
 		
 		Debug.Log("*************************** SKELETON READY!!!!! *********************************");
 
-		EventSystem.GUI.TriggerEvent(this, GUIEventDispatcher.EventType.CELL_MENU_SKELETON_READY);
+		EventSystem.GUI.TriggerEvent(this, GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED);
 		
 		isGenerating = false;
 
@@ -231,7 +231,7 @@ public class CellManager : MonoBehaviour
 
 	private void DestroyAndClearGrid()
 	{
-		EventSystem.GUI.TriggerEvent(this, GUIEventDispatcher.EventType.CELL_MENU_GRID_INIT);
+		EventSystem.GUI.TriggerEvent(this, GUIEventDispatcher.EventType.CELLGUI_ON_DESTROY);
 		
 		if ( cellContainers != null ) {
 			foreach ( string key in cellContainers.Keys ) {
@@ -528,7 +528,7 @@ public class CellManager : MonoBehaviour
 		
 		SetHoverCell(focusedDataIndex);
 				
-		EventSystem.GUI.TriggerEvent(this, GUIEventDispatcher.EventType.CELL_MENU_UPDATE_SKELETON);	
+		EventSystem.GUI.TriggerEvent(this, GUIEventDispatcher.EventType.CELLGUI_ON_CREATED);	
 	}
 	
 	private UIButtonKeys6 GetKeysForCell(CellLink c)
@@ -552,8 +552,8 @@ public class CellManager : MonoBehaviour
 		pager = new CellPager(this);
 		pager.OnPagingDone += GridReadyCallback;
 
-		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELL_MENU_CELL_MOUSE_HOVER, OnCellHovered);
-		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELL_MENU_CELL_ACTIVATED, OnCellActivated);
+		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_HOVER_OVER, OnCellHovered);
+		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ACTION, OnCellActivated);
 	}
 
 	public void OnDestroy()
@@ -562,8 +562,8 @@ public class CellManager : MonoBehaviour
 		
 		pager.OnPagingDone -= GridReadyCallback;
 		
-		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELL_MENU_CELL_MOUSE_HOVER, OnCellHovered);
-		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELL_MENU_CELL_ACTIVATED, OnCellActivated);
+		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_HOVER_OVER, OnCellHovered);
+		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ACTION, OnCellActivated);
 	}
 
 	public void Start()

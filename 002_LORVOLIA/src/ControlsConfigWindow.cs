@@ -143,7 +143,7 @@ public abstract class ControlsConfigWindow : AbstractGUIWindow
         {
             Hashtable ht = new Hashtable();
             ht["LvKey"] = "LV_INVALID_KEY";
-            Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, Game.Instance.FeedBackSys, (int)EngineEvents.ChatMessage, new ActionEventArgs(ht));
+            Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, Game.Instance.FeedBackSys, (int)GameEventDispatcher.EventType.ADD_FEEDBACK, new ActionEventArgs(ht));
         }
         
         // The back binding is switched off during capture so the key being pressed cannot close
@@ -212,7 +212,7 @@ public abstract class ControlsConfigWindow : AbstractGUIWindow
         }
         Hashtable ht = new Hashtable();
         ht["Message"] = message.ToString();
-        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, Game.Instance.FeedBackSys, (int)EngineEvents.ChatMessage, new ActionEventArgs(ht));
+        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, Game.Instance.FeedBackSys, (int)GameEventDispatcher.EventType.ADD_FEEDBACK, new ActionEventArgs(ht));
     }
     protected bool CheckDuplicateKeys(KeyCode key)
     {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using LORVOLIA.GameIndependent.Data;
 
 /// <summary>
 /// Stat helpers for part detail screens. Every Average method divides by the item count clamped to

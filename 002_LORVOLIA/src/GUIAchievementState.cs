@@ -1,6 +1,5 @@
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using GameAssetsDataMapping;
 
 /// <summary>
 /// Grid state with no overrides of its own.

@@ -1,6 +1,5 @@
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using GameAssetsDataMapping;
 
 /// <summary>
 /// Window callbacks are empty, so this state loads nothing of its own.

@@ -1,6 +1,5 @@
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using GameAssetsDataMapping;
 
 /// <summary>
 /// Both window callbacks are empty, so finding or loading a window has no effect.

@@ -13,17 +13,13 @@ using UnityEngine;
 
 using GameModeInfo = System.Collections.Generic.Dictionary<string, object>;
 
-using Spinner = LORVOLIA.GameIndependent.Shared.Utilities.LoadingSpinner;
 
 using QRCModuleInterface;
 using AMeta = QRCModuleInterface.AGameModeMeta;
 using GGP = QRCModuleInterface.GameModeParameter;
 
-using GS3DataMap;
 
-using LORVOLIA.ClientOnly.GUI;
 
-using LORVOLIA.GameIndependent.Shared.Configuration;
 
 /**
  * State responsible for allowing the user to customise their gamemode.
@@ -126,7 +122,7 @@ public class GUIArcadeModeCustomiseState : AbstractWindowLoadingGUIState
 		GridGUI.BackButton.isEnabled = false; //ok
 		
 		//need to build the grid once cells have been made
-		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELL_SKELETON_CREATED, 
+		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED, 
 			HandleCellSkeletonCreated);
 		
 		// The grid is built on CELL_SKELETON_CREATED, so the subscription above has to be in place
@@ -174,7 +170,7 @@ public class GUIArcadeModeCustomiseState : AbstractWindowLoadingGUIState
 		EventSystem.GameEvents.UnsubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CHANGED,
 			OnRacerCreated);
 		
-		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELL_SKELETON_CREATED,
+		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED,
 			HandleCellSkeletonCreated);
 		
 		// The grid is cleared here because SetupModifierGUI adds every modifier again on the next
@@ -489,7 +485,7 @@ public class GUIArcadeModeCustomiseState : AbstractWindowLoadingGUIState
 	protected void HandleCellSkeletonCreated(object sender, ActionEventArgs args)
 	{
 		// One-time handler. The Back and Custom buttons only respond once the grid cells exist.
-		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELL_SKELETON_CREATED, 
+		EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED, 
 			HandleCellSkeletonCreated);
 		
 		GridGUI.BackButton.isEnabled = true;

@@ -7,12 +7,9 @@ using System.Collections;
 
 using ActionEventArgs = LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs;
 
-using LORVOLIA.ClientOnly.Racers;
 
-using LORVOLIA.GameIndependent.Shared.Configuration;
 
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using GS3DataMap;
 
 /**
  * State responsible for Racer selection within arcade mode.

@@ -32,7 +32,7 @@ public class GUIBreadCrumb : AbstractGUIWindow
 	
 	protected override void DisConnectEventHandlers ()
 	{
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CellSkeletonCreated_Level, HandleCellSkeletonCreated);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED, HandleCellSkeletonCreated);
 
 		if (fsm != null)
 		{
@@ -59,7 +59,7 @@ public class GUIBreadCrumb : AbstractGUIWindow
 			UIEventListener.Get(Buttons[i].gameObject).onClick += HandleButtonClick;
 		}
 
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CellSkeletonCreated_Level, HandleCellSkeletonCreated);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED, HandleCellSkeletonCreated);
 	}
 	
 	/// <summary>

@@ -336,8 +336,8 @@ public class GUICareerChallengeState : GUIGridState
             GridGUI.GuiLoadingSpinner.SetActiveRecursively(true);
 
             // Grid input is unhooked so no more hover or click events arrive while the race loads.
-            EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CellAction, HandleCellAction);
-            EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CellHover, HandleCellHover);
+            EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ACTION, HandleCellAction);
+            EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_HOVER_OVER, HandleCellHover);
 
 
             cachedDetails["Challenge"] = challenge;

@@ -51,6 +51,10 @@ public class GUICellMenu : AbstractGUIWindow, IAssetObserver
     /// Custom button
     /// </summary>
     public UIButton CustomButton;
+    /// <summary>
+    /// Cell prefab of the plain text buttons in the grid
+    /// </summary>
+    public int GridButtonPrefab = 1000000;
 	/// <summary>
 	/// Summary checkbox (hybrid only)
 	/// </summary>

@@ -47,11 +47,11 @@ public class GUIGridState : AbstractFiniteStateMachineState {
             ++j;
         }
 
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELL_MENU_CREATED, PrepareGridDisplay);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_CREATED, PrepareGridDisplay);
         CellManager.Instance.InitGrid(cellData, focusedItem, gridConfigId);
     }
 
-    protected void BuildGrid<T>(int gridConfigId, int cellprefabId, List<T> items, int focusedItem) {
+    protected void BuildGrid<T>(int gridConfigId, int cellprefabId, List<T> items, int focusedItem = 0) {
         GridGUI.BackButton.isEnabled = false;
         GridGUI.GuiLoadingSpinner.SetActiveRecursively(true);
 
@@ -66,7 +66,7 @@ public class GUIGridState : AbstractFiniteStateMachineState {
             ++j;
         }
 
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELL_MENU_CREATED, PrepareGridDisplay);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_CREATED, PrepareGridDisplay);
         CellManager.Instance.InitGrid(cellData, focusedItem, gridConfigId);
     }
 
@@ -79,7 +79,7 @@ public class GUIGridState : AbstractFiniteStateMachineState {
         }
 
 
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELL_MENU_CREATED, PrepareGridDisplay);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_CREATED, PrepareGridDisplay);
         CellManager.Instance.InitGrid(cellData, focusedItem, gridConfigId);
     }
 
@@ -119,7 +119,7 @@ public class GUIGridState : AbstractFiniteStateMachineState {
     protected override void OnDeactivate() {
         // Drops any pending grid-ready subscription so a grid still building cannot call
         // PrepareGridDisplay once this state is gone.
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELL_MENU_CREATED, PrepareGridDisplay);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_CREATED, PrepareGridDisplay);
         SetupCellEventListeners(false);
 
         CellManager.Instance.StopGridBuild();
@@ -141,11 +141,11 @@ public class GUIGridState : AbstractFiniteStateMachineState {
 
     private void SetupCellEventListeners(bool state) {
         if (state) {
-            EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELL_ACTION, HandleCellAction);
-            EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELL_HOVER, HandleCellHover);
+            EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ACTION, HandleCellAction);
+            EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_HOVER_OVER, HandleCellHover);
         } else {
-            EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELL_ACTION, HandleCellAction);
-            EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELL_HOVER, HandleCellHover);
+            EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ACTION, HandleCellAction);
+            EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_HOVER_OVER, HandleCellHover);
         }
     }
 

@@ -1,4 +1,3 @@
-using QRC.Common.Launchie.Assets;
 using QRCModuleInterface;
 using LORVOLIA.GameIndependent.Shared.Lang;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
@@ -190,13 +189,13 @@ public class GUIInfoBoxChallenge : AbstractGUIWindow, IAssetObserver
         // bronze.
         switch (medal)
         {
-            case RewardMedals.Gold: 
+            case RewardMedals.GOLD: 
                 goldUiTexture.mainTexture = GOLD_TEXTURE;
-                goto case RewardMedals.Silver;
-            case RewardMedals.Silver:
+                goto case RewardMedals.SILVER;
+            case RewardMedals.SILVER:
                 silverUiTexture.mainTexture = SILVER_TEXTURE;
-                goto case RewardMedals.Bronze;
-            case RewardMedals.Bronze:
+                goto case RewardMedals.BRONZE;
+            case RewardMedals.BRONZE:
                 bronzeUiTexture.mainTexture = BRONZE_TEXTURE;
                 break;
         }

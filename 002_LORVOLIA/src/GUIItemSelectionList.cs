@@ -4,10 +4,7 @@ using System.Linq;
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.Lang;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using LORVOLIA.GameIndependent.Shared.Graphics;
-using LORVOLIA.Game;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
-using LORVOLIA.GameIndependent.Shared.DebugLog.Stats;
 
 /// <summary>
 /// Scrolling window of slots over a longer item list; only SlotCount items are shown at once,

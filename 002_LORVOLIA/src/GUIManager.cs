@@ -6,11 +6,8 @@ using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using LORVOLIA.GameIndependent.Shared.Location;
 using LORVOLIA.GameIndependent.Shared.Lang;
-using LORVOLIA.GameIndependent.Shared.Networking;
 using LORVOLIA.GameIndependent.Shared.Utility;
-using LORVOLIA.Game.Shared;
 
 /// <summary>
 /// Single persistent GUI owner. Awake keeps the first instance and survives scene loads; later
@@ -125,11 +122,11 @@ public class GUIManager : MonoBehaviour
         //Listen for event that will confirm that the NGUI base object has been created.
         Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.LEVEL_LOADED, HandleLevelLoaded);
         // Attach and detach both come in as events whose sender is the window itself.
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GuiEventDispatcher.EventType.EVENT_ATTACH_WINDOW, HandleAttachWindow);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GUIEventDispatcher.EventType.ATTACH_NGUI_WINDOW, HandleAttachWindow);
 
         // Windows are being destroyed in a lot of places, yet remain as REFERENCES listed in GUIManager
         // until instructed otherwise, so listen for windows being detached as well.
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GuiEventDispatcher.EventType.EVENT_DETACH_WINDOW, HandleDetachWindow);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GUIEventDispatcher.EventType.DETACH_NGUI_WINDOW, HandleDetachWindow);
     }
 
     /// <summary>
@@ -141,8 +138,8 @@ public class GUIManager : MonoBehaviour
         // duplicate handlers.
         Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.LEVEL_LOADED, HandleLevelLoaded);
 
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GuiEventDispatcher.EventType.EVENT_ATTACH_WINDOW, HandleAttachWindow);
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GuiEventDispatcher.EventType.EVENT_DETACH_WINDOW, HandleDetachWindow);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.ATTACH_NGUI_WINDOW, HandleAttachWindow);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.DETACH_NGUI_WINDOW, HandleDetachWindow);
     }
 
     /// <summary>
@@ -188,7 +185,7 @@ public class GUIManager : MonoBehaviour
         // Reparent under the GUI panel and move to the tooltip camera's layer, so the tooltip
         // camera is the one that renders it.
         tooltip.gameObject.transform.parent = nguiParent.PanelGUI.transform;
-        go.MoveToLayer(nguiParent.CameraTooltip.cachedCamera.gameObject.layer);
+        LORVOLIAGameObject.MoveToLayer(go, nguiParent.CameraTooltip.cachedCamera.gameObject.layer);
         tooltip.uiCamera = nguiParent.CameraTooltip.cachedCamera;
         // Transform is reset while reparenting, then the saved local position is put back, keeping
         // the original offset under the new parent.
@@ -374,7 +371,7 @@ public class GUIManager : MonoBehaviour
                     // when the window is newly placed there. A window already in place does not
                     // trigger SetModal again.
                     window.transform.parent = nguiParent.PanelGUI_Modal.transform;
-                    window.gameObject.MoveToLayer(nguiParent.PanelGUI_Modal.layer);
+                    LORVOLIAGameObject.MoveToLayer(window.gameObject, nguiParent.PanelGUI_Modal.layer);
 
                     SetModal(true);
                 }
@@ -386,7 +383,7 @@ public class GUIManager : MonoBehaviour
                 if (NGUITools.IsChild(nguiParent.PanelGUI.transform, window.transform.root) == false)
                 {
                     window.transform.parent = nguiParent.PanelGUI.transform;
-                    window.gameObject.MoveToLayer(nguiParent.PanelGUI.layer);
+                    LORVOLIAGameObject.MoveToLayer(window.gameObject, nguiParent.PanelGUI.layer);
                 }
             }
 

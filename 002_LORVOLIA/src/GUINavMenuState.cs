@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.GameIndependent.Shared.Caching;
 using LORVOLIA.GameIndependent.Shared.StateMachine;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
@@ -144,7 +143,7 @@ public class GUINavMenuState : AbstractWindowLoadingGUIState, IStateMachineEvent
     private void DisconnectEventHandlers()
     {
         // Unsubscribe from Grid Skeleton Event
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGRID_SKELETON_CREATED, HandleCellSkeletonCreated);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED, HandleCellSkeletonCreated);
 
         if (navigationGUI != null && navigationGUI.initialised)
         {
@@ -179,7 +178,7 @@ public class GUINavMenuState : AbstractWindowLoadingGUIState, IStateMachineEvent
 
         EventSystem.Profiles.SubscribeBroadcast(ProfileEventDispatcher.EventType.ITEMS_UNLOCKED, OnItemsUnlocked);
 
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGRID_SKELETON_CREATED, HandleCellSkeletonCreated);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED, HandleCellSkeletonCreated);
 
         internalStateMachine.Changed += HandleStateChange;
     }
@@ -285,7 +284,7 @@ public class GUINavMenuState : AbstractWindowLoadingGUIState, IStateMachineEvent
             Hashtable details = new Hashtable();
             details["GridGUI"] = gridGUI;
             // The grid is announced so that other listeners can attach to it.
-            EventSystem.GUI.TriggerEvent(this, GUIEventDispatcher.EventType.CELLGRID_ATTACH_REQUEST, new ActionEventArgs(details));
+            EventSystem.GUI.TriggerEvent(this, GUIEventDispatcher.EventType.GRIDGUI_HOOKED_UP, new ActionEventArgs(details));
         }
 
         if (assetKey == BreadCrumbMenuID)

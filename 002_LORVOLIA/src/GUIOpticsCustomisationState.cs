@@ -2,9 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using GameDatabase.Model;
 using UnityEngine;
-using EventSystem = LORVOLIA.GameIndependent.Shared.EventSystem.EventSystem;
 using ActionEventArgs = LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Linq;
-using EventSystem;
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.EventSystem;

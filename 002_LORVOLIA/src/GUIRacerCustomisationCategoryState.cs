@@ -3,10 +3,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using LORVOLIA.Shared;
 using UnityEngine;
 using System.Xml.Serialization;
-using QRCShared.DataMapping;
 using QRCModuleInterface;
 
 /// <summary>

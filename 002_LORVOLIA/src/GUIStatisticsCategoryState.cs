@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using CoreClient;
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.Lang;
 using LORVOLIA.GameIndependent.Shared.DataMapping;

@@ -2,7 +2,6 @@ using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared.Lang;
-using Fabric.Core;
 using UnityEngine;
 
 public class GUI_BackButton : AbstractGUIWindow 
@@ -42,6 +41,6 @@ public class GUI_BackButton : AbstractGUIWindow
 	private void OnButtonClick(GameObject GO)
 	{
 		this.LogMenuChoice("BACK");
-		((AbstractEventDispatcher)Game.Instance.CentralDispatcher.GuiEventDispatcher).TriggerEvent(this, (int)GameEvent.kEventBackButtonPressed, new ActionEventArgs());
+		((AbstractEventDispatcher)Game.Instance.CentralDispatcher.GuiEventDispatcher).TriggerEvent(this, (int)GUIEventDispatcher.EventType.BACK_BUTTON, new ActionEventArgs());
 	}
 }

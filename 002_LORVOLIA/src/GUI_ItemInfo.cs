@@ -140,7 +140,7 @@ public class GUI_ItemInfo : AbstractGUIWindow, IAssetObserver {
 	}
 	
 	protected void OnCloseClicked(GameObject go) {
-		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, GUIEvents.GUI_ITEM_INFO_CLOSE);
+		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, GUIEventDispatcher.EventType.POPUP_CLOSE);
 	}
 	
 	protected virtual void OnInfoClicked(GameObject go) {

@@ -54,7 +54,7 @@ public class GUI_MainMenuGarage : AbstractMainMenu
 	{
 		Hashtable dic = new Hashtable();
 		dic.Add("Command", "Help");
-		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIStateEventType.ActionEvent, new ActionEventArgs(dic));
+		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.MAINMENU_BTNCLK, new ActionEventArgs(dic));
 	}
 
 

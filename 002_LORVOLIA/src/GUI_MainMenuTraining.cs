@@ -51,6 +51,6 @@ public class GUI_MainMenuTraining : AbstractMainMenu
 	{
 		Hashtable dic = new Hashtable();
 		dic.Add("Command", "LeaveTrack");
-		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIStateEventType.ActionEvent, new ActionEventArgs(dic));
+		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.MAINMENU_BTNCLK, new ActionEventArgs(dic));
 	}
 }

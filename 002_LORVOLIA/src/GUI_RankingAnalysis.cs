@@ -75,16 +75,16 @@ public class GUI_RankingAnalysis : AbstractGUIWindow, IAssetObserver
       // とりあえず達成したメダル表示
       switch (r.LastRewardMedal)
       {
-        case RewardMedals.Bronze:
+        case RewardMedals.BRONZE:
           MedalDisplay.mainTexture = BronzeMedal;
           break;
-        case RewardMedals.Silver:
+        case RewardMedals.SILVER:
           MedalDisplay.mainTexture = SilverMedal;
           break;
-        case RewardMedals.Gold:
+        case RewardMedals.GOLD:
           MedalDisplay.mainTexture = GoldMedal;
           break;
-        case RewardMedals.None:
+        case RewardMedals.NONE:
         default:
           MedalDisplay.mainTexture = NoMedal;
           break;
@@ -122,15 +122,15 @@ public class GUI_RankingAnalysis : AbstractGUIWindow, IAssetObserver
     metaInf.SetNextMedalLVs(out bronzeReqLv, out silverReqLv, out goldReqLv);
     switch (nextMedal)
     {
-      case RewardMedals.Bronze:
+      case RewardMedals.BRONZE:
         metaInf.ParameterInfo["Bronze"].GetFormatLV(nextTargetValue, out nextTargetString);
         medalReqLv = bronzeReqLv;
         break;
-      case RewardMedals.Silver:
+      case RewardMedals.SILVER:
         metaInf.ParameterInfo["Silver"].GetFormatLV(nextTargetValue, out nextTargetString);
         medalReqLv = silverReqLv;
         break;
-      case RewardMedals.Gold:
+      case RewardMedals.GOLD:
         metaInf.ParameterInfo["Gold"].GetFormatLV(nextTargetValue, out nextTargetString);
         medalReqLv = goldReqLv;
         break;

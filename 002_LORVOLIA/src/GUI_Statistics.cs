@@ -1,5 +1,4 @@
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using QRC.Common.Launchie.Assets;
 using LORVOLIA.GameIndependent.Shared.Lang;
 using QRCModuleInterface;
 using LORVOLIA.GameIndependent.Shared.DebugLog;

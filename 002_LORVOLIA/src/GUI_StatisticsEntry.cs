@@ -1,5 +1,4 @@
 using LORVOLIA.GameIndependent.Shared.Lang;
-using QRC.Common.Launchie.Assets;
 
 public class GUI_StatisticsEntry : UnityEngine.MonoBehaviour
 {

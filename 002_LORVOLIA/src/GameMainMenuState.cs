@@ -36,7 +36,7 @@ public class GameMainMenuState : AbstractWindowLoadingGUIState, IStateMachineEve
 	{
 		// Subscribed in the constructor, so the grid can arrive before the sub-states exist; the
 		// handler then dereferences sub-states that are still null.
-		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.HOOKUP_GUIGRID, HandleGridGuiHookedup);
+		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.GRIDGUI_HOOKED_UP, HandleGridGuiHookedup);
     }
 
 	private void InitialiseMainMenuStates()

@@ -39,9 +39,9 @@ public class GameRaceGuiSystem
         if (!enabled)
         {
             enabled = true;
-            EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.RACER_GUI_SETUP_REQUEST, HandleSetupRaceGui);
-            EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.GUI_PART_SEND_PARAMETER, HandleSetGuiParameter);
-            EventSystem.GUI.SubscribeEventHandler((int)GUIEventDispatcher.EventType.REQUEST_RACER_GUI_VISIBILITY_CHANGE, HandleGUIVisibilityChange);
+            EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, HandleSetupRaceGui);
+            EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.SET_GAMEMODE_GUI_PARAMETER, HandleSetGuiParameter);
+            EventSystem.GUI.SubscribeEventHandler((int)GUIEventDispatcher.EventType.TOGGLE_RACER_GUI_DISPLAY, HandleGUIVisibilityChange);
 
             EventSystem.Profiles.SubscribeBroadcast(ProfileEventDispatcher.EventType.PROFILE_SAVE_STARTED, HandleSaveStart);
             EventSystem.Profiles.SubscribeBroadcast(ProfileEventDispatcher.EventType.PROFILE_SAVE_FINISHED, HandleSaveFinish);
@@ -58,9 +58,9 @@ public class GameRaceGuiSystem
         racerGui = null;
         resultGui = null;
         resultGuiSmall = null;
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.RACER_GUI_SETUP_REQUEST, HandleSetupRaceGui);
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.GUI_PART_SEND_PARAMETER, HandleSetGuiParameter);
-        EventSystem.GUI.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.REQUEST_RACER_GUI_VISIBILITY_CHANGE, HandleGUIVisibilityChange);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.SETUP_GAMEMODE_GUI, HandleSetupRaceGui);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.SET_GAMEMODE_GUI_PARAMETER, HandleSetGuiParameter);
+        EventSystem.GUI.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.TOGGLE_RACER_GUI_DISPLAY, HandleGUIVisibilityChange);
 
         EventSystem.Profiles.UnsubscribeBroadcast(ProfileEventDispatcher.EventType.PROFILE_SAVE_STARTED, HandleSaveStart);
         EventSystem.Profiles.UnsubscribeBroadcast(ProfileEventDispatcher.EventType.PROFILE_SAVE_FINISHED, HandleSaveFinish);

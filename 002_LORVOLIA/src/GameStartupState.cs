@@ -50,7 +50,7 @@ public class GameStartupState : AbstractFiniteStateMachineState {
             if(args.ContainsKey("Backwards")) {
                 backwards = (bool)args["Backwards"];
             }
-            Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, GUIEventDispatcher.EventType.TOGGLE_SETTINGS,
+            Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, GUIEventDispatcher.EventType.OPTIONS_REQUEST,
                                                                             new ActionEventArgs());
         } else if(Game.Instance.IsClient && Game.Instance.IsDevelopment) {
             // Only development clients that are not standalone set up a dev race from these args.

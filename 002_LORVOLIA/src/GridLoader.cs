@@ -1,5 +1,3 @@
-using LORVOLIA.BinauralCore.GameLogic.Shared;
-using LORVOLIA.Core;
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using LORVOLIA.BinauralCore.Utils;
-using LORVOLIA.Core;
 
 /// <summary>
 /// Links one hex cell to its neighbours, keyed by Direction; the table is rebuilt from scratch on

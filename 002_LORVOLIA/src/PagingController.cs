@@ -26,8 +26,8 @@ public class PagingController : UIButtonKeys6
             UIEventListener.Get(nextPage).onClick += SetNextPage; 
         }
 
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.WINDOW_FINISHED_ENABLE, SetupButtons);
-        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.WINDOW_FINISHED_DISABLE, HideButtons);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_CREATED, SetupButtons);
+        EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_DESTROY, HideButtons);
     }
 
     private void Update()
@@ -117,8 +117,8 @@ public class PagingController : UIButtonKeys6
             UIEventListener.Get(nextPage).onClick -= SetNextPage; 
         }
 
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.WINDOW_FINISHED_ENABLE, SetupButtons);
-        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.WINDOW_FINISHED_DISABLE, HideButtons);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_CREATED, SetupButtons);
+        EventSystem.GUI.UnsubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_ON_DESTROY, HideButtons);
     }
 
     public override void SetActiveFrom(UIButtonKeys6 oldButton, KeyCode key)

@@ -76,7 +76,7 @@ public class RacerPickupsGuiController : AbstractRacerGuiController
 
         // Subscribed even without a racer, so finishedRace can still turn off warnings once the
         // race ends.
-        EventSystem.GUI.SubscribeEventHandler(GuiEvents.RaceEnd, HandleRaceEnd);
+        EventSystem.GUI.SubscribeEventHandler((int)GUIEventDispatcher.EventType.PLAYER_FINISHED_RACE, HandleRaceEnd);
     }
 
     protected override void OnDeactivation()
@@ -98,7 +98,7 @@ public class RacerPickupsGuiController : AbstractRacerGuiController
             rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.LOCKON_WARNING, HandleLockonWarning);
         }
 
-        EventSystem.GUI.UnsubscribeEventHandler(GuiEvents.RaceEnd, HandleRaceEnd);
+        EventSystem.GUI.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.PLAYER_FINISHED_RACE, HandleRaceEnd);
 
         // Drops the references so handlers from a stale racer cannot act after deactivation.
         rBase = null;

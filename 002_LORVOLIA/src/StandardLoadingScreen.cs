@@ -55,15 +55,15 @@ public class StandardLoadingScreen : AbstractGUIWindow
 	{
 		// Unsubscribing first keeps repeated connects from subscribing the handler twice.
 		Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler
-			(Core.LOADINGGUIUPDATED, HandleLoadingGUIUpdate);
+			((int)GameEventDispatcher.EventType.UPDATE_LOADING_OVERLAY, HandleLoadingGUIUpdate);
 		Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler
-			(Core.LOADINGGUIUPDATED, HandleLoadingGUIUpdate);
+			((int)GameEventDispatcher.EventType.UPDATE_LOADING_OVERLAY, HandleLoadingGUIUpdate);
 	}
 
 	protected override void DisConnectEventHandlers ()
 	{
 		Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler
-			(Core.LOADINGGUIUPDATED, HandleLoadingGUIUpdate);
+			((int)GameEventDispatcher.EventType.UPDATE_LOADING_OVERLAY, HandleLoadingGUIUpdate);
 	}
 
 	public void HandleLoadingGUIUpdate(object sender, ActionEventArgs args)
@@ -101,7 +101,7 @@ public class StandardLoadingScreen : AbstractGUIWindow
 				UIEventListener.Get (label.gameObject).onClick -= OnLabelClick;
 				UIEventListener.Get (label.gameObject).onClick += OnLabelClick;
 			}
-			Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, Gui.SHOWERRORDIALOG);
+			Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, GUIEventDispatcher.EventType.ENTERING_LOADING_SCREEN);
 		} else {
 			foreach (UILabel label in InteractiveLabelList) {
 				UIEventListener.Get (label.gameObject).onClick -= OnLabelClick;
@@ -110,9 +110,9 @@ public class StandardLoadingScreen : AbstractGUIWindow
 			{
 				loadingAnimObject.transform.parent.gameObject.SetActiveRecursively(false);
 			}
-			Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, Gui.HIDEERRORDIALOG);
+			Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, GUIEventDispatcher.EventType.EXITING_LOADING_SCREEN);
 			// Hiding this screen is what asks for the race to start.
-			Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, Core.REQUEST_STARTRACE);
+			Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, GameEventDispatcher.EventType.HIDE_LOADING_OVERLAY);
 		}
 	}
 

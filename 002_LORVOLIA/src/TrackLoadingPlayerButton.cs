@@ -79,7 +79,7 @@ public class TrackLoadingPlayerButton : MonoBehaviour
 		System.Collections.Hashtable ht = new System.Collections.Hashtable();
 		// SlotIndex is sent as is, so an unresolved slot reports 0 or -1.
 		ht.Add("PlayerID", SlotIndex);
-		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, Gui.CLICKEDONLOADIMG, new ActionEventArgs(ht));
+		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_DISPLAY, new ActionEventArgs(ht));
 	}
 	
 	private UILabel hookupLabelBySearchString(string searchKey, UILabel[] labels) {

@@ -69,7 +69,7 @@ public class TrackLoadingScreen : AbstractGUIWindow
         }
 
         ConnectEventHandlers();
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)EngineEvents.TrackLoadingShow, new ActionEventArgs());
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.ENTERING_LOADING_SCREEN, new ActionEventArgs());
 
     }
 
@@ -79,25 +79,25 @@ public class TrackLoadingScreen : AbstractGUIWindow
     /// </summary>
     protected override void ConnectEventHandlers()
     {
-        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)EngineEvents.LoadingStatusUpdate, HandleLoadingGUIUpdate);
-        Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)EngineEvents.LoadingStatusUpdate, HandleLoadingGUIUpdate);
+        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.UPDATE_LOADING_OVERLAY, HandleLoadingGUIUpdate);
+        Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.UPDATE_LOADING_OVERLAY, HandleLoadingGUIUpdate);
 
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)EngineEvents.CharacterHubSelectionChanged, HandlePlayerChanged);
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)EngineEvents.CharacterHubSelectionChanged, HandlePlayerChanged);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_DISPLAY, HandlePlayerChanged);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_DISPLAY, HandlePlayerChanged);
 
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)EngineEvents.CharacterHubPlayerReady, HandlePlayerReady);
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)EngineEvents.CharacterHubPlayerReady, HandlePlayerReady);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_READY, HandlePlayerReady);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_READY, HandlePlayerReady);
 
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)EngineEvents.CharacterHubPlayerRemoved, HandlePlayerRemoved);
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)EngineEvents.CharacterHubPlayerRemoved, HandlePlayerRemoved);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_REMOVED, HandlePlayerRemoved);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_REMOVED, HandlePlayerRemoved);
     }
 
     protected override void DisConnectEventHandlers()
     {
-        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)EngineEvents.LoadingStatusUpdate, HandleLoadingGUIUpdate);
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)EngineEvents.CharacterHubSelectionChanged, HandlePlayerChanged);
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)EngineEvents.CharacterHubPlayerReady, HandlePlayerReady);
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)EngineEvents.CharacterHubPlayerRemoved, HandlePlayerRemoved);
+        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.UPDATE_LOADING_OVERLAY, HandleLoadingGUIUpdate);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_DISPLAY, HandlePlayerChanged);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_READY, HandlePlayerReady);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.UnsubscribeEventHandler((int)GUIEventDispatcher.EventType.TRACK_LOADING_CHANGE_PLAYER_REMOVED, HandlePlayerRemoved);
     }
 
     private void PopulatePlayerGrids()
@@ -289,7 +289,7 @@ public class TrackLoadingScreen : AbstractGUIWindow
         }
 
         DebugLog.Debug("Starting Fade Out!");
-        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)EngineEvents.TrackStart, new ActionEventArgs());
+        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.LOAD_FADEOUT_START, new ActionEventArgs());
         StartCoroutine(FadeOut(1.0f));
     }
 
@@ -307,8 +307,8 @@ public class TrackLoadingScreen : AbstractGUIWindow
             {
             }
         }
-        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)EngineEvents.LoadingComeplte, new ActionEventArgs());
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)EngineEvents.TrackLoadingHide, new ActionEventArgs());
+        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.HIDE_LOADING_OVERLAY, new ActionEventArgs());
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.EXITING_LOADING_SCREEN, new ActionEventArgs());
         // The background is destroyed on its own because it may not be a child of this object.
         Destroy(loadingBackground);
         Destroy(gameObject);

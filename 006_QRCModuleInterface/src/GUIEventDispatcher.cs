@@ -81,5 +81,6 @@ public class GUIEventDispatcher : AbstractEventDispatcher
 		
 		GRIDGUI_HOOKED_UP,
 		SET_GAMEMODE_GUI_PARAMETER,
+		HideMainMenu,
 	}
 }
