@@ -8,7 +8,7 @@ using Xunit;
 
 namespace LORVOLIA.Tests.Shared
 {
-    public class LvTests
+    public class LvTests : IDisposable
     {
         // Reaches Lv's protected setup the way the game's LvSetup does.
         class LvAccess : Lv
@@ -19,7 +19,7 @@ namespace LORVOLIA.Tests.Shared
             public static void ImportMeta() { ImportGroupForAllLangs("meta"); }
             public static void Clear(string lang) { ClearLang(lang); }
 
-            static void Forget()
+            public static void Forget()
             {
                 foreach (string lang in AvailableLangs) ClearLang(lang);
                 ClearLang(CurrentLang);
@@ -40,6 +40,12 @@ namespace LORVOLIA.Tests.Shared
             }
             Directory.CreateDirectory(Path.Combine(dir, lang));
             lvb.SaveAs(Path.Combine(dir, lang, group + ".lvb"));
+        }
+
+        // Lv is static: no language stays imported for the tests that follow.
+        public void Dispose()
+        {
+            LvAccess.Forget();
         }
 
         [Fact]
