@@ -72,7 +72,7 @@ public abstract class AbstractDurableModifier : ARacerModifier {
 		}
 		else {
 			// disable modifier
-			duration= -1;
+			Expire();
 		}
 	}
 	

@@ -198,7 +198,7 @@ namespace QRCModuleInterface
             }
             if (hours >= 1 || minutes >= 1 || alwaysMinutes)
             {
-                lv = "LV_Target_TimeMins";
+                if (hours < 1) lv = "LV_Target_TimeMins";
                 sSecs = "00" + sSecs;
                 valString += minutes.ToString(zeroLW) + ":";
             }

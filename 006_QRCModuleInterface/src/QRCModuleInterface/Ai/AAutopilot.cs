@@ -249,8 +249,8 @@ namespace QRCModuleInterface.Ai {
     /// </summary>
     /// <param name="pickups">GameObject-Liste der Triggers.</param>
     public virtual void SetPickupTriggers (IEnumerable<GameObject> pickups) {
-      // The pickup targets are built here but not added to targetObjectsList.
       TargetObjects pickupInfos = new TargetObjects(pickups.ToArray(), PICKUP_PRIORITY);
+      AddTargetObjects(pickupInfos);
     }
 
     /// <summary>

@@ -72,7 +72,7 @@ namespace QRCModuleInterface.Ai.Behaviours
         private void DamageReceived(float damage, IDamageSource source)
         {
             // we need a source (a racer) to evade from
-            if (source.Racer != null)
+            if (source != null && source.Racer != null)
             {
                 timer.startTime = Time.realtimeSinceStartup;
                 // if an event triggers evading look in the opposite direction first
