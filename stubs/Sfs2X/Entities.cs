@@ -8,7 +8,7 @@ namespace Sfs2X.Entities
 		public Room(string name) { Name = name; }
 
 		public string Name { get; private set; }
-		public int UserCount { get; set; }
+		public int UserCount { get; private set; }
 	}
 
 	public class User
@@ -39,7 +39,7 @@ namespace Sfs2X.Entities.Managers
 		private List<Buddy> buddyList = new List<Buddy>();
 
 		public List<Buddy> BuddyList { get { return buddyList; } }
-		public bool MyOnlineState { get; set; }
+		public bool MyOnlineState { get; private set; }
 	}
 
 	public class RoomManager

@@ -59,7 +59,10 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 					return;
 
 				if (!isActive)
-					currentState.Deactivate();
+				{
+					if (currentState.IsActive)
+						currentState.Deactivate();
+				}
 				else if (!currentEntered)
 					EnterState(currentState, null, null);
 				else
@@ -87,7 +90,7 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 		{
 			if (currentState != null && currentEntered)
 			{
-				if (isActive)
+				if (currentState.IsActive)
 					currentState.Deactivate();
 				currentState.Leave();
 			}
@@ -149,7 +152,7 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 		{
 			if (currentEntered)
 			{
-				if (isActive)
+				if (currentState.IsActive)
 					currentState.Deactivate();
 				currentState.Leave();
 			}
