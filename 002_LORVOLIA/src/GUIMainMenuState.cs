@@ -9,8 +9,9 @@ public class GUIMainMenuState : AbstractWindowLoadingGUIState {
 	readonly int MainMenuID = 150000;
 
 	public GUIMainMenuState() : base("GUIMainMenuState") {
-		// Requires an object named LorvoliaGame with a GUIManager when this state is constructed.
-		GUIManager gui = UnityEngine.GameObject.Find("LorvoliaGame").GetComponent<GUIManager>();
+		// The GUIManager of the client game object, whether the scene held "LorvoliaGame" or Game
+		// instantiated it from the prefab.
+		GUIManager gui = Game.Instance.GuiManager;
 		gui.InitialisePopupManager();
 	}
 
