@@ -3,7 +3,6 @@ using System.Collections;
 
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 
-using FabricCommonGameInfo;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 
 using QRCModuleInterface.Racer;
@@ -68,7 +67,7 @@ public abstract class AWeapon : RacerComponent, IRacerWeapon
     public float shootingDelay = 1.0f;
     private int weaponPlayerTargetID = -1;
     
-    public event RacerModifiers.BoolModHandler ModifyCanShoot;
+    public event QRCModuleInterface.RacerModifiers.BoolModHandler ModifyCanShoot;
 
     /// <summary>
     /// Gets or sets the weapon ID which is the same as the godChoice value.

@@ -1,7 +1,6 @@
 using QRCModuleInterface;
 using QRCModuleInterface.Ai;
 using QRCModuleInterface.Racer;
-using QRCModuleInterface.RacerListener;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -1,12 +1,8 @@
 using UnityEngine;
-using Framework;
-using AssetPoolManagment.Utility;
-using Com.Essence.Analyzer.Event;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using QRCModuleInterface.Racer;
 using QRCModuleInterface;
 
-using UnityNetwork;
 
 /// <summary>
 /// the most abstract class in the pickups

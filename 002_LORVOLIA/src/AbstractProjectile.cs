@@ -2,15 +2,11 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using LORVOLIA.GameIndependent.Track;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
 using LORVOLIA.GameIndependent.Shared.Assets;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using Quantumrush.Core.Mod.Extensions;
-using Quantumrush.Core.Mod.Extensions.PowerPart;
-using Quantumrush.Core.Mod.Extensions.Event;
 
 /// <summary>
 /// Base for every projectile: holds the owner, its properties and audio triggers, and handles

@@ -1,6 +1,4 @@
-using AssetPoolFarm;
 using LORVOLIA.GameIndependent.Shared.Assets;
-using LORVOLIA.GameIndependent.Shared.Circuit;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using QRCModuleInterface.Racer;
 using QRCModuleInterface;

@@ -1,4 +1,3 @@
-using AssetPoolManagment.Utility;
 using QRCModuleInterface.Racer;
 using UnityEngine;
 

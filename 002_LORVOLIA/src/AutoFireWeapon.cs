@@ -1,5 +1,4 @@
 using UnityEngine;
-using LORVOLIA.GameIndependent.Character;
 using QRCModuleInterface.Racer;
 
 /// <summary>

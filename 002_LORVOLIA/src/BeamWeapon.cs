@@ -1,6 +1,4 @@
 using UnityEngine;
-using LORVOLIA.GameIndependent.Character;
-using LORVOLIA.GameIndependent.Track;
 
 using QRCModuleInterface;
 

@@ -1,4 +1,3 @@
-using LORVOLIA.Game.BaseClient.Spectate;
 using UnityEngine;
  
 /// <summary>

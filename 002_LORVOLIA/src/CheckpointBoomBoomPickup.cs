@@ -2,10 +2,8 @@ using System.Linq;
 using LORVOLIA.GameIndependent.Shared.Assets;
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using QRCModuleInterface.EventSystem;
 using QRCModuleInterface.Racer;
 using QRCModuleInterface;
-using QRCModuleInterface.EventSystem.EventArgs;
 
 /// <summary>
 /// On activation attaches a boom boom trigger to the leading racer, carrying the

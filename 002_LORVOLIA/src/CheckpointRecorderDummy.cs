@@ -1,4 +1,5 @@
 using UnityEngine;
+using QRCModuleInterface;
 using QRCModuleInterface.Racer;
 
 /// <summary>

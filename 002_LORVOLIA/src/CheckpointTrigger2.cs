@@ -1,13 +1,10 @@
 using System;
 using System.Linq;
 using UnityEngine;
-using LORVOLIA.GameIndependent.Shared.Extensions;
 using LORVOLIA.GameIndependent.Shared.Utility;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
-using QRCClientCore;
-using QRCClientCore.Racer;
 
 /// <summary>
 /// Checkpoint in the track graph. Successors and predecessors describe forward order, and the

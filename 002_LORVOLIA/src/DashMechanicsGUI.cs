@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using System.Reflection;
-using nl.draritec.afebf;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using QRCClientCore.Racer;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
 using QRCModuleInterface.RacerModifiers;

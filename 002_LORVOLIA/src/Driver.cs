@@ -1,7 +1,6 @@
 using System;
 
 using QRCModuleInterface.Racer;
-using QRCModuleInterface.Car;
 
 public class Driver
 {

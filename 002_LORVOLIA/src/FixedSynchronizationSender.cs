@@ -1,4 +1,3 @@
-using LORVOLIA.GameIndependent.Shared.ExceptionHandling;
 using UnityEngine;
 
 using LORVOLIA.GameIndependent.Shared.Serialisation;

@@ -278,14 +278,14 @@ public class GravRunnerEngine : AEngine
 	}
 	
 	#region Modifiers
-	void OnModAdded( object sender, RacerModifiers.ModifierListChangedEventArgs e )
+	void OnModAdded( object sender, QRCModuleInterface.RacerModifiers.ModifierListChangedEventArgs e )
 	{
 		e.Modifier.EnabledChanged += OnModStateChanged;
 		// Recomputes at once. The handler ignores its arguments, so nulls are passed.
 		OnModStateChanged( null, null );
 	}
 	
-	void OnModRemoved( object sender, RacerModifiers.ModifierListChangedEventArgs e )
+	void OnModRemoved( object sender, QRCModuleInterface.RacerModifiers.ModifierListChangedEventArgs e )
 	{
 		e.Modifier.EnabledChanged -= OnModStateChanged;
 		OnModStateChanged( null, null );

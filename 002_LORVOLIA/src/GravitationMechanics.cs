@@ -2,8 +2,6 @@ using System;
 using Fabric;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using UnityEngine;
-using GravTestExpOne;
-using GravTestExpOne.RayBasedGravPM;
 
 /// <summary>
 /// Keeps a racer hovering on its repulsors, applies growing gravity while airborne, rights the car

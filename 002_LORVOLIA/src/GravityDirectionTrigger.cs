@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
-using QRCClientCore.Racer;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
 using QRCModuleInterface.RacerModifiers;

@@ -1,6 +1,5 @@
 using System.Linq;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using QRCModuleInterface.EventSystem.EventArgs;
 using QRCModuleInterface.Racer;
 using QRCModuleInterface.RacerModifiers;
 using UnityEngine;

@@ -1,9 +1,5 @@
-using LORVOLIA.Game.Base;
-using LORVOLIA.GameIndependent.Main;
 using LORVOLIA.GameIndependent.Shared;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using LORVOLIA.GameIndependent.Shared.PlayerManagement;
-using QRCustomInputs;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,6 @@ using System.Linq;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using System.Collections.Generic;
-using QRCModuleInterface.EventSystem.EventArgs;
 using QRCModuleInterface.Racer;
 using UnityEngine;
 

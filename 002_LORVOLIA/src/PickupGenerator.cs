@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using LORVOLIA.GameIndependent.Shared.ClientLoadServer;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 
 /// <summary>

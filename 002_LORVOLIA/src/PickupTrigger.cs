@@ -1,5 +1,4 @@
 using System;
-using QRCClientCore;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
 using UnityEngine;

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Diagnostics;
 using UnityEngine;
-using LORVOLIA.Core;
 using Debug = UnityEngine.Debug;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using Object = UnityEngine.Object;

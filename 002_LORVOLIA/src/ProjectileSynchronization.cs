@@ -1,4 +1,3 @@
-using LORVOLIA.GameIndependent.Shared.ExceptionHandling;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 
 using LORVOLIA.GameIndependent.Shared.Serialisation;

@@ -1,4 +1,3 @@
-using FabricCommonGameInfo;
 using UnityEngine;
 
 public class Projectile_Blockade : AbstractProjectile

@@ -65,7 +65,7 @@ public class Projectile_Precisionslam : AbstractProjectile {
 			// step after 17.0.
 			if (UnityNetworkTimer.MyTime > spawnTime + properties.lifeTime) {
 				projNav.TurnOff();
-				Detonate(transform.position);
+				Detonate(transform.position, true);
 			}
 		}
 	}
@@ -113,7 +113,7 @@ public class Projectile_Precisionslam : AbstractProjectile {
 		if (collision.collider.gameObject.layer == LayerMask.NameToLayer("TrackWall")) {
 			projNav.TurnOff();
 			if (Game.Instance.IsClient == false || Game.Instance.IsTraining) {
-				Detonate(transform.position);
+				Detonate(transform.position, true);
 			}
 		} else if ((collision.collider.gameObject.tag == "Racer") || (collision.collider.gameObject.tag == "RacerBody")) {
 			if (Game.Instance.IsClient == false || Game.Instance.IsTraining) {

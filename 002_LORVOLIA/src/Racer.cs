@@ -1,10 +1,8 @@
 using System.Collections;
 using System.Collections.Generic;
 using DebugLog = LORVOLIA.GameIndependent.Shared.DebugLog.DebugLog;
-using EventSystem = LORVOLIA.GameIndependent.Shared.EventSystem;
 using Winter = LORVOLIA.GameIndependent.Shared.StateMachine;
 using DataMap = LORVOLIA.GameIndependent.Shared.DataMapping;
-using Utils = LORVOLIA.GameIndependent.Shared.Utils;
 using UnityEngine;
 using QRCModuleInterface;
 using AI = QRCModuleInterface.Ai;
@@ -96,7 +94,7 @@ public class Racer {
 			eventParameter.Add("PlayerID", 0);
 			// Every photo change fires GUI event 30 with PlayerID fixed at 0, whichever racer this
 			// is.
-			Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, 30, new EventSystem.ActionEventArgs(eventParameter));
+			Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, 30, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(eventParameter));
 		}
 	}
 
@@ -113,6 +111,8 @@ public class Racer {
 	public Match Race {
 		get { return null; }
 	}
+
+	public Player Owner { get; set; }
 
 	public UnityEngine.GameObject CamHolder
 	{

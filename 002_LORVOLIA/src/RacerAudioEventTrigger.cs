@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.Client;
 using Fabric;
 
 /// <summary>

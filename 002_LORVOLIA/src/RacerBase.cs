@@ -1,13 +1,9 @@
 using UnityEngine;
-using LORVOLIA.GameIndependent.Shared.Core;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
-using LORVOLIA.GameIndependent.Shared.ItemSystem;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
-using LORVOLIA.GameIndependent.Shared.Audio;
 using System.Collections;
 using QRCModuleInterface;
 using QRCModuleInterface.RacerModifiers;
-using QRCModuleInterface.Pickups;
 using QRCModuleInterface.Racer;
 using LORVOLIA.GameIndependent.Shared.Utility;
 

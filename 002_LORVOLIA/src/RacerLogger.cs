@@ -1,6 +1,5 @@
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.EventLog;
-using LORVOLIA.GameIndependent.Shared.Core;
 
 
 /// <summary>

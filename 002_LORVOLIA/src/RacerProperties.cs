@@ -1,5 +1,3 @@
-using AssetPoolFarm;
-using AssetPoolManagment.Utility;
 using QRCModuleInterface;
 
 using UnityEngine;

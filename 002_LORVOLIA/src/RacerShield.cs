@@ -1,4 +1,3 @@
-using Multiplayer;
 using UnityEngine;
 using QRCModuleInterface.RacerModifiers;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
 using LORVOLIA.GameIndependent.Shared;
-using LORVOLIA.Client;
 
 /// <summary>
 /// Adds or fades out a named sound effect on a racer event, using the same filters as

@@ -514,7 +514,7 @@ public class RacerVisualEffects : MonoBehaviour
         racer.RacerEventDispatcher.SubscribeFrom(racer, RacerAttributesEventDispatcher.EventTypes.SMOKE_GRENADE_CHANGE, HandleSmokeGrenadeChanged);   
 
         // race end event
-        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler(GUIVariablesEventDispatcher.EventTypes.PLAYER_FINISHED_RACE, HandleRaceEnd);
+        Game.Instance.CentralDispatcher.GuiEventDispatcher.SubscribeEventHandler((int)GUIEventDispatcher.EventType.PLAYER_FINISHED_RACE, HandleRaceEnd);
     }
 
     // Update is called once per frame

@@ -1,6 +1,5 @@
 using UnityEngine;
 using QRCModuleInterface;
-using QRCClientCore.Racer;
 
 public class RepulsorSetupTrigger : GenericTriggerPad
 {

@@ -24,7 +24,7 @@ public class RoommakerPickup : AbstractPickup
         rm.name = "Roommaker";
         LORVOLIAGameObject.MoveToLayer(rm, racer.UnityObject.layer);
 
-        racer.TriggerRacerEvent(QRCModuleInterface.EventSystem.EventArgs.RacerAttributesEventDispatcher.EventTypes.ROOMMAKER_FIRED, null);
+        racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.ROOMMAKER_FIRED, null);
         
         rm.transform.parent = racer.UnityObject.transform;
         rm.transform.rotation = Quaternion.identity;

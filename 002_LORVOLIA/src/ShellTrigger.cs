@@ -1,6 +1,4 @@
 using UnityEngine;
-using QRCClientCore.Racer;
-using QRCClientCore.Collision;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
 

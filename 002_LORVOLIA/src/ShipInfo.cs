@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
-using Ares.Data;
 
 
 

@@ -61,6 +61,6 @@ public class SingleFireWeapon : AWeapon {
 		Racer.shotgunPellets.Add(bullet);
 
 		// Started last, after the collider and owner collision are set up.
-		projectComponent.StartProjectile(direction);
+		projectComponent.StartProjectile(direction, null);
 	}
 }

@@ -1,5 +1,4 @@
 using UnityEngine;
-using QRCClientCore.Racer;
 using QRCModuleInterface;
 using QRCModuleInterface.Racer;
 using QRCModuleInterface.RacerModifiers;

@@ -102,7 +102,7 @@ public class StartSignal : MonoBehaviour {
 	private void ThrowStepEvents(object sender, int step) {
 
 		if(step == 0 && !isSilent) {
-			Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)LORVOLIA.GameIndependent.Shared.EventSystem.GameEventKeys.CountdownBegins, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs());
+			Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.COUNTDOWN_STARTED, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs());
 		}
 
 		if(!isSilent) {
@@ -110,7 +110,7 @@ public class StartSignal : MonoBehaviour {
 			// Counts down: with three delays, step 0 shows 3 and the final step shows 0.
 			data.Add("Count", countdownDelays.Length - step);	
 
-			Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)LORVOLIA.GameIndependent.Shared.EventSystem.GameEventKeys.CountdownShow, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(data));
+			Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.COUNTDOWN_STEP, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(data));
 		}
 
 		// Ready fires from the second-to-last step and Go at the last step. Each is cleared after
@@ -129,7 +129,7 @@ public class StartSignal : MonoBehaviour {
 			}
 
 			if(!isSilent) {
-				Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)LORVOLIA.GameIndependent.Shared.EventSystem.GameEventKeys.CountdownEnds, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs());
+				Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.COUNTDOWN_ENDED, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs());
 			}
 		}
 	}

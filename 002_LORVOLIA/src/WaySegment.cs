@@ -1,5 +1,4 @@
 using UnityEngine;
-using Frame = ZALNETIX.Tools.PoseUtil.Frame;
 using QRCModuleInterface.Ai.Paths;
 using QRCModuleInterface;
 

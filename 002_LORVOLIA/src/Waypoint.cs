@@ -1,4 +1,3 @@
-using LORVOLIA.GameIndependent.Shared.ExceptionHandling;
 using System.Collections.Generic;
 using QRCModuleInterface;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
@@ -11,7 +10,7 @@ using QRCModuleInterface.Ai.Paths;
 /// Keeps a waypoint's links for both driving directions, its path segments and its IDs;
 /// ExecuteInEditMode so the graph and segments are maintained while editing the track.
 /// </summary>
-[ExecuteInEditMode]
+[UnityEngine.ExecuteInEditMode]
 public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
 {
     #region fields & properties

@@ -1,4 +1,3 @@
-using LORVOLIA.GameIndependent.Shared.ExceptionHandling;
 using UnityEngine;
 using System.Collections.Generic;
 using QRCModuleInterface;

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using GameObjectLoader = LORVOLIA.GameIndependent.Shared.Utils.GameObjectLoader;
-using AbstractProjectile = QRCModuleInterface.Racer.AbstractProjectile;
 using DebugLog = LORVOLIA.GameIndependent.Shared.DebugLog.DebugLog;
 using DataMapping = LORVOLIA.GameIndependent.Shared.DataMapping;
 using QRCModuleInterface;

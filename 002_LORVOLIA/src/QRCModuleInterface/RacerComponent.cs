@@ -1,7 +1,5 @@
 using UnityEngine;
 
-namespace QRCModuleInterface
-{
   public abstract class RacerComponent : MonoBehaviour
   {
     private ARacerBase racer;
@@ -43,4 +41,3 @@ namespace QRCModuleInterface
       SetRacerBase();
     }
   }
-}
