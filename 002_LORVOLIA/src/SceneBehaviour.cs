@@ -64,8 +64,8 @@ public class SceneBehaviour : MonoBehaviour
 
 
         // Unsubscribing first keeps repeated calls from registering the handler twice.
-        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler(GameEvents.CameraFartEnded, handleCameraFartEnded);
-        Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler(GameEvents.CameraFartEnded, handleCameraFartEnded);
+        Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.CAMERA_FAHRT_ENDED, handleCameraFartEnded);
+        Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.CAMERA_FAHRT_ENDED, handleCameraFartEnded);
 
         Hashtable eventData = new Hashtable();
         eventData.Add("StartPos", start);
@@ -73,7 +73,7 @@ public class SceneBehaviour : MonoBehaviour
         eventData.Add("NumPlayers", 1);
 
         DebugLog.Info("Trigger hide loading screen");
-        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, GameEvents.RaceSceneLoaded, new ActionEventArgs(eventData));
+        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, GameEventDispatcher.EventType.START_CAMERA_FAHRT, new ActionEventArgs(eventData));
     }
 
 
