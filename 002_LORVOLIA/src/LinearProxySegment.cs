@@ -63,7 +63,7 @@ public class LinearProxySegment : ISplineSegment
 
     public Vector3 EndPoint
     {
-        get { return waypoints[count - 3]; }
+        get { return waypoints[count - 1]; }
     }
 
     public float Length
