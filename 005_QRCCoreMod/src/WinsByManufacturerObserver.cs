@@ -47,14 +47,14 @@ class WinsByManufacturerObserver : IAchievementObserver
         if (medal == RewardMedals.NONE)
             return;
 
-        // In arcade, a win only counts with an AiLevel parameter of at least 300003. A missing
+        // In arcade, a win only counts with an AILevel parameter of at least 300003. A missing
         // parameter means no credit.
         if (match.IsArcade)
         {
-            if (!match.Parameters.ContainsKey("AiLevel"))
+            if (!match.Parameters.ContainsKey("AILevel"))
                 return;
 
-            int iLevel = (int)match.Parameters["AiLevel"];
+            int iLevel = (int)match.Parameters["AILevel"];
 
             if (iLevel < 300003)
                 return;

@@ -39,10 +39,10 @@ class WinsByTrackObserver : IAchievementObserver
         // The arcade threshold here is 300005, higher than the manufacturer-win threshold.
         if (match.IsArcade)
         {
-            if (!match.Parameters.ContainsKey("AiLevel"))
+            if (!match.Parameters.ContainsKey("AILevel"))
                 return;
 
-            int iLevel = (int)match.Parameters["AiLevel"];
+            int iLevel = (int)match.Parameters["AILevel"];
 
             if (iLevel < 300005)
                 return;
