@@ -247,7 +247,7 @@ public class AgainstTheClock : ARace
 
 	protected override bool IsPlayerTop3()
 	{
-		int playerCnt = Players.Count - kickedPlayers.Count;
+		int playerCnt = Players.Count - kickedPlayersCount;
 		int opponentCnt = Players.Count - 1;
 
 		// For example, 8 players with 5 kicked gives 3 left and 7 opponents, so this is top 3.
@@ -261,7 +261,7 @@ public class AgainstTheClock : ARace
 
         if (HasFinished)
         {
-            int playerCnt = Players.Count - kickedPlayers.Count;
+            int playerCnt = Players.Count - kickedPlayersCount;
             int opponentCnt = Players.Count - 1;
             if (opponentCnt > 3 && playerCnt < 4)
             {
