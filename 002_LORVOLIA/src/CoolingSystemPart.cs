@@ -55,7 +55,7 @@ public class CoolingSystemPart : ACoolingSystemPart
         if (lastReset > 0 && UnityNetworkTimer.MyTime > lastReset + coolingDelay)
         {
             // The quirk may rewrite the new temperature, and the result is clamped at 0.
-            currentTemp = Mathf.Max(0, Racer.quirk.OnHeatChange(this, currentTemp - coolingPerSec));
+            currentTemp = Mathf.Max(0, Racer.quirk.OnHeatChange(this, currentTemp - coolingPerSec * Time.deltaTime));
         }  
     }
 
