@@ -36,5 +36,42 @@ namespace LORVOLIA.Tests.Game.Racing
             Frames(25 + 50);
             Assert.InRange(racer.CoolingSystem.CurrentTemperature, hot - 13, hot - 7);
         }
+    
+        [Fact]
+        public void DamageIsTakenByTheShieldFirstAndThenByTheArmor()
+        {
+            RacingWorld.NewGame();
+            RacerBase racer = new Race().Join();
+            Frames(1);
+
+            racer.ApplyDamage(30f, 1f, new DamageSource("test"));
+            Assert.Equal(100, racer.Armor.CurrentArmor);
+            Assert.Equal(70, racer.Engine.CurrentEnergy);
+
+            racer.ApplyDamage(90f, 1f, new DamageSource("test"));
+            Assert.Equal(0, racer.Engine.CurrentEnergy);
+            Assert.Equal(80, racer.Armor.CurrentArmor);
+        }
+
+        [Fact]
+        public void ARacerDiesAndRespawnsAndItsListenersHearIt()
+        {
+            RacingWorld.NewGame();
+            RacerBase racer = new Race().Join();
+            Frames(1);
+            int deaths = 0, respawns = 0;
+            racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_DEAD, (s, e) => deaths++);
+            racer.SubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, (s, e) => respawns++);
+
+            racer.ApplyDamage(500f, 1f, new DamageSource("test"));
+            Assert.True(racer.IsDead);
+            Assert.Equal(1, deaths);
+
+            racer.Respawn(new Vector3(0f, 0f, 50f), Quaternion.identity, true, 0f);
+            Assert.False(racer.IsDead);
+            Assert.Equal(100, racer.Armor.CurrentArmor);
+            Assert.Equal(1, respawns);
+            Assert.Equal(50f, racer.transform.position.z, 3);
+        }
     }
 }

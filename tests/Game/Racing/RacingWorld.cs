@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using QRCModuleInterface;
+using QRCModuleInterface.Racer;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.Utility;
 using UnityEngine;
@@ -10,6 +12,23 @@ namespace LORVOLIA.Tests.Game.Racing
     // What a race scene and the shipped data and asset bundles would hold for the racing jobs: the Game
     // object (not started, so no menus run), the asset manager with the racer skeleton, ship body and gun
     // models a bundle would give, and the data records of one ship with its parts.
+    // The race a game mode runs, as far as the racers ask it: who is in it.
+    class Race : IGameModeInfo
+    {
+        public readonly List<IRacerBase> Racers = new List<IRacerBase>();
+
+        public IList<IRacerBase> GetSortedRacers() { return Racers; }
+
+        // Racers built by RacerFactory and activated by the race, as the game mode does at its start.
+        public RacerBase Join()
+        {
+            RacerBase racer = RacingWorld.NewRacer();
+            Racers.Add(racer);
+            racer.Activate(this);
+            return racer;
+        }
+    }
+
     static class RacingWorld
     {
         public const int Skeleton = 3, Ship = 100, EngineId = 200, ShieldId = 300, BoosterId = 400, CoolerId = 500,
@@ -25,16 +44,17 @@ namespace LORVOLIA.Tests.Game.Racing
 
             Record<Standard_DataMap>(Skeleton, "ObjectName", "RacerClient");
             Record<Ships_DataMap>(Ship, "ObjectName", "TestShip", "Mass", 10, "DashDistance", 20, "DashDuration", 0.5f,
-                "CapsuleColliderDimensions", new float[] { 1f, 4f }, "Drag", new LORVOLIAVector3(1f, 1f, 1f));
-            Record<Engine_DataMap>(EngineId, "GearSpeeds", new int[] { 50, 100 }, "GearTimes", new float[] { 1f, 2f },
+                "CapsuleColliderDimensions", new float[] { 1f, 4f }, "Drag", new LORVOLIAVector3(1f, 1f, 1f),
+                "RespawnArmorPercent", 1f, "RespawnShieldPercent", 1f);
+            Record<Engine_DataMap>(EngineId, "BodyFilter", Ship, "GearSpeeds", new int[] { 50, 100 }, "GearTimes", new float[] { 1f, 2f },
                 "EnergyPool", 100, "ChargeSpeed", 10f, "MaxTurn", 60, "MinTurn", 30, "ThrottleGain", 1, "SteerGain", 1f,
                 "AirbrakeGain", 1f);
-            Record<Shield_DataMap>(ShieldId, "EnergyPerDamage", 1f);
-            Record<Booster_DataMap>(BoosterId, "ForceFactor", 2f, "SpeedFactor", 1.5f, "HeatPerSecond", 50f, "EnergyPerSecond", 5f);
-            Record<Cooler_DataMap>(CoolerId, "MaxTemperature", 100f, "CoolingPerSecond", 10f, "CoolingDelay", 0.5f);
-            Record<Armor_DataMap>(ArmorId, "ArmorValue", 100, "Mass", 2, "AccelerationInfluence", 0f, "SteerInfluence", 0f,
+            Record<Shield_DataMap>(ShieldId, "BodyFilter", Ship, "EnergyPerDamage", 1f);
+            Record<Booster_DataMap>(BoosterId, "BodyFilter", Ship, "ForceFactor", 2f, "SpeedFactor", 1.5f, "HeatPerSecond", 50f, "EnergyPerSecond", 5f);
+            Record<Cooler_DataMap>(CoolerId, "BodyFilter", Ship, "MaxTemperature", 100f, "CoolingPerSecond", 10f, "CoolingDelay", 0.5f);
+            Record<Armor_DataMap>(ArmorId, "BodyFilter", Ship, "ArmorValue", 100, "Mass", 2, "AccelerationInfluence", 0f, "SteerInfluence", 0f,
                 "SlideInfluence", 0f);
-            Record<PrimaryWeapons_DataMap>(Gun, "ObjectName", "Gun", "Waffengattung", "single_fire", "Schussfrequenz", 120,
+            Record<PrimaryWeapons_DataMap>(Gun, "BodyFilter", Ship, "ObjectName", "Gun", "Waffengattung", "single_fire", "Schussfrequenz", 120,
                 "Munitionstyp", Bullet, "Damage", 10f, "LifeTime", 2f, "ProjectileSpeed", 100f, "ProjectileNumber", 1);
             Record<Projectile_DataMap>(Bullet, "ObjectName", "Bullet", "ProjectileRadius", 0.5f);
 
