@@ -26,7 +26,13 @@ namespace LORVOLIA.Tests.Game.Start
         {
             LORVOLIACommandLine.Args = commandLine;
             GameObject client = new GameObject("LorvoliaGame");
-            client.AddComponent<QRLevelLoader>().preloadBundles = new string[0];
+            QRLevelLoader loader = client.AddComponent<QRLevelLoader>();
+            loader.preloadBundles = new string[0];
+            // The menu scene comes as a scene bundle; its content is what a test builds (Engine.LevelLoading).
+            string bundles = Path.Combine(DataPath, "SceneBundles");
+            Directory.CreateDirectory(bundles);
+            File.WriteAllBytes(Path.Combine(bundles, "GUI_Main_Menu_Stage.scenebundle"), new byte[0]);
+            loader.AdditionalSceneBundleLocations = new[] { bundles + "/" };
             client.AddComponent<GUIManager>();
             client.AddComponent<FeedbackSystem>();
             client.AddComponent<QRCustomInputs>();

@@ -1,0 +1,40 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
+using LORVOLIA.GameIndependent.Shared.DataMapping;
+using LORVOLIA.GameIndependent.Shared.Lang;
+using UnityEngine.Hosting;
+using Xunit;
+
+namespace LORVOLIA.Tests.Game.Start
+{
+    public class ShippedDataTests
+    {
+        // The start's path: the start scene's objects on the data folder the build fills (datamaps, modules, language
+        // files, menu scene) reach the main menu, whose level load completes.
+        [Fact]
+        public void WithTheShippedDataTheGameLoadsModulesAndLanguageAndReachesTheMainMenu()
+        {
+            Engine.Reset();
+            Engine.SetPaths(ShippedData(), Path.Combine(Path.GetTempPath(), "lv-user-" + Guid.NewGuid().ToString("N")));
+            // The datamaps are read once per program; this test's program starts here.
+            typeof(DataMapping).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+
+            global::Game game = StartScene.Run();
+            Engine.Run(50);
+
+            Assert.IsType<GameMainMenuState>(game.GameFSM.CurrentState);
+            Assert.Equal("GUI_Main_Menu_Stage", ((QRLevelLoader)game.Levelloader).LastLoadedLevel);
+            Assert.Equal(new[] { "CoreModule", "Module" }, game.ModuleManager.FoundModulesAndPaths.Keys.Select(m => m.GetType().Name).OrderBy(n => n));
+            Assert.Equal("en", Lv.CurrentLang);
+            Assert.Equal("Loading ...", Lv.GetRandom("load_hint").ToString());
+        }
+
+        private static string ShippedData([CallerFilePath] string thisFile = "")
+        {
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", "..", "..", "out", "Data"));
+        }
+    }
+}
