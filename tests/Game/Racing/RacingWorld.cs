@@ -54,7 +54,7 @@ namespace LORVOLIA.Tests.Game.Racing
             Record<Cooler_DataMap>(CoolerId, "BodyFilter", Ship, "MaxTemperature", 100f, "CoolingPerSecond", 10f, "CoolingDelay", 0.5f);
             Record<Armor_DataMap>(ArmorId, "BodyFilter", Ship, "ArmorValue", 100, "Mass", 2, "AccelerationInfluence", 0f, "SteerInfluence", 0f,
                 "SlideInfluence", 0f);
-            Record<PrimaryWeapons_DataMap>(Gun, "BodyFilter", Ship, "ObjectName", "Gun", "Waffengattung", "single_fire", "Schussfrequenz", 120,
+            Record<PrimaryWeapons_DataMap>(Gun, "BodyFilter", Ship, "ObjectName", "Gun", "Waffengattung", "auto_fire", "Schussfrequenz", 120,
                 "Munitionstyp", Bullet, "Damage", 10f, "LifeTime", 2f, "ProjectileSpeed", 100f, "ProjectileNumber", 1);
             Record<Projectile_DataMap>(Bullet, "ObjectName", "Bullet", "ProjectileRadius", 0.5f);
 
@@ -63,6 +63,9 @@ namespace LORVOLIA.Tests.Game.Racing
             GameObject gun = new GameObject("GunModel");
             new GameObject("muzzle").transform.parent = gun.transform;
             Asset(Gun, gun);
+            GameObject bullet = new GameObject("Bullet");
+            bullet.AddComponent<Rigidbody>();
+            Asset(Bullet, bullet);
             return game;
         }
 
@@ -106,7 +109,7 @@ namespace LORVOLIA.Tests.Game.Racing
             racer.AddComponent<BoosterPart>();
             racer.AddComponent<RacerPickups>();
             racer.AddComponent<RacerInputs>();
-            racer.AddComponent<RacerBase>();
+            racer.AddComponent<RacerBase>().shotgunPellets = new List<GameObject>(); // a serialised list: empty, not null
             UnityEngine.Object.DestroyImmediate(racer.GetComponent<PickupWeapon>());
             return racer;
         }
