@@ -1009,19 +1009,19 @@ public class QRCGameSettings : MonoBehaviour
     }
 
     /// <summary>
-    /// The format is "path|value" pairs joined by ';'. If any of the six channels is missing from
-    /// volumes, the indexer throws. The catch then saves all six channels at volume 1.
+    /// The format is "path|value" pairs joined by ';'. A channel never set or loaded is saved at
+    /// GetAudioLevelFor's default of 1.
     /// </summary>
     public void SaveAudioSettings()
     {
         try
         {
-            string audioConfigString = EFFECTS_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + volumes[EFFECTS_COMP_PATH].ToString()
-                                     + CONFIG_SEPERATOR + ENGINE_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + volumes[ENGINE_COMP_PATH].ToString()
-                                     + CONFIG_SEPERATOR + TRACKMUSIC_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + volumes[TRACKMUSIC_COMP_PATH].ToString()
-                                     + CONFIG_SEPERATOR + GARAGEMUSIC_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + volumes[GARAGEMUSIC_COMP_PATH].ToString()
-                                     + CONFIG_SEPERATOR + UI_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + volumes[UI_COMP_PATH].ToString()
-                                     + CONFIG_SEPERATOR + MASTER_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + volumes[MASTER_COMP_PATH].ToString();
+            string audioConfigString = EFFECTS_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + GetAudioLevelFor(EFFECTS_COMP_PATH).ToString()
+                                     + CONFIG_SEPERATOR + ENGINE_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + GetAudioLevelFor(ENGINE_COMP_PATH).ToString()
+                                     + CONFIG_SEPERATOR + TRACKMUSIC_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + GetAudioLevelFor(TRACKMUSIC_COMP_PATH).ToString()
+                                     + CONFIG_SEPERATOR + GARAGEMUSIC_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + GetAudioLevelFor(GARAGEMUSIC_COMP_PATH).ToString()
+                                     + CONFIG_SEPERATOR + UI_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + GetAudioLevelFor(UI_COMP_PATH).ToString()
+                                     + CONFIG_SEPERATOR + MASTER_COMP_PATH + AUDIO_KEY_VALUE_SEPARATOR + GetAudioLevelFor(MASTER_COMP_PATH).ToString();
             PlayerPrefs.SetString(AUDIO_CONFIG_STORAGE_NAME, audioConfigString);
         }
         catch (Exception)
