@@ -210,6 +210,7 @@ public class ProfileManager
             // exists, the move is skipped and the old file stays in the slot.
             var target = Path +"/backup/"+ saveSlots[slotNum] + "_"+DateTime.Now.ToString("dd.MM.yyyy_HHmmss") +".qrc";
             if( !File.Exists( target) ) {
+               Directory.CreateDirectory( Path +"/backup/");
                File.Move( source, target);
             }
       }

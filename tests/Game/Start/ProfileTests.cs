@@ -35,5 +35,23 @@ namespace LORVOLIA.Tests.Game.Start
             Assert.True(afterRestart.SelectMostRecentProfile());
             Assert.Equal("Ada", afterRestart.ActiveProfile.Name);
         }
+
+        [Fact]
+        public void ANewProfileOverAUsedSlotMovesTheOldSaveIntoTheBackupFolder()
+        {
+            StartScene.NewFolders();
+            global::Game game = StartScene.Run();
+            string saves = Path.Combine(StartScene.UserPath, "saves");
+
+            Assert.True(game.ProfileManager.CreateProfile("Ada", 1));
+            Engine.Frame();
+            // The slot screen lists the slots, then the player picks the used one for a new profile.
+            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.PROFILES_PEEK, new ActionEventArgs(new Hashtable()));
+            Assert.True(game.ProfileManager.CreateProfile("Bob", 1));
+            Engine.Frame();
+
+            Assert.Single(Directory.GetFiles(Path.Combine(saves, "backup"), "1_QRCSAVESLOT_Ada_*.qrc"));
+            Assert.Equal(new[] { Path.Combine(saves, "1_QRCSAVESLOT_Bob.qrc") }, Directory.GetFiles(saves, "*.qrc"));
+        }
     }
 }
