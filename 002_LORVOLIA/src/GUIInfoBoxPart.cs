@@ -472,8 +472,7 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		
 		if(proj > 1)
 		{
-			ShowProperty("projnumber", newData.GetSpread().ToString(), 
-						newData.GetSpread(), minSpread, maxSpread);
+			ShowProperty("projnumber", proj.ToString(), DEFAULT_ICON_COLOR);
 		}
 	}	
 }
