@@ -427,9 +427,8 @@ namespace LORVOLIA.GameIndependent.Shared.LevelLoading
             yield return 0;
 
             // Because && binds tighter than ||, "Track_Loading" passes even when no scene is
-            // pending; the comparison is case-sensitive, so "Standard_Loading" must match the
-            // scene name exactly.
-            if ((msSceneLoading != "") && (Application.loadedLevelName == "Standard_Loading") || Application.loadedLevelName == "Track_Loading")
+            // pending.
+            if ((msSceneLoading != "") && (Application.loadedLevelName == "Standard_loading") || Application.loadedLevelName == "Track_Loading")
             {
                 foreach (var item in maSceneBundles.Values)
                 {

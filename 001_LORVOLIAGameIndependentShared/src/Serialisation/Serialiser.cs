@@ -312,6 +312,9 @@ namespace LORVOLIA.GameIndependent.Shared.Serialisation {
 		}
 
 		public static T DeepClone<T>(T obj) {
+			// A clone of nothing is nothing (this runtime's BinaryFormatter refuses a null graph).
+			if (obj == null)
+				return obj;
 			using (var ms = new System.IO.MemoryStream()) {
 				var formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
 				formatter.Serialize(ms, obj);

@@ -64,7 +64,8 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 						currentState.Deactivate();
 				}
 				else if (!currentEntered)
-					EnterState(currentState, null, null);
+					// the first state starts with an empty details table that its screens fill in
+					EnterState(currentState, null, new Hashtable());
 				else
 					currentState.Activate();
 			}

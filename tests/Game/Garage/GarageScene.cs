@@ -1,0 +1,222 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Hosting;
+using LORVOLIA.Tests.Game.Start;
+
+namespace LORVOLIA.Tests.Game.Garage
+{
+    // The garage as the program reaches it: data rows, the core module, the menu scene's objects (NGUI base,
+    // cell manager, the windows by their GUI_Windows names), Game started, the menu scene loaded and a new
+    // profile created, so that Game's state machine stands in GameGarageState with GUINavMenuState active.
+    public static class GarageScene
+    {
+        public static readonly Dictionary<string, string[]> BaseRows = new Dictionary<string, string[]>
+        {
+            { "GUI_Windows", new[] {
+                "TemplateID=150017|ObjectName=GUI_NavigationMenu", "TemplateID=150075|ObjectName=GUI_CellMenu",
+                "TemplateID=150076|ObjectName=GUI_BreadCrumb", "TemplateID=150019|ObjectName=GUI_UnlockPopup",
+                "TemplateID=150079|ObjectName=GUI_Statistics", "TemplateID=150081|ObjectName=GUI_Achievements",
+                "TemplateID=150078|ObjectName=GUI_ArcadeModifierWindow", "TemplateID=150008|ObjectName=GUI_OptionsMain",
+                "TemplateID=150009|ObjectName=GUI_OptionsSound", "TemplateID=150012|ObjectName=GUI_OptionsGraphics",
+                "TemplateID=150013|ObjectName=GUI_OptionsKeyboard", "TemplateID=150014|ObjectName=GUI_OptionsController" } },
+            { "CellConfig", new[] { "TemplateID=1000100|Color1=255,255,255,255|Color2=255,255,255,255|Color3=255,255,255,255|Color4=255,255,255,255" } },
+            // The game modes' parameter defaults (ModuleManager hands them to GameModeParameter).
+            { "GenericParameters", new[] { "TemplateID=300001|ObjectName=Players|Hidden=1", "TemplateID=300002|ObjectName=Direction|LV=LV_P_DIR|InArcade=1" } },
+            { "FloatParameters", new[] { "TemplateID=300011|ObjectName=Bronze|Default=90|Maximum=999|Hidden=1",
+                "TemplateID=300012|ObjectName=Silver|Default=80|Maximum=999|Hidden=1", "TemplateID=300013|ObjectName=Gold|Default=70|Maximum=999|Hidden=1" } },
+            { "IntegerParameters", new[] { "TemplateID=300021|ObjectName=TrackID|LV=LV_P_TRACK|InArcade=1|Default=400|Minimum=0|Maximum=999999",
+                "TemplateID=300022|ObjectName=Laps|LV=LV_P_LAPS|InArcade=1|Default=3|Minimum=1|Maximum=5",
+                "TemplateID=300023|ObjectName=PadConfig|Default=1|Minimum=1|Maximum=2|Hidden=1",
+                "TemplateID=300024|ObjectName=Tier|Default=1|Minimum=1|Maximum=10|Hidden=1",
+                "TemplateID=300025|ObjectName=NumAI|Default=0|Minimum=0|Maximum=7|Hidden=1",
+                "TemplateID=300026|ObjectName=AILevel|Default=0|Maximum=9|Hidden=1",
+                "TemplateID=300027|ObjectName=RespawnLimit|Default=-1|Minimum=-1|Maximum=9|Hidden=1",
+                "TemplateID=300028|ObjectName=NpcRespawnLimit|Default=-1|Minimum=-1|Maximum=9|Hidden=1" } },
+            { "BooleanParameters", new[] { "TemplateID=300031|ObjectName=AlliedNpcs|Optional=1|Hidden=1",
+                "TemplateID=300032|ObjectName=HideRanking|LV=LV_P_HIDE|InArcade=1|Optional=1" } },
+            { "CellPrefab", new[] { "TemplateID=1000000|ObjectName=Cell" } },
+        };
+
+        // The other modes' parameters, hidden (the modes' metas need each name to stand in the defaults).
+        static readonly string[] ModeFloats = { "AbsorbtionDelay", "AbsorbtionPercent", "AccelerationPlus", "BombCountdown", "BombDamage",
+            "BoostInterval", "DamageFactor", "DropInterval", "Duration", "GroupSpeedPercent", "HeadStart", "HeatupPerSecond", "LifeTime",
+            "LoseInterval", "MissPenalty", "Range", "RequiredSpeed", "SlamDuration", "SmokeDuration", "SmokeInterval", "SpeedLossRate",
+            "SteerLossRate", "SteeringPlus", "SupportDamageFactor", "TopSpeedPlus" };
+        static readonly string[] ModeInts = { "EnergyAmount", "ItemId", "NumObjects", "NumTargetAI", "SlamSpeed", "TargetConfigID" };
+
+        // Grid configs the garage screens ask for, each with three cells.
+        public static string[] Grids(params int[] ids)
+        {
+            return ids.Select(id => "TemplateID=" + id + "|BaseConfigID=1000100|Positions=[0,0];[0,12];[12,6]").ToArray();
+        }
+
+        public static Dictionary<string, string[]> Rows(Dictionary<string, string[]> rows)
+        {
+            var all = new Dictionary<string, string[]>(BaseRows);
+            all["FloatParameters"] = all["FloatParameters"].Concat(ModeFloats.Select((n, i) => "TemplateID=" + (301000 + i) + "|ObjectName=" + n + "|Default=1|Maximum=999|Hidden=1")).ToArray();
+            all["IntegerParameters"] = all["IntegerParameters"].Concat(ModeInts.Select((n, i) => "TemplateID=" + (302000 + i) + "|ObjectName=" + n + "|Default=1|Maximum=999999|Hidden=1")).ToArray();
+            all["GenericParameters"] = all["GenericParameters"].Concat(new[] { "TemplateID=303001|ObjectName=ShieldDamageFactors|Hidden=1", "TemplateID=303002|ObjectName=ShieldDurations|Hidden=1" }).ToArray();
+            foreach (var r in rows)
+                all[r.Key] = all.ContainsKey(r.Key) ? all[r.Key].Concat(r.Value).ToArray() : r.Value;
+            return all;
+        }
+
+        public static global::Game Enter(Dictionary<string, string[]> rows, Action<string> buildLevel = null)
+        {
+            StartScene.NewFolders();
+            GameTables.Write(Rows(rows));
+            CopyModule("QRCCoreMod");
+            Directory.CreateDirectory(Path.Combine(Application.dataPath, "Modules/QRCCoreMod/SceneBundles"));
+            File.WriteAllText(Path.Combine(Application.dataPath, "Modules/QRCCoreMod/SceneBundles/GUI_Main_Menu_Stage.scenebundle"), "");
+
+            new GameObject("AssetManager").AddComponent<AssetManager>();
+            GameObject cell = new GameObject("Cell");
+            Fill(cell.AddComponent<TextSpriteCellAccess>());
+            cell.AddComponent<BoxCollider>();
+            UnityEngine.Object.DontDestroyOnLoad(cell);
+            AssetManager.Instance.IdToGameObject[1000000] = cell;
+
+            Action<string> build = name =>
+            {
+                if (name != "GUI_Main_Menu_Stage") return;
+                BuildMenuStage();
+                if (buildLevel != null) buildLevel(name);
+            };
+            Engine.LevelLoading += build;
+            try
+            {
+                global::Game game = StartScene.Run();
+                for (int i = 0; i < 300 && Application.loadedLevelName != "GUI_Main_Menu_Stage"; i++)
+                    Engine.Frame();
+                Engine.Run(3);
+                game.ProfileManager.CreateProfile("Player1");
+                Settle();
+                return game;
+            }
+            finally { Engine.LevelLoading -= build; }
+        }
+
+        public static void Settle()
+        {
+            Engine.Run(40);
+        }
+
+        static string RepoRoot()
+        {
+            string dir = AppContext.BaseDirectory;
+            while (dir != null && !Directory.Exists(Path.Combine(dir, "002_LORVOLIA")))
+                dir = Path.GetDirectoryName(dir);
+            return dir ?? "/work/main";
+        }
+
+        static void CopyModule(string module)
+        {
+            string from = Path.Combine(RepoRoot(), "out", "Data", "Modules", module);
+            foreach (string file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+            {
+                string to = Path.Combine(Application.dataPath, "Modules", module, Path.GetRelativePath(from, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(to));
+                File.Copy(file, to, true);
+            }
+        }
+
+        // What the menu scene holds: the NGUI base, the cell manager and the garage/options windows.
+        static void BuildMenuStage()
+        {
+            Windows.Clear();
+            NGUI_Base ngui = new GameObject("NGUI_Base").AddComponent<NGUI_Base>();
+            Fill(ngui);
+            ngui.CameraGUI.gameObject.AddComponent<Camera>();
+            new GameObject("CellManager").AddComponent<CellManager>();
+
+            Window<GUINavigationMenu>("GUI_NavigationMenu");
+            Window<GUICellMenu>("GUI_CellMenu");
+            BreadCrumb();
+            Window<GUIUnlockPopup>("GUI_UnlockPopup");
+            Window<GUI_Statistics>("GUI_Statistics");
+            Window<GUI_Achievements>("GUI_Achievements");
+        }
+
+        // The windows built for the menu scene, by type.
+        public static readonly Dictionary<Type, Component> Windows = new Dictionary<Type, Component>();
+
+        public static T Get<T>() where T : Component
+        {
+            return (T)Windows[typeof(T)];
+        }
+
+        public static T Window<T>(string name) where T : Component
+        {
+            T window = new GameObject(name).AddComponent<T>();
+            Fill(window);
+            Windows[typeof(T)] = window;
+            return window;
+        }
+
+        static void BreadCrumb()
+        {
+            GUIBreadCrumb crumb = new GameObject("GUI_BreadCrumb").AddComponent<GUIBreadCrumb>();
+            Windows[typeof(GUIBreadCrumb)] = crumb;
+            crumb.Buttons = new UIButton[4];
+            crumb.Labels = new UILabel[4];
+            for (int i = 0; i < 4; i++)
+            {
+                GameObject button = Child(crumb.gameObject, "Crumb_" + i);
+                crumb.Buttons[i] = button.AddComponent<UIButton>();
+                button.AddComponent<BoxCollider>();
+                crumb.Labels[i] = Child(button, "Label").AddComponent<UILabel>();
+                Child(button, "Btn_Background").AddComponent<UISprite>();
+                Child(crumb.gameObject, "End_Deco_" + i);
+            }
+        }
+
+        public static GameObject Child(GameObject parent, string name)
+        {
+            GameObject go = new GameObject(name);
+            go.transform.parent = parent.transform;
+            return go;
+        }
+
+        // Gives every unset public field of a scene type (a component or game object) an object of its own,
+        // as the scene's editor links would; the game's own components are filled in turn.
+        public static void Fill(Component c, int depth = 0)
+        {
+            foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+            {
+                if (f.DeclaringType == typeof(AbstractGUIWindow) || f.GetValue(c) as UnityEngine.Object != null)
+                    continue;
+                if (f.FieldType == typeof(GameObject))
+                    f.SetValue(c, Child(c.gameObject, f.Name));
+                else if (f.FieldType == typeof(Transform))
+                    f.SetValue(c, Child(c.gameObject, f.Name).transform);
+                else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
+                {
+                    GameObject go = Child(c.gameObject, f.Name);
+                    go.SetActive(false);
+                    Component part = go.AddComponent(f.FieldType);
+                    f.SetValue(c, part);
+                    if (part is ObjectTextureLivestreamer || part is RacerTextureBaking)
+                        go.AddComponent<Camera>();
+                    if (depth < 3 && f.FieldType.Assembly == typeof(global::Game).Assembly)
+                        Fill(part, depth + 1);
+                    go.SetActive(true);
+                }
+            }
+        }
+
+        // Picks the grid cell holding the item as a click would (CellManager's keyboard selection).
+        public static void Pick(Func<object, bool> item)
+        {
+            List<CellInfo> cells = CellManager.Instance.CellList;
+            int index = cells.FindIndex(c => c.EventData != null && item(c.EventData));
+            if (index < 0)
+                throw new InvalidOperationException("no cell holds the item; cells: " + string.Join(", ", cells.Select(c => "" + c.EventData)));
+            CellManager.Instance.SelectCell(index);
+            Settle();
+        }
+    }
+}
