@@ -45,7 +45,7 @@ namespace LORVOLIA.Tests.Game.Racing
             Record<Standard_DataMap>(Skeleton, "ObjectName", "RacerClient");
             Record<Ships_DataMap>(Ship, "ObjectName", "TestShip", "Mass", 10, "DashDistance", 20, "DashDuration", 0.5f,
                 "CapsuleColliderDimensions", new float[] { 1f, 4f }, "Drag", new LORVOLIAVector3(1f, 1f, 1f),
-                "RespawnArmorPercent", 1f, "RespawnShieldPercent", 1f);
+                "RespawnArmorPercent", 1f, "RespawnShieldPercent", 1f, "Tier", 1);
             Record<Engine_DataMap>(EngineId, "BodyFilter", Ship, "GearSpeeds", new int[] { 50, 100 }, "GearTimes", new float[] { 1f, 2f },
                 "EnergyPool", 100, "ChargeSpeed", 10f, "MaxTurn", 60, "MinTurn", 30, "ThrottleGain", 1, "SteerGain", 1f,
                 "AirbrakeGain", 1f);
@@ -124,6 +124,11 @@ namespace LORVOLIA.Tests.Game.Racing
             GameObject weapons = new GameObject("Weapons");
             weapons.transform.parent = grp.transform;
             new GameObject("primaryweapon01").transform.parent = weapons.transform;
+            new GameObject("secondaryweapon01").transform.parent = weapons.transform;
+            GameObject hull = new GameObject("Hull");
+            hull.transform.parent = grp.transform;
+            hull.tag = "RacerBody";
+            hull.AddComponent<MeshCollider>();
             return body;
         }
 
