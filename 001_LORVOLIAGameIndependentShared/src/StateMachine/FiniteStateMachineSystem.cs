@@ -64,8 +64,9 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 						currentState.Deactivate();
 				}
 				else if (!currentEntered)
-					// the first state starts with an empty details table that its screens fill in
-					EnterState(currentState, null, new Hashtable());
+					// the first state starts with an empty details table that its screens fill in, and its
+					// crumb with an empty reason (the trail is saved as strings)
+					EnterState(currentState, string.Empty, new Hashtable());
 				else
 					currentState.Activate();
 			}

@@ -8,8 +8,8 @@ using UnityEngine;
 namespace LORVOLIA.Tests.Game.Garage
 {
     // Writes <dataPath>/Datamaps/ in the loader's format (as 002_LORVOLIA/Data/make_data.py does) from the
-    // game's own table headers (002_LORVOLIA/Data/tables/*.txt) and the rows a test gives: "Column=value|...",
-    // values written as in those tables; a column left out is 0 / empty / "0,0,0".
+    // game's own tables (002_LORVOLIA/Data/tables/*.txt) and the rows a test gives: "Column=value|...",
+    // values written as in those tables (string list items split by ';'); a column left out is 0 / empty / "0,0,0".
     public static class GameTables
     {
         static string TablesDir()
@@ -27,16 +27,19 @@ namespace LORVOLIA.Tests.Game.Garage
             var tables = new SortedDictionary<string, Tuple<string[][], List<string[]>>>();
             foreach (string file in Directory.GetFiles(TablesDir(), "*.txt"))
             {
-                string first = File.ReadLines(file).First(l => l.Trim().Length > 0 && !l.StartsWith("#"));
-                string[][] columns = first.Split('\t').Select(c => c.Split(':')).ToArray();
+                string[] lines = File.ReadLines(file).Where(l => l.Trim().Length > 0 && !l.StartsWith("#")).ToArray();
+                string[][] columns = lines[0].Split('\t').Select(c => c.Split(':')).ToArray();
                 string name = Path.GetFileNameWithoutExtension(file);
-                var values = new List<string[]>();
+                // The shipped rows, a given row replacing the one of its TemplateID.
+                var values = lines.Skip(1).Select(l => l.Split('\t')).ToList();
                 string[] given;
                 if (rows.TryGetValue(name, out given))
                     foreach (string row in given)
                     {
                         var set = row.Split('|').Select(p => p.Split(new[] { '=' }, 2)).ToDictionary(p => p[0], p => p[1]);
-                        values.Add(columns.Select(c => set.ContainsKey(c[0]) ? set[c[0]] : c[1] == "V" ? "0,0,0" : "IFB".Contains(c[1]) ? "0" : "-").ToArray());
+                        string[] r = columns.Select(c => set.ContainsKey(c[0]) ? set[c[0]] : c[1] == "V" ? "0,0,0" : "IFB".Contains(c[1]) ? "0" : "-").ToArray();
+                        values.RemoveAll(v => v[0] == r[0]);
+                        values.Add(r);
                     }
                 tables[name] = Tuple.Create(columns, values);
             }

@@ -24,29 +24,8 @@ namespace LORVOLIA.Tests.Game.Garage
                 "TemplateID=150009|ObjectName=GUI_OptionsSound", "TemplateID=150012|ObjectName=GUI_OptionsGraphics",
                 "TemplateID=150013|ObjectName=GUI_OptionsKeyboard", "TemplateID=150014|ObjectName=GUI_OptionsController" } },
             { "CellConfig", new[] { "TemplateID=1000100|Color1=255,255,255,255|Color2=255,255,255,255|Color3=255,255,255,255|Color4=255,255,255,255" } },
-            // The game modes' parameter defaults (ModuleManager hands them to GameModeParameter).
-            { "GenericParameters", new[] { "TemplateID=300001|ObjectName=Players|Hidden=1", "TemplateID=300002|ObjectName=Direction|LV=LV_P_DIR|InArcade=1" } },
-            { "FloatParameters", new[] { "TemplateID=300011|ObjectName=Bronze|Default=90|Maximum=999|Hidden=1",
-                "TemplateID=300012|ObjectName=Silver|Default=80|Maximum=999|Hidden=1", "TemplateID=300013|ObjectName=Gold|Default=70|Maximum=999|Hidden=1" } },
-            { "IntegerParameters", new[] { "TemplateID=300021|ObjectName=TrackID|LV=LV_P_TRACK|InArcade=1|Default=400|Minimum=0|Maximum=999999",
-                "TemplateID=300022|ObjectName=Laps|LV=LV_P_LAPS|InArcade=1|Default=3|Minimum=1|Maximum=5",
-                "TemplateID=300023|ObjectName=PadConfig|Default=1|Minimum=1|Maximum=2|Hidden=1",
-                "TemplateID=300024|ObjectName=Tier|Default=1|Minimum=1|Maximum=10|Hidden=1",
-                "TemplateID=300025|ObjectName=NumAI|Default=0|Minimum=0|Maximum=7|Hidden=1",
-                "TemplateID=300026|ObjectName=AILevel|Default=0|Maximum=9|Hidden=1",
-                "TemplateID=300027|ObjectName=RespawnLimit|Default=-1|Minimum=-1|Maximum=9|Hidden=1",
-                "TemplateID=300028|ObjectName=NpcRespawnLimit|Default=-1|Minimum=-1|Maximum=9|Hidden=1" } },
-            { "BooleanParameters", new[] { "TemplateID=300031|ObjectName=AlliedNpcs|Optional=1|Hidden=1",
-                "TemplateID=300032|ObjectName=HideRanking|LV=LV_P_HIDE|InArcade=1|Optional=1" } },
             { "CellPrefab", new[] { "TemplateID=1000000|ObjectName=Cell" } },
         };
-
-        // The other modes' parameters, hidden (the modes' metas need each name to stand in the defaults).
-        static readonly string[] ModeFloats = { "AbsorbtionDelay", "AbsorbtionPercent", "AccelerationPlus", "BombCountdown", "BombDamage",
-            "BoostInterval", "DamageFactor", "DropInterval", "Duration", "GroupSpeedPercent", "HeadStart", "HeatupPerSecond", "LifeTime",
-            "LoseInterval", "MissPenalty", "Range", "RequiredSpeed", "SlamDuration", "SmokeDuration", "SmokeInterval", "SpeedLossRate",
-            "SteerLossRate", "SteeringPlus", "SupportDamageFactor", "TopSpeedPlus" };
-        static readonly string[] ModeInts = { "EnergyAmount", "ItemId", "NumObjects", "NumTargetAI", "SlamSpeed", "TargetConfigID" };
 
         // Grid configs the garage screens ask for, each with three cells.
         public static string[] Grids(params int[] ids)
@@ -57,9 +36,6 @@ namespace LORVOLIA.Tests.Game.Garage
         public static Dictionary<string, string[]> Rows(Dictionary<string, string[]> rows)
         {
             var all = new Dictionary<string, string[]>(BaseRows);
-            all["FloatParameters"] = all["FloatParameters"].Concat(ModeFloats.Select((n, i) => "TemplateID=" + (301000 + i) + "|ObjectName=" + n + "|Default=1|Maximum=999|Hidden=1")).ToArray();
-            all["IntegerParameters"] = all["IntegerParameters"].Concat(ModeInts.Select((n, i) => "TemplateID=" + (302000 + i) + "|ObjectName=" + n + "|Default=1|Maximum=999999|Hidden=1")).ToArray();
-            all["GenericParameters"] = all["GenericParameters"].Concat(new[] { "TemplateID=303001|ObjectName=ShieldDamageFactors|Hidden=1", "TemplateID=303002|ObjectName=ShieldDurations|Hidden=1" }).ToArray();
             foreach (var r in rows)
                 all[r.Key] = all.ContainsKey(r.Key) ? all[r.Key].Concat(r.Value).ToArray() : r.Value;
             return all;
