@@ -6,7 +6,7 @@ using System.IO;
 using UnityEngine;
 using UnityEngine.Hosting;
 
-static class Program
+public static class Program
 {
 	static void Main(string[] args)
 	{
@@ -16,9 +16,20 @@ static class Program
 		string user = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "LORVOLIA");
 		Directory.CreateDirectory(user);
 		Engine.SetPaths(Path.Combine(AppContext.BaseDirectory, "Data"), user);
+		BuildStartScene();
 
-		// The start scene. Its objects are built inactive so that their editor fields are set before Awake, as a
-		// loaded scene has them.
+		Engine.Run(frames);
+		// Leaving at the frame limit is closing the game: Unity sends OnApplicationQuit in a last frame.
+		Application.Quit();
+		Engine.Frame();
+	}
+
+	/// <summary>
+	/// The start scene. Its objects are built inactive so that their editor fields are set before Awake, as a
+	/// loaded scene has them.
+	/// </summary>
+	public static Game BuildStartScene()
+	{
 		GameObject client = new GameObject("LorvoliaGame");
 		client.SetActive(false);
 		client.AddComponent<QRLevelLoader>().preloadBundles = new string[0];
@@ -29,14 +40,11 @@ static class Program
 
 		GameObject main = new GameObject("Game");
 		main.SetActive(false);
-		main.AddComponent<Game>().DatamappingFolder = "Datamaps/";
+		Game game = main.AddComponent<Game>();
+		game.DatamappingFolder = "Datamaps/";
 
 		client.SetActive(true);
 		main.SetActive(true);
-
-		Engine.Run(frames);
-		// Leaving at the frame limit is closing the game: Unity sends OnApplicationQuit in a last frame.
-		Application.Quit();
-		Engine.Frame();
+		return game;
 	}
 }

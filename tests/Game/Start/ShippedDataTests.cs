@@ -12,8 +12,8 @@ namespace LORVOLIA.Tests.Game.Start
 {
     public class ShippedDataTests
     {
-        // The start's path: the start scene's objects on the data folder the build fills (datamaps, modules, language
-        // files, menu scene) reach the main menu, whose level load completes.
+        // The start's path: the start program's scene on the data folder the build fills (datamaps, modules, language
+        // files, menu scene bundle) reaches the main menu, whose level load completes.
         [Fact]
         public void WithTheShippedDataTheGameLoadsModulesAndLanguageAndReachesTheMainMenu()
         {
@@ -22,7 +22,8 @@ namespace LORVOLIA.Tests.Game.Start
             // The datamaps are read once per program; this test's program starts here.
             typeof(DataMapping).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 
-            global::Game game = StartScene.Run();
+            LORVOLIACommandLine.Args = new string[0];
+            global::Game game = Program.BuildStartScene();
             Engine.Run(50);
 
             Assert.IsType<GameMainMenuState>(game.GameFSM.CurrentState);
