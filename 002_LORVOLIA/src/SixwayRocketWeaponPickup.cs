@@ -13,6 +13,8 @@ public class SixwayRocketWeaponPickup : RocketWeaponPickup
     /// </summary>
     public override void Use(QRCModuleInterface.Racer.IRacerBase owner, QRCModuleInterface.Racer.IRacerWeapon weapon, QRCModuleInterface.UsageComplete callback)
     {
+        // Records the use time here because the base use step is not called.
+        lastPickupUse = UnityNetworkTimer.MyTime;
         racer = owner;
         this.weapon = weapon;
         this.callback = callback;

@@ -6,35 +6,42 @@ namespace LORVOLIA.Tests.Game.Racing
 {
     public class PickupTests
     {
-        const int Rocket = 1000;
-
-        [Fact]
-        public void APickupFromAPadIsUsedAndItsProjectileDamagesAnotherRacer()
+        // Two racers in a race; the first drives over a pickup pad filled with the given pickup.
+        static RacerBase TakePickup(int id, int charges, out RacerBase target)
         {
             RacingWorld.NewGame();
-            RacingWorld.Record<Pickups_DataMap>(Rocket, "ObjectName", "Rocket", "TypeName", "RocketWeaponPickup",
-                "Munitionstyp", RacingWorld.Bullet, "Damage", new float[] { 40f }, "ShieldMultiplicator", new float[] { 1f },
-                "ProjectileSpeed", new int[] { 100 }, "LifeTime", new int[] { 3 }, "Schussfrequenz", new int[] { 60 },
-                "SplashRadius", new float[] { 0f }, "Mass", new float[] { 1f }, "Temperatursteigerung", new float[] { 0f },
-                "TempsteigerungZiel", new float[] { 0f });
-            RacingWorld.Asset(Rocket, new GameObject("RocketHologram"));
             Race race = new Race();
-            RacerBase shooter = race.Join(), target = race.Join();
-            AssetPoolManager.CreatePickupPool(Rocket, 3);
+            RacerBase shooter = race.Join();
+            target = race.Join();
+            AssetPoolManager.CreatePickupPool(id, 12);
             // The pad as a track scene holds it: the trigger beside its icon.
             GameObject pad = new GameObject("PickupPad");
             new GameObject("PickupIcon").transform.parent = pad.transform;
             GameObject trigger = new GameObject("Trigger");
             trigger.transform.parent = pad.transform;
-            trigger.AddComponent<PickupTrigger>().FillWith(new[] { Rocket }, new[] { 1 }, 1, false);
+            trigger.AddComponent<PickupTrigger>().FillWith(new[] { id }, new[] { charges }, 1, false);
             for (int i = 0; i < 50; i++)
                 Engine.Frame();
 
-            // The shooter drives over the pad (physics reports its hull), then fires the pickup.
+            // Physics reports the shooter's hull on the pad.
             trigger.SendMessage("OnTriggerEnter", shooter.BodyCollider);
+            return shooter;
+        }
+
+        static Object[] Rockets()
+        {
+            return Object.FindObjectsOfType(typeof(Projectile_Bullet));
+        }
+
+        [Fact]
+        public void APickupFromAPadIsUsedAndItsProjectileDamagesAnotherRacer()
+        {
+            RacerBase target;
+            RacerBase shooter = TakePickup(RacingWorld.Rocket, 1, out target);
             Assert.NotNull(shooter.Pickups.SelectedPickup);
+
             new DirectControlAdapter(shooter.gameObject).UsePickup();
-            Object[] rockets = Object.FindObjectsOfType(typeof(Projectile_Bullet));
+            Object[] rockets = Rockets();
             Assert.Single(rockets);
 
             // The rocket reaches the other racer's hull.
@@ -43,6 +50,20 @@ namespace LORVOLIA.Tests.Game.Racing
             ((Projectile_Bullet)rockets[0]).SendMessage("OnCollisionEnter", hit);
             Assert.Equal(60, target.Engine.CurrentEnergy);
             Assert.Equal(100, shooter.Engine.CurrentEnergy);
+        }
+
+        [Fact]
+        public void ASixwayRocketWaitsItsShotDelayBeforeTheNextCharge()
+        {
+            RacerBase target;
+            RacerBase shooter = TakePickup(RacingWorld.SixwayRocket, 2, out target);
+            DirectControlAdapter control = new DirectControlAdapter(shooter.gameObject);
+
+            control.UsePickup();
+            Engine.Frame();
+            control.UsePickup();
+
+            Assert.Equal(6, Rockets().Length);
         }
     }
 }

@@ -32,7 +32,7 @@ namespace LORVOLIA.Tests.Game.Racing
     static class RacingWorld
     {
         public const int Skeleton = 3, Ship = 100, EngineId = 200, ShieldId = 300, BoosterId = 400, CoolerId = 500,
-            ArmorId = 600, Gun = 700, Bullet = 800;
+            ArmorId = 600, Gun = 700, Bullet = 800, Rocket = 1000, SixwayRocket = 1001;
 
         public static global::Game NewGame()
         {
@@ -57,6 +57,16 @@ namespace LORVOLIA.Tests.Game.Racing
             Record<PrimaryWeapons_DataMap>(Gun, "BodyFilter", Ship, "ObjectName", "Gun", "Waffengattung", "auto_fire", "Schussfrequenz", 120,
                 "Munitionstyp", Bullet, "Damage", 10f, "LifeTime", 2f, "ProjectileSpeed", 100f, "ProjectileNumber", 1);
             Record<Projectile_DataMap>(Bullet, "ObjectName", "Bullet", "ProjectileRadius", 0.5f);
+
+            foreach (int id in new[] { Rocket, SixwayRocket })
+            {
+                Record<Pickups_DataMap>(id, "TypeName", id == Rocket ? "RocketWeaponPickup" : "SixwayRocketWeaponPickup",
+                    "Munitionstyp", Bullet, "Damage", new float[] { 40f }, "ShieldMultiplicator", new float[] { 1f },
+                    "ProjectileSpeed", new int[] { 100 }, "LifeTime", new int[] { 3 }, "Schussfrequenz", new int[] { 60 },
+                    "SplashRadius", new float[] { 0f }, "Mass", new float[] { 1f }, "Temperatursteigerung", new float[] { 0f },
+                    "TempsteigerungZiel", new float[] { 0f });
+                Asset(id, new GameObject("RocketHologram"));
+            }
 
             Asset(Skeleton, NewSkeleton());
             Asset(Ship, NewBody());
@@ -149,7 +159,9 @@ namespace LORVOLIA.Tests.Game.Racing
                     v = Convert.ChangeType(v, f.FieldType);
                 columns[(string)values[i]] = Value(v.GetType(), v);
             }
-            T record = (T)Activator.CreateInstance(typeof(T), new BinaryDataMap(columns));
+            BinaryDataMap data = new BinaryDataMap(columns);
+            T record = (T)Activator.CreateInstance(typeof(T), data);
+            record.Data = data;
             DataMapping.Instance.AddAssetDataMapping(record);
             return record;
         }
