@@ -2,7 +2,7 @@
 """Makes the game's data files from the plain text tables beside this script:
 
   tables/<Name>.txt   -> Datamaps/<Name>.bdm.bytes (+ one Datamaps/StringTable.bytes for them all)
-  lang/<lang>/<group>.txt -> LangFiles/<lang>/<group>.lvb
+  lang/<lang>/<group>.txt -> LangFiles/<lang>/<group>.lvb (+ an empty one in 003_DLC0EA/LangFiles/<lang>/)
 
 A table has one record a line, tab-separated. Its first line names the columns as Name:Type, the types being
 the loader's (BinaryDataMapLoader): I int, F float, S string, B bool (0/1), J int list, G float list,
@@ -25,6 +25,9 @@ import os
 import struct
 
 HERE = os.path.dirname(os.path.abspath(__file__))
+# Lv imports each group from every module's LangFiles folder in turn and fails on a folder that lacks a group no
+# folder before it held, so the DLC's folder holds every group too; it adds no strings (its own are not here).
+DLC_LANGFILES = os.path.join(HERE, "..", "..", "003_DLC0EA", "LangFiles")
 
 
 def read_table(path):
@@ -113,6 +116,9 @@ def make_langfiles():
                 f.write(struct.pack("<i", len(records)))
                 for r in records:
                     f.write(struct.pack("<i", len(r)) + r)
+            os.makedirs(os.path.join(DLC_LANGFILES, lang), exist_ok=True)
+            with open(os.path.join(DLC_LANGFILES, lang, name[:-4] + ".lvb"), "wb") as f:
+                f.write(struct.pack("<i", 0))
 
 
 if __name__ == "__main__":
