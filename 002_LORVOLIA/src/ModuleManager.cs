@@ -60,11 +60,11 @@ public class ModuleManager
 		foundModulesAndPaths = new Dictionary<IModule, string>();
 		foundGameModeMetaInf = new List<AGameModeMeta>();
 		foundAchievementObservers = new List<IAchievementObserver>();
-		// Order matters: modules must be found before their lists, datamaps and paths are gathered
-		// from them.
+		// Order matters: modules must be found before their datamaps, lists and paths are gathered
+		// from them, and the lists read the parameter maps the modules' datamaps add.
 		InitModules(folderName);
-		PopulateLists();
 		LoadDatamaps();
+		PopulateLists();
 		SetAssetBundlePaths();
 		SetSceneBundlePaths();
 	}
