@@ -172,7 +172,7 @@ public class GUI_ArcadeModifierWindow : AbstractGUIWindow
 		modifiers.Add(mod);
 		if (modifiers.Count > gridHeight)
 		{
-			ScrollBar.barSize = (float)gridHeight / (modifiers.Count - gridHeight);
+			ScrollBar.barSize = (float)gridHeight / modifiers.Count;
 			ScrollBar.gameObject.SetActiveRecursively(true);
 		}
 

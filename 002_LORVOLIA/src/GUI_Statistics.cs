@@ -112,8 +112,8 @@ public class GUI_Statistics : AbstractGUIWindow
 		
 		if (entries.Count > gridHeight)
 		{
-			// With 20 entries the bar size is 18 / 2 = 9. The value is not clamped here.
-			ScrollBar.barSize = (float)gridHeight / (float)(entries.Count - gridHeight);
+			// The bar shows the visible share: with 20 entries it is 18 / 20 = 0.9.
+			ScrollBar.barSize = (float)gridHeight / (float)entries.Count;
 			ScrollBar.gameObject.SetActiveRecursively(true);
 		}
 
