@@ -131,11 +131,9 @@ public class GUIUnlockPopup : AbstractGUIWindow
             icon.mainTexture = entry.Icon;
         }
         
-        // Colour unlocks share one icon, tinted with the unlocked colour.
-        if (entry.DM is Colors_DataMap)
-        {
-            icon.color = entry.Colour;
-        }
+        // Colour unlocks share one icon, tinted with the unlocked colour; other icons are shown
+        // untinted.
+        icon.color = (entry.DM is Colors_DataMap) ? entry.Colour : Color.white;
     }
 
     /// <summary>
@@ -197,7 +195,7 @@ public class GUIUnlockPopup : AbstractGUIWindow
 
                 int shipId = part.GetBodyFilter();
                 Ships_DataMap ship = (Ships_DataMap)DataMapping.Instance.GetAssetDataMappingForID(shipId);
-                string shipName = ship.GetLV().ToString();
+                string shipName = Lv.Get(ship.GetLV()).ToString();
 
                 Lv lv = Lv.Get(partLv);
                 // Localisation failure leaves the unformatted text rather than aborting the
@@ -229,7 +227,7 @@ public class GUIUnlockPopup : AbstractGUIWindow
                 {
                     int shipId = ((Skins_DataMap)customization).GetBodyFilter();
                     Ships_DataMap ship = (Ships_DataMap)DataMapping.Instance.GetAssetDataMappingForID(shipId);
-                    string shipName = ship.GetLV().ToString();
+                    string shipName = Lv.Get(ship.GetLV()).ToString();
 
                     Lv lv = Lv.Get(partLv);
                     try
