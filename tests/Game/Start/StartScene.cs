@@ -1,13 +1,14 @@
 using System;
 using System.IO;
+using System.Reflection;
+using LORVOLIA.GameIndependent.Shared.DataMapping;
 using UnityEngine;
 using UnityEngine.Hosting;
 
 namespace LORVOLIA.Tests.Game.Start
 {
-    // What Unity's start scene holds for Game to start, built through the engine stand-in: the object
-    // "LorvoliaGame" with QRLevelLoader, GUIManager, FeedbackSystem, QRCustomInputs and the AssetManager they
-    // load through, and an object with Game whose editor fields are set before its Awake.
+    // The game as the start builds it (Program.BuildStartScene) on new temp data and user folders, with the
+    // menu scene served as an (empty) scene bundle from the data folder.
     public static class StartScene
     {
         public static string DataPath { get { return Application.dataPath; } }
@@ -19,30 +20,21 @@ namespace LORVOLIA.Tests.Game.Start
             string root = Path.Combine(Path.GetTempPath(), "lv-start-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "Data"));
             Engine.SetPaths(Path.Combine(root, "Data"), Path.Combine(root, "User"));
+            // The datamaps are read once per program; this test's program starts here.
+            typeof(DataMapping).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         }
 
-        // Creates the scene's objects and runs the first frame (Game.Start); the command line is Game's.
+        // Builds the start scene and runs the first frame (Game.Start); the command line is Game's.
         public static global::Game Run(params string[] commandLine)
         {
             LORVOLIACommandLine.Args = commandLine;
-            GameObject client = new GameObject("LorvoliaGame");
-            QRLevelLoader loader = client.AddComponent<QRLevelLoader>();
-            loader.preloadBundles = new string[0];
-            // The menu scene comes as a scene bundle; its content is what a test builds (Engine.LevelLoading).
+            global::Game game = Program.BuildStartScene();
+
             string bundles = Path.Combine(DataPath, "SceneBundles");
             Directory.CreateDirectory(bundles);
             File.WriteAllBytes(Path.Combine(bundles, "GUI_Main_Menu_Stage.scenebundle"), new byte[0]);
-            loader.AdditionalSceneBundleLocations = new[] { bundles + "/" };
-            client.AddComponent<GUIManager>();
-            client.AddComponent<FeedbackSystem>();
-            client.AddComponent<QRCustomInputs>();
-            client.AddComponent<AssetManager>();
+            ((QRLevelLoader)UnityEngine.Object.FindObjectOfType(typeof(QRLevelLoader))).AdditionalSceneBundleLocations = new[] { bundles + "/" };
 
-            GameObject main = new GameObject("MainGameObject");
-            main.SetActive(false);
-            global::Game game = main.AddComponent<global::Game>();
-            game.DatamappingFolder = "Datamaps/";
-            main.SetActive(true);
             Engine.Frame();
             return game;
         }
