@@ -94,7 +94,7 @@ public class Projectile_BodySlam : AbstractProjectile
                     // target's current acceleration force.
                     Vector3 downwardForce = targetTransform.TransformDirection(-Vector3.up) * 10000;
                     Vector3 forwardForce = targetTransform.TransformDirection(-Vector3.forward) * targetPlayer.ExternalEngine.CurrentAccelerationForce;
-                    projNav.rigidbody.AddForceAtPosition(downwardForce + forwardForce, targetTransform.position, ForceMode.Force);
+                    targetTransform.rigidbody.AddForceAtPosition(downwardForce + forwardForce, targetTransform.position, ForceMode.Force);
                 }
                 else
                 {

@@ -89,12 +89,12 @@ public class Projectile_Precisionslam : AbstractProjectile {
 
 				//Body Slam repel force
 				Transform racerTransform = projNav.TargetRacer.UnityObject.transform;
-				// The force goes on this projectile's rigidbody at the racer's position: a fixed
+				// The force goes on the racer's rigidbody at its position: a fixed
 				// 10000 along the racer's down, plus backwards by the racer's current acceleration
 				// force.
 				Vector3 normalBump = racerTransform.TransformDirection(-Vector3.up) * 10000.0f;
 				Vector3 tangentBump = racerTransform.TransformDirection(-Vector3.forward) * targetRacer.ExternalEngine.CurrentAccelerationForce;
-				this.rigidbody.AddForceAtPosition(normalBump + tangentBump, racerTransform.position, ForceMode.Force);
+				racerTransform.rigidbody.AddForceAtPosition(normalBump + tangentBump, racerTransform.position, ForceMode.Force);
 			}
 			// The target is dropped even when shielded, so navigation moves on to the next one.
 			this.projNav.RemoveCurrentTarget();

@@ -65,5 +65,37 @@ namespace LORVOLIA.Tests.Game.Racing
 
             Assert.Equal(6, Rockets().Length);
         }
+    
+        [Theory]
+        [InlineData(typeof(Projectile_BodySlam))]
+        [InlineData(typeof(Projectile_Precisionslam))]
+        public void ABodySlamPushesTheRacerItHits(System.Type slamType)
+        {
+            RacingWorld.NewGame();
+            Race race = new Race();
+            RacerBase shooter = race.Join(), target = race.Join();
+            for (int i = 0; i < 10; i++)
+                Engine.Frame();
+            // The body slam as its pickup launches it, homed in on the target.
+            GameObject slam = new GameObject("BodySlam");
+            slam.AddComponent<Rigidbody>();
+            slam.AddComponent<SphereCollider>();
+            AbstractProjectile projectile = (AbstractProjectile)slam.AddComponent(slamType);
+            ProjectileProperties props = new ProjectileProperties();
+            props.damage = 10f;
+            props.shieldMultiplicator = 1f;
+            props.lifeTime = 5f;
+            projectile.Init(props, (PickupWeapon)shooter.PickupWeapon, shooter);
+            slam.GetComponent<ProjectileNavigation>().TargetRacer = target;
+
+            Collision hit = new Collision();
+            hit.collider = target.BodyCollider;
+            ContactPoint contact = new ContactPoint();
+            contact.thisCollider = slam.collider;
+            hit.contacts = new[] { contact };
+            slam.SendMessage("OnCollisionEnter", hit);
+
+            Assert.True(target.rigidbody.velocity.y < 0f, "target pushed: " + target.rigidbody.velocity);
+        }
     }
 }
