@@ -163,6 +163,8 @@ public class HitTheTarget : ARace, IAssetObserver
         if (racer != null)
         {
             RemoveComponentSafe<TargetHitBehaviour>(racer);
+            RemoveComponentSafe<EndMatchByRoundsBehaviour>(racer);
+            RemoveComponentSafe<CountingRacerDeathRespawnBehaviour>(racer);
         }
         
         base.DeactivateRacer(player);
