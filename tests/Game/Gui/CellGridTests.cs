@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.Collections.Generic;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
@@ -8,8 +9,13 @@ using Xunit;
 
 namespace LORVOLIA.Tests.Game.Gui
 {
-    public class CellGridTests
+    public class CellGridTests : IDisposable
     {
+        public void Dispose()
+        {
+            GuiWorld.Stop();
+        }
+
         // New game -> slot grid; once the grid is ready, clicking a free slot's cell selects it and
         // the grid state moves on to the new profile page.
         [Fact]
@@ -50,7 +56,7 @@ namespace LORVOLIA.Tests.Game.Gui
             layout["Description"] = new BinaryDataMap.Value("");
             layout["Positions"] = new BinaryDataMap.Value(new string[] { "[0,0]" });
             layout["TemplateID"] = new BinaryDataMap.Value(1002009);
-            DataMapping.Instance.AddAssetDataMapping(new GridConfig_DataMap(new BinaryDataMap(layout)));
+            GuiWorld.AddMap(new GridConfig_DataMap(new BinaryDataMap(layout)));
 
             GuiWorld.Click(window.NewGameButton);
             Assert.False(grid.BackButton.isEnabled);

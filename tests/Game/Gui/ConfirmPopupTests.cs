@@ -1,10 +1,16 @@
+using System;
 using UnityEngine.Hosting;
 using Xunit;
 
 namespace LORVOLIA.Tests.Game.Gui
 {
-    public class ConfirmPopupTests
+    public class ConfirmPopupTests : IDisposable
     {
+        public void Dispose()
+        {
+            GuiWorld.Stop();
+        }
+
         // Exit on the main menu asks through the confirm popup; the answer goes back to the menu.
         [Theory]
         [InlineData(true)]

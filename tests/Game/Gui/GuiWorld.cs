@@ -15,6 +15,7 @@ namespace LORVOLIA.Tests.Game.Gui
     {
         public static void Start()
         {
+            Stop();
             Engine.Reset();
             string root = Path.Combine(Path.GetTempPath(), "lv-gui-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "Data"));
@@ -34,6 +35,27 @@ namespace LORVOLIA.Tests.Game.Gui
 
         static GameMainMenuState menu;
 
+        static List<IDataMap> added = new List<IDataMap>();
+
+        // A data map as the shipped data would hold it; taken out again by Stop, since the data
+        // mapping outlives the engine's reset.
+        public static void AddMap(IDataMap map)
+        {
+            DataMapping.Instance.AddAssetDataMapping(map);
+            added.Add(map);
+        }
+
+        public static void Stop()
+        {
+            foreach (IDataMap map in added)
+            {
+                int id = map.GetTemplateID();
+                DataMapping.Instance.GetDataMappings().Remove(id);
+                foreach (List<int> ids in DataMapping.Instance.GetQuickLookupList().Values) ids.Remove(id);
+            }
+            added.Clear();
+        }
+
         // A window object as the scene holds it, named as its GUI_Windows data map entry.
         public static T Window<T>(int id, string name) where T : AbstractGUIWindow
         {
@@ -41,7 +63,7 @@ namespace LORVOLIA.Tests.Game.Gui
             values["BundleName"] = new BinaryDataMap.Value("");
             values["ObjectName"] = new BinaryDataMap.Value(name);
             values["TemplateID"] = new BinaryDataMap.Value(id);
-            DataMapping.Instance.AddAssetDataMapping(new GUI_Windows_DataMap(new BinaryDataMap(values)));
+            AddMap(new GUI_Windows_DataMap(new BinaryDataMap(values)));
             return new GameObject(name).AddComponent<T>();
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using UnityEngine;
@@ -5,14 +6,19 @@ using Xunit;
 
 namespace LORVOLIA.Tests.Game.Gui
 {
-    public class InfoBoxTests
+    public class InfoBoxTests : IDisposable
     {
+        public void Dispose()
+        {
+            GuiWorld.Stop();
+        }
+
         // A shotgun-less weapon firing three projectiles per shot: its info box lists the count.
         [Fact]
         public void WeaponInfoShowsTheProjectileCount()
         {
             GuiWorld.Start();
-            DataMapping.Instance.AddAssetDataMapping(new Projectile_DataMap(Map(new Dictionary<string, BinaryDataMap.Value> {
+            GuiWorld.AddMap(new Projectile_DataMap(Map(new Dictionary<string, BinaryDataMap.Value> {
                 { "BundleName", new BinaryDataMap.Value("") }, { "FollowGround", new BinaryDataMap.Value(false) },
                 { "ImpactID", new BinaryDataMap.Value(0) }, { "LV", new BinaryDataMap.Value("LV_AMMO") },
                 { "MuzzleFlash", new BinaryDataMap.Value(0) }, { "ObjectName", new BinaryDataMap.Value("Ammo_Projectile") },

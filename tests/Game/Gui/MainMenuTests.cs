@@ -1,10 +1,16 @@
+using System;
 using UnityEngine.Hosting;
 using Xunit;
 
 namespace LORVOLIA.Tests.Game.Gui
 {
-    public class MainMenuTests
+    public class MainMenuTests : IDisposable
     {
+        public void Dispose()
+        {
+            GuiWorld.Stop();
+        }
+
         [Fact]
         public void NewGameAndLoadGameLeadToTheirStates()
         {

@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.Hosting;
@@ -5,8 +6,13 @@ using Xunit;
 
 namespace LORVOLIA.Tests.Game.Gui
 {
-    public class OptionsPopupTests
+    public class OptionsPopupTests : IDisposable
     {
+        public void Dispose()
+        {
+            GuiWorld.Stop();
+        }
+
         private GUIMainMenu menuWindow;
         private GUIOptionsMain options;
 

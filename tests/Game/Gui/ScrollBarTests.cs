@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using QRCModuleInterface;
@@ -6,8 +7,13 @@ using Xunit;
 
 namespace LORVOLIA.Tests.Game.Gui
 {
-    public class ScrollBarTests
+    public class ScrollBarTests : IDisposable
     {
+        public void Dispose()
+        {
+            GuiWorld.Stop();
+        }
+
         // 20 statistics lines, 18 visible: the bar covers 18/20 of the track.
         [Fact]
         public void StatisticsBarShowsTheVisibleShare()

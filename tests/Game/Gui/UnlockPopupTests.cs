@@ -24,6 +24,7 @@ namespace LORVOLIA.Tests.Game.Gui
         public void Dispose()
         {
             LvAccess.Forget();
+            GuiWorld.Stop();
         }
 
         // A colour unlock, then a part for the ship "Arrow": the part's text names the ship and its
@@ -52,7 +53,7 @@ namespace LORVOLIA.Tests.Game.Gui
             ship["CapsuleColliderDimensions"] = new BinaryDataMap.Value(new float[0]);
             ship["LV"] = new BinaryDataMap.Value("LV_SHIP_ARROW");
             ship["TemplateID"] = new BinaryDataMap.Value(993001);
-            DataMapping.Instance.AddAssetDataMapping(new Ships_DataMap(Map(ship)));
+            GuiWorld.AddMap(new Ships_DataMap(Map(ship)));
 
             Dictionary<string, BinaryDataMap.Value> armor = new Dictionary<string, BinaryDataMap.Value>();
             foreach (string key in new[] { "ArmorValue", "CPPUnlock", "GuiImageID", "Manufacturer", "Mass" })
@@ -64,9 +65,9 @@ namespace LORVOLIA.Tests.Game.Gui
             armor["LV"] = new BinaryDataMap.Value("LV_ARMOR_HEAVY");
             armor["BodyFilter"] = new BinaryDataMap.Value(993001);
             armor["TemplateID"] = new BinaryDataMap.Value(993002);
-            DataMapping.Instance.AddAssetDataMapping(new Armor_DataMap(Map(armor)));
+            GuiWorld.AddMap(new Armor_DataMap(Map(armor)));
 
-            DataMapping.Instance.AddAssetDataMapping(new Colors_DataMap(Map(new Dictionary<string, BinaryDataMap.Value> {
+            GuiWorld.AddMap(new Colors_DataMap(Map(new Dictionary<string, BinaryDataMap.Value> {
                 { "Color", new BinaryDataMap.Value(new LORVOLIAVector3(255, 0, 0)) }, { "CPPUnlock", new BinaryDataMap.Value(0) },
                 { "GuiImageID", new BinaryDataMap.Value(0) }, { "LV", new BinaryDataMap.Value("LV_COLOR_RED") },
                 { "TemplateID", new BinaryDataMap.Value(993003) } })));
