@@ -58,7 +58,7 @@ namespace LORVOLIA.Tests.Shared
             Assert.Same(tier, menu.Machine.CurrentState);
             Assert.Equal(new[] { "pick", "tier" }, menu.Machine.CrumbTrail.ConvertAll(c => c.State.ID));
             Assert.Equal(new[] { "mainMenuClicked" }, menu.Passed);
-            Assert.Equal(4, changes);
+            Assert.Equal(3, changes); // the machine starting raises no Changed
             Assert.Equal(new[] { "enter pick", "activate pick", "deactivate pick", "leave pick", "enter tier", "activate tier" },
                 log.GetRange(0, 6));
             Assert.True(tier.IsActive);

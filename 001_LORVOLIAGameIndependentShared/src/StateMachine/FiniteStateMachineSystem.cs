@@ -65,8 +65,9 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 				}
 				else if (!currentEntered)
 					// the first state starts with an empty details table that its screens fill in, and its
-					// crumb with an empty reason (the trail is saved as strings)
-					EnterState(currentState, string.Empty, new Hashtable());
+					// crumb with an empty reason (the trail is saved as strings); the machine starting is no
+					// change of state, so Changed is not raised (listeners save the state they were left in)
+					EnterState(currentState, string.Empty, new Hashtable(), false);
 				else
 					currentState.Activate();
 			}
@@ -162,7 +163,7 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 			EnterState(target, transitionReason, details);
 		}
 
-		private void EnterState(AbstractFiniteStateMachineState state, string transitionReason, Hashtable details)
+		private void EnterState(AbstractFiniteStateMachineState state, string transitionReason, Hashtable details, bool raiseChanged = true)
 		{
 			currentState = state;
 			currentEntered = true;
@@ -182,7 +183,7 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 			if (currentState == state && isActive)
 				state.Activate();
 
-			if (currentState == state && Changed != null)
+			if (raiseChanged && currentState == state && Changed != null)
 				Changed(this);
 		}
 	}

@@ -5,16 +5,15 @@ using Xunit;
 
 namespace LORVOLIA.Tests.Game.Garage
 {
-    public class BreadCrumbTests
+    public class BreadCrumbTests : GarageTest
     {
         // One manufacturer with one campaign whose first tier (always open) holds one ship.
         public static Dictionary<string, string[]> ArcadeRows = new Dictionary<string, string[]>
         {
             { "ShipManufacturer", new[] { "TemplateID=5000|LV=LV_MAN_A|GuiImageID=-1|GuiBGImageID=-1" } },
-            { "Campaign", new[] { "TemplateID=6000|LV=LV_CAMP_A|ManufacturerID=5000|Ships=7000|Tiers=8000|CellPrefab=1000000|GridConfig=1002001|GuiImageID=-1|GuiBGImageID=-1" } },
+            { "Campaign", new[] { "TemplateID=6000|LV=LV_CAMP_A|ManufacturerID=5000|Ships=100|Tiers=8000|CellPrefab=1000000|GridConfig=1002001|GuiImageID=-1|GuiBGImageID=-1" } },
             { "CampaignTier", new[] { "TemplateID=8000|LV=LV_TIER_A|CellPrefab=1000000|GridConfig=1002002" } },
-            { "Ships", new[] { "TemplateID=7000|LV=LV_SHIP_A|ObjectName=Ship_A|Manufacturer=5000|GuiImageID=-1|Tier=1" } },
-            { "GridConfig", GarageScene.Grids(1002000, 1002001, 1002002, 1002008, 1002029) },
+            { "GridConfig", GarageScene.Grids(1002000, 1002001, 1002002, 1002003, 1002006, 1002008, 1002029) },
         };
 
         [Fact]

@@ -5,15 +5,26 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using UnityEngine.Hosting;
-using LORVOLIA.Tests.Game.Start;
+using LORVOLIA.GameIndependent.Shared.DataMapping;
+using LORVOLIA.Tests.Game.Racing;
 
 namespace LORVOLIA.Tests.Game.Garage
 {
     // The garage as the program reaches it: data rows, the core module, the menu scene's objects (NGUI base,
     // cell manager, the windows by their GUI_Windows names), Game started, the menu scene loaded and a new
     // profile created, so that Game's state machine stands in GameGarageState with GUINavMenuState active.
+    // A garage test leaves no tracks in Track's tables for the next test's Game.Start.
+    public abstract class GarageTest : IDisposable
+    {
+        public void Dispose()
+        {
+            Track.DataMaps.Clear(); Track.TrackNames.Clear(); Track.TrackObjectNames.Clear();
+        }
+    }
+
     public static class GarageScene
     {
+        public const int Maker = 5000;
         public static readonly Dictionary<string, string[]> BaseRows = new Dictionary<string, string[]>
         {
             { "GUI_Windows", new[] {
@@ -27,10 +38,11 @@ namespace LORVOLIA.Tests.Game.Garage
             { "CellPrefab", new[] { "TemplateID=1000000|ObjectName=Cell" } },
         };
 
-        // Grid configs the garage screens ask for, each with three cells.
+        // Grid configs the garage screens ask for, each with sixteen cells in four columns.
         public static string[] Grids(params int[] ids)
         {
-            return ids.Select(id => "TemplateID=" + id + "|BaseConfigID=1000100|Positions=[0,0];[0,12];[12,6]").ToArray();
+            string cells = string.Join(";", Enumerable.Range(0, 16).Select(i => "[" + (i / 4 * 12) + "," + (i % 4 * 12 + i / 4 % 2 * 6) + "]"));
+            return ids.Select(id => "TemplateID=" + id + "|BaseConfigID=1000100|Positions=" + cells).ToArray();
         }
 
         public static Dictionary<string, string[]> Rows(Dictionary<string, string[]> rows)
@@ -43,18 +55,26 @@ namespace LORVOLIA.Tests.Game.Garage
 
         public static global::Game Enter(Dictionary<string, string[]> rows, Action<string> buildLevel = null)
         {
-            StartScene.NewFolders();
+            // The racer assets and records of one ship with its parts (RacingWorld), its maker the test's first one.
+            Track.DataMaps.Clear(); Track.TrackNames.Clear(); Track.TrackObjectNames.Clear();
+            global::Game game = RacingWorld.NewGame();
             GameTables.Write(Rows(rows));
+            DataMapping.Instance.AppendFromDirectory(Path.Combine(Application.dataPath, "Datamaps") + "/");
+            IDataMap ship = DataMapping.Instance.GetAssetDataMappingForID(RacingWorld.Ship);
+            foreach (var v in new Dictionary<string, int> { { "Manufacturer", Maker }, { "DefaultArmor", RacingWorld.ArmorId },
+                { "DefaultBooster", RacingWorld.BoosterId }, { "DefaultCooler", RacingWorld.CoolerId }, { "DefaultEngine", RacingWorld.EngineId },
+                { "DefaultShields", RacingWorld.ShieldId }, { "DefaultWeapon", RacingWorld.Gun }, { "GuiImageID", -1 } })
+                typeof(Ships_DataMap).GetField("m_" + v.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ship, v.Value);
             CopyModule("QRCCoreMod");
-            Directory.CreateDirectory(Path.Combine(Application.dataPath, "Modules/QRCCoreMod/SceneBundles"));
             File.WriteAllText(Path.Combine(Application.dataPath, "Modules/QRCCoreMod/SceneBundles/GUI_Main_Menu_Stage.scenebundle"), "");
 
-            new GameObject("AssetManager").AddComponent<AssetManager>();
             GameObject cell = new GameObject("Cell");
             Fill(cell.AddComponent<TextSpriteCellAccess>());
             cell.AddComponent<BoxCollider>();
             UnityEngine.Object.DontDestroyOnLoad(cell);
             AssetManager.Instance.IdToGameObject[1000000] = cell;
+            foreach (UnityEngine.Object asset in AssetManager.Instance.IdToGameObject.Values)
+                UnityEngine.Object.DontDestroyOnLoad(asset);
 
             Action<string> build = name =>
             {
@@ -65,7 +85,13 @@ namespace LORVOLIA.Tests.Game.Garage
             Engine.LevelLoading += build;
             try
             {
-                global::Game game = StartScene.Run();
+                // What the start scene holds besides Game (StartScene).
+                GameObject client = new GameObject("LorvoliaGame");
+                client.AddComponent<QRLevelLoader>().preloadBundles = new string[0];
+                client.AddComponent<GUIManager>();
+                client.AddComponent<FeedbackSystem>();
+                client.AddComponent<QRCustomInputs>();
+                game.enabled = true;
                 for (int i = 0; i < 300 && Application.loadedLevelName != "GUI_Main_Menu_Stage"; i++)
                     Engine.Frame();
                 Engine.Run(3);
@@ -115,6 +141,31 @@ namespace LORVOLIA.Tests.Game.Garage
             Window<GUIUnlockPopup>("GUI_UnlockPopup");
             Window<GUI_Statistics>("GUI_Statistics");
             Window<GUI_Achievements>("GUI_Achievements");
+            ModifierWindow();
+        }
+
+        // The arcade parameter window: its grid, start button, scroll bar and the three row templates under one parent.
+        static void ModifierWindow()
+        {
+            GUI_ArcadeModifierWindow w = new GameObject("GUI_ArcadeModifierWindow").AddComponent<GUI_ArcadeModifierWindow>();
+            Windows[typeof(GUI_ArcadeModifierWindow)] = w;
+            GameObject templates = Child(w.gameObject, "Templates");
+            w.TogglePrefab = Row<GUI_ArcadeModifierToggle>(templates, "Toggle");
+            w.RangePrefab = Row<GUI_ArcadeModifierRange>(templates, "Range");
+            w.ListPrefab = Row<GUI_ArcadeModifierList>(templates, "List");
+            Fill(w);
+            w.Grid.gameObject.AddComponent<UIButtonKeysContainer>();
+            w.StartButton.gameObject.AddComponent<UIButtonKeys6>();
+            w.ScrollBar.gameObject.AddComponent<UIScrollBarKeys>();
+        }
+
+        static T Row<T>(GameObject parent, string name) where T : Component
+        {
+            GameObject go = Child(parent, name);
+            go.SetActive(false);
+            T row = go.AddComponent<T>();
+            Fill(row);
+            return row;
         }
 
         // The windows built for the menu scene, by type.
@@ -163,7 +214,8 @@ namespace LORVOLIA.Tests.Game.Garage
         {
             foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
             {
-                if (f.DeclaringType == typeof(AbstractGUIWindow) || f.GetValue(c) as UnityEngine.Object != null)
+                if (f.DeclaringType == typeof(AbstractGUIWindow) || f.GetValue(c) as UnityEngine.Object != null
+                    || typeof(UIButtonKeys6).IsAssignableFrom(f.FieldType))
                     continue;
                 if (f.FieldType == typeof(GameObject))
                     f.SetValue(c, Child(c.gameObject, f.Name));
@@ -177,6 +229,12 @@ namespace LORVOLIA.Tests.Game.Garage
                     f.SetValue(c, part);
                     if (part is ObjectTextureLivestreamer || part is RacerTextureBaking)
                         go.AddComponent<Camera>();
+                    if (part is ObjectTextureLivestreamer)
+                    {
+                        go.AddComponent<Crease>();
+                        go.AddComponent<Tonemapping>();
+                        go.AddComponent<ContrastEnhance>();
+                    }
                     if (depth < 3 && f.FieldType.Assembly == typeof(global::Game).Assembly)
                         Fill(part, depth + 1);
                     go.SetActive(true);
