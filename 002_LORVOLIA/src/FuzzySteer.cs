@@ -183,7 +183,7 @@ public sealed class FuzzySteer: ISteeringInferenceSystem {
 
     /// <summary>
     /// A smaller factor narrows the bands so the racer steers harder for the same angle error;
-    /// unknown abilities act like lumberjack.
+    /// unknown abilities act like MEDIUM.
     /// </summary>
     private void InitInputAngleFuzzySets() {
         float angle;
@@ -198,7 +198,7 @@ public sealed class FuzzySteer: ISteeringInferenceSystem {
                 break;
         }
 
-        // With minTurn 100 and shinkansen, SpotOn is full within ±5 degrees, and FarRight becomes
+        // With minTurn 100 and GOOD, SpotOn is full within ±5 degrees, and FarRight becomes
         // full above 55 degrees.
         float p1 = 0.05f * angle;
         float p2 = 0.1f * angle;
