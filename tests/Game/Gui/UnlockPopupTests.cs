@@ -17,7 +17,7 @@ namespace LORVOLIA.Tests.Game.Gui
         // Reaches Lv's protected setup the way the game's LvSetup does.
         class LvAccess : Lv
         {
-            public static void Open(string dir, string lang) { Init(dir, lang); ImportLang(lang); SetCurrentLang(lang); }
+            public static void Open(string dir, string lang) { Forget(); Init(dir, lang); ImportLang(lang); SetCurrentLang(lang); }
             public static void Forget() { foreach (string lang in AvailableLangs) ClearLang(lang); ClearLang(CurrentLang); }
         }
 
