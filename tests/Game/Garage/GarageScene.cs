@@ -56,6 +56,8 @@ namespace LORVOLIA.Tests.Game.Garage
         public static global::Game Enter(Dictionary<string, string[]> rows, Action<string> buildLevel = null)
         {
             // The racer assets and records of one ship with its parts (RacingWorld), its maker the test's first one.
+            // A program run has one data mapping: none is left from an earlier test.
+            typeof(DataMapping).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             Track.DataMaps.Clear(); Track.TrackNames.Clear(); Track.TrackObjectNames.Clear();
             global::Game game = RacingWorld.NewGame();
             GameTables.Write(Rows(rows));
@@ -221,6 +223,14 @@ namespace LORVOLIA.Tests.Game.Garage
                     f.SetValue(c, Child(c.gameObject, f.Name));
                 else if (f.FieldType == typeof(Transform))
                     f.SetValue(c, Child(c.gameObject, f.Name).transform);
+                else if (f.FieldType.IsArray && typeof(Component).IsAssignableFrom(f.FieldType.GetElementType()) && f.GetValue(c) == null)
+                {
+                    // a list of widgets: six of them
+                    Array parts = Array.CreateInstance(f.FieldType.GetElementType(), 6);
+                    for (int i = 0; i < parts.Length; i++)
+                        parts.SetValue(Child(c.gameObject, f.Name + i).AddComponent(f.FieldType.GetElementType()), i);
+                    f.SetValue(c, parts);
+                }
                 else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
                 {
                     GameObject go = Child(c.gameObject, f.Name);
