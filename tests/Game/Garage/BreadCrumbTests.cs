@@ -13,7 +13,6 @@ namespace LORVOLIA.Tests.Game.Garage
             { "ShipManufacturer", new[] { "TemplateID=5000|LV=LV_MAN_A|GuiImageID=-1|GuiBGImageID=-1" } },
             { "Campaign", new[] { "TemplateID=6000|LV=LV_CAMP_A|ManufacturerID=5000|Ships=100|Tiers=8000|CellPrefab=1000000|GridConfig=1002001|GuiImageID=-1|GuiBGImageID=-1" } },
             { "CampaignTier", new[] { "TemplateID=8000|LV=LV_TIER_A|CellPrefab=1000000|GridConfig=1002002" } },
-            { "GridConfig", GarageScene.Grids(1002000, 1002001, 1002002, 1002003, 1002006, 1002008, 1002029) },
         };
 
         [Fact]

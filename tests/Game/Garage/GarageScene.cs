@@ -36,6 +36,7 @@ namespace LORVOLIA.Tests.Game.Garage
                 "TemplateID=150013|ObjectName=GUI_OptionsKeyboard", "TemplateID=150014|ObjectName=GUI_OptionsController" } },
             { "CellConfig", new[] { "TemplateID=1000100|Color1=255,255,255,255|Color2=255,255,255,255|Color3=255,255,255,255|Color4=255,255,255,255" } },
             { "CellPrefab", new[] { "TemplateID=1000000|ObjectName=Cell" } },
+            { "GridConfig", Grids(1002000, 1002001, 1002002, 1002003, 1002006, 1002008, 1002029) },
         };
 
         // Grid configs the garage screens ask for, each with sixteen cells in four columns.
@@ -144,6 +145,35 @@ namespace LORVOLIA.Tests.Game.Garage
             Window<GUI_Statistics>("GUI_Statistics");
             Window<GUI_Achievements>("GUI_Achievements");
             ModifierWindow();
+            Window<GUIOptionsMain>("GUI_OptionsMain");
+            ControlsWindow<GUIOptionsKeyboard>("GUI_OptionsKeyboard");
+            ControlsWindow<GUIOptionsController>("GUI_OptionsController");
+        }
+
+        // A key binding page: reset, back, scroll bar and an entry grid of three rows, each with its description
+        // and a control group of a main and an alternative button showing the binding.
+        static void ControlsWindow<T>(string name) where T : ControlsConfigWindow
+        {
+            GameObject go = new GameObject(name);
+            go.SetActive(false);
+            T window = go.AddComponent<T>();
+            Child(go, "Reset_Button").AddComponent<UIButton>();
+            Child(go, "Back_Button").AddComponent<UIButton>();
+            Child(go, "Scroll Bar").AddComponent<UIScrollBar>();
+            GameObject grid = Child(go, "Entry_Grid");
+            for (int i = 1; i <= 3; i++)
+            {
+                Child(grid, "LV_Control_Description_" + i).AddComponent<UILabel>();
+                GameObject group = Child(grid, i + "_Control_Group");
+                foreach (string b in new[] { "Key_A_Btn", "Key_B_Btn" })
+                {
+                    GameObject button = Child(group, b);
+                    button.AddComponent<UIButton>();
+                    Child(button, "VAR_Key").AddComponent<UILabel>();
+                }
+            }
+            go.SetActive(true);
+            Windows[typeof(T)] = window;
         }
 
         // The arcade parameter window: its grid, start button, scroll bar and the three row templates under one parent.

@@ -1,0 +1,55 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.Hosting;
+using Xunit;
+
+namespace LORVOLIA.Tests.Game.Garage
+{
+    public class OptionsTests : GarageTest
+    {
+        static void Click(Component widget)
+        {
+            widget.gameObject.SendMessage("OnClick");
+            Engine.Frame();
+        }
+
+        // A key pressed and let go while the page waits for it.
+        static void Press(KeyCode key)
+        {
+            InputState.SetKey(key, true);
+            Engine.Frame();
+            InputState.SetKey(key, false);
+            Engine.Frame();
+        }
+
+        [Fact]
+        public void KeyAndPadBindingsChosenInTheGaragesOptionsAreAppliedAndSaved()
+        {
+            global::Game game = GarageScene.Enter(new Dictionary<string, string[]>());
+            GarageScene.Get<GUINavigationMenu>().OptionsButton.SendMessage("OnClick");
+            Engine.Frame();
+            GUIOptionsMain options = GarageScene.Get<GUIOptionsMain>();
+            Assert.True(options.gameObject.activeSelf);
+
+            Click(options.KeyboardButton);
+            GUIOptionsKeyboard keyboard = GarageScene.Get<GUIOptionsKeyboard>();
+            Click(keyboard.transform.Find("Entry_Grid/1_Control_Group/Key_B_Btn"));
+            Press(KeyCode.K);
+            Click(keyboard.BackButton);
+            QRButton first = game.CustomInput[(QRCustomInputs.InputKeys)0];
+            Assert.Equal(KeyCode.K, first.Alt);
+            Assert.Equal("LV_Key_K", keyboard.transform.Find("Entry_Grid/1_Control_Group/Key_B_Btn/VAR_Key").GetComponent<UILabel>().text);
+
+            Click(options.ControllerButton);
+            GUIOptionsController pad = GarageScene.Get<GUIOptionsController>();
+            Click(pad.transform.Find("Entry_Grid/1_Control_Group/Key_A_Btn"));
+            Press(KeyCode.Joystick1Button3);
+            Click(pad.BackButton);
+            Assert.Equal(KeyCode.Joystick1Button3, first.CtrlKey);
+
+            // Saved in the player prefs: control 0 as main, alternative key and pad button.
+            string saved = PlayerPrefs.GetString(LORVOLIA.GameIndependent.Client.Input.LORVOLIACustomInputs.NAME_PREFS_KEYCODES);
+            Assert.StartsWith("0=" + (int)first.Main + "," + (int)KeyCode.K + "," + (int)KeyCode.Joystick1Button3 + ";", saved);
+        }
+    }
+}
