@@ -23,6 +23,7 @@ namespace LORVOLIA.Tests.Game.Race
         public const float Radius = 100f;
         public static global::Game Game;
         public static IList<IPlayer> Players;
+        static GameObject HudBundle;
         // The mode the racers were activated for.
         public static AGameMode Mode { get { return (AGameMode)Players[0].Racer.GameModeInfo; } }
         public static IPlayer User { get { return Players[0]; } }
@@ -59,13 +60,18 @@ namespace LORVOLIA.Tests.Game.Race
             RacingWorld.Record<Names_DataMap>(307000, "LV", "Anna");
             RacingWorld.Record<Names_DataMap>(307001, "LV", "Bert");
             RacingWorld.Record<Names_DataMap>(307002, "LV", "Carl");
-            // The HUD parts a bundle would hold, as empty objects: the mode adds its controller to its own.
-            foreach (int id in Enumerable.Range(152001, 20).Concat(new[] { 153017, 153018 }))
+            // The bundle of the HUD parts, as empty objects: the mode adds its controller to its own. The name tags
+            // part (152002) is left out: its controller, which the bundle's part would hold, is not among the sources.
+            HudBundle = new GameObject("hudparts");
+            UnityEngine.Object.DontDestroyOnLoad(HudBundle);
+            foreach (int id in Enumerable.Range(152001, 20).Concat(new[] { 153017, 153018 }).Where(id => id != 152002))
             {
                 RacingWorld.Record<Standard_DataMap>(id, "ObjectName", "HudPart" + id, "BundleName", "hudparts");
-                RacingWorld.Asset(id, new GameObject("HudPart" + id));
+                new GameObject("HudPart" + id).transform.parent = HudBundle.transform;
             }
-            RacingWorld.Record<Tracks_DataMap>(TrackId, "ObjectName", "TestTrack", "Backward", 1, "NumPickupPadConf", 1);
+            // Once a process: Game.Start lists every track record it finds.
+            if (DataMapping.Instance.GetAssetDataMappingForID(TrackId) == null)
+                RacingWorld.Record<Tracks_DataMap>(TrackId, "ObjectName", "TestTrack", "Backward", 1, "NumPickupPadConf", 1);
             // The racer prefabs: the own player's (RacingWorld's) and the one for the other racers, with their checkpoint recorder.
             GameObject skeleton = (GameObject)AssetManager.Instance.IdToGameObject[RacingWorld.Skeleton];
             skeleton.AddComponent<CheckpointSystem>().enabled = false;
@@ -113,9 +119,11 @@ namespace LORVOLIA.Tests.Game.Race
                     info[p.Key] = p.Value.DefaultValue;
             info["TrackID"] = TrackId;
             info["Direction"] = TrackDirection.FORWARD;
-            info["Laps"] = 1;
-            info["NumAI"] = 1;
             info["AILevel"] = AiLevel;
+            // One lap and one opponent where the mode lets the player choose.
+            foreach (string key in new[] { "Laps", "NumAI" })
+                if (meta.ParameterInfo.ContainsKey(key) && !meta.ParameterInfo[key].IsFixed)
+                    info[key] = 1;
             for (int i = 0; i < values.Length; i += 2)
                 info[(string)values[i]] = values[i + 1];
             return info;
@@ -144,8 +152,19 @@ namespace LORVOLIA.Tests.Game.Race
             Players = (IList<IPlayer>)info["Players"];
             End = null;
             Game.CentralDispatcher.GameEventDispatcher.SubscribeBroadcast(GameEventDispatcher.EventType.END_MATCH, (s, a) => End = a.Data);
-            Frames(3);
+            // Until the track is loaded and the mode has activated the racers.
+            for (int i = 0; i < 100 && Players != null && Players[0].Racer.GameModeInfo == null; i++)
+                Frames(1);
+            HudLoaded();
             return Game.GameFSM.CurrentState as GameRaceState;
+        }
+
+        // The HUD bundle the race GUI asked for arrives (the stand-in's bundles hold no objects): its root is handed
+        // to the asset manager as a loaded bundle's root is.
+        public static void HudLoaded()
+        {
+            AssetManager.Instance.OnResourceAssetBundleLoad(HudBundle);
+            Frames(1);
         }
 
         // The match's END_MATCH data, once the mode sent it.
@@ -278,6 +297,26 @@ namespace LORVOLIA.Tests.Game.Race
             player.Racer.UnityObject.transform.position = cp.Position;
             player.Racer.UnityObject.SendMessage("OnTriggerEnter", cp.UnityObject.GetComponent<Collider>());
             Frames(30);
+        }
+
+        // Effect prefabs a mode loads from its bundle: an object with a particle system.
+        public static void Effects(params int[] ids)
+        {
+            foreach (int id in ids)
+            {
+                RacingWorld.Record<Standard_DataMap>(id, "ObjectName", "Fx" + id);
+                GameObject fx = new GameObject("Fx" + id);
+                new GameObject("Particles").AddComponent<ParticleSystem>().transform.parent = fx.transform;
+                RacingWorld.Asset(id, fx);
+                UnityEngine.Object.DontDestroyOnLoad(fx);
+            }
+        }
+
+        // A hit that the weapon of the other racer deals, through shield then armor, as a projectile's impact would.
+        public static void Hit(IPlayer victim, IPlayer by, float damage)
+        {
+            ((ARacerBase)victim.Racer).ApplyDamage(damage, 1f, new DamageSource(by.Racer, RacingWorld.Gun));
+            Frames(10);
         }
 
         // The racer crosses the start line and drives the given number of laps, through every checkpoint in order.
