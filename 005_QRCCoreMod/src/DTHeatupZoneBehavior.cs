@@ -15,6 +15,7 @@ internal class DTHeatupZoneBehavior : MonoBehaviour, IAssetObserver {
 
 	public void Init(IPlayer player, float range, float heatPerSecond, int auraEffectId, bool scaleVisualObject) {
 		this.player = player;
+		this.heatPerSecond = heatPerSecond;
 		this.rBase = (this.player != null ? this.player.Racer : null);
 
 		if (this.rBase != null) {
@@ -55,6 +56,7 @@ internal class DTHeatupZoneBehavior : MonoBehaviour, IAssetObserver {
 			var trig = this.triggerObj.AddComponent<DTHeatupZoneTrigger>();
 			// Only colliders sharing the owner's tag count as targets.
 			trig.WhiteTags = new string[] { this.gameObject.tag };
+			trig.heatPerSecond = this.heatPerSecond;
 		}
 	}
 
