@@ -36,7 +36,7 @@ namespace LORVOLIA.Tests.Game.Garage
                 "TemplateID=150013|ObjectName=GUI_OptionsKeyboard", "TemplateID=150014|ObjectName=GUI_OptionsController" } },
             { "CellConfig", new[] { "TemplateID=1000100|Color1=255,255,255,255|Color2=255,255,255,255|Color3=255,255,255,255|Color4=255,255,255,255" } },
             { "CellPrefab", new[] { "TemplateID=1000000|ObjectName=Cell" } },
-            { "GridConfig", Grids(1002000, 1002001, 1002002, 1002003, 1002006, 1002008, 1002029) },
+            { "GridConfig", Grids(1002000, 1002001, 1002002, 1002003, 1002006, 1002008, 1002020, 1002029) },
         };
 
         // Grid configs the garage screens ask for, each with sixteen cells in four columns.
@@ -142,8 +142,8 @@ namespace LORVOLIA.Tests.Game.Garage
             Window<GUICellMenu>("GUI_CellMenu");
             BreadCrumb();
             Window<GUIUnlockPopup>("GUI_UnlockPopup");
-            Window<GUI_Statistics>("GUI_Statistics");
-            Window<GUI_Achievements>("GUI_Achievements");
+            EntryWindow<GUI_Statistics>("GUI_Statistics");
+            EntryWindow<GUI_Achievements>("GUI_Achievements");
             ModifierWindow();
             Window<GUIOptionsMain>("GUI_OptionsMain");
             ControlsWindow<GUIOptionsKeyboard>("GUI_OptionsKeyboard");
@@ -189,6 +189,15 @@ namespace LORVOLIA.Tests.Game.Garage
             w.Grid.gameObject.AddComponent<UIButtonKeysContainer>();
             w.StartButton.gameObject.AddComponent<UIButtonKeys6>();
             w.ScrollBar.gameObject.AddComponent<UIScrollBarKeys>();
+        }
+
+        // A list window whose entry template lies under a template parent of its own.
+        static void EntryWindow<T>(string name) where T : AbstractGUIWindow
+        {
+            T w = new GameObject(name).AddComponent<T>();
+            typeof(T).GetField("EntryPrefab").SetValue(w, Row<GUI_StatisticsEntry>(Child(w.gameObject, "Templates"), "Entry"));
+            Fill(w);
+            Windows[typeof(T)] = w;
         }
 
         static T Row<T>(GameObject parent, string name) where T : Component
