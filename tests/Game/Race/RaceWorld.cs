@@ -19,7 +19,7 @@ namespace LORVOLIA.Tests.Game.Race
     // TrackBehaviour, a ring of waypoints and checkpoints, the trigger pad group and the spawn points.
     static class RaceWorld
     {
-        public const int TrackId = 2000, AiLevel = 300005, Boss = 300001, Checkpoints = 4;
+        public const int TrackId = 2000, AiLevel = 300005, Boss = 300001, Checkpoints = 4, TargetConfig = 2100;
         public const float Radius = 100f;
         public static global::Game Game;
         public static IList<IPlayer> Players;
@@ -69,6 +69,8 @@ namespace LORVOLIA.Tests.Game.Race
                 RacingWorld.Record<Standard_DataMap>(id, "ObjectName", "HudPart" + id, "BundleName", "hudparts");
                 new GameObject("HudPart" + id).transform.parent = HudBundle.transform;
             }
+            // The target placements of the track (HitTheTarget, BombTarget): checkpoints 1 and 2.
+            RacingWorld.Record<TrackWaypointConfig_DataMap>(TargetConfig, "TrackID", TrackId, "WaypointIDs", new[] { 1, 2 });
             // Once a process: Game.Start lists every track record it finds.
             if (DataMapping.Instance.GetAssetDataMappingForID(TrackId) == null)
                 RacingWorld.Record<Tracks_DataMap>(TrackId, "ObjectName", "TestTrack", "Backward", 1, "NumPickupPadConf", 1);
@@ -120,6 +122,7 @@ namespace LORVOLIA.Tests.Game.Race
             info["TrackID"] = TrackId;
             info["Direction"] = TrackDirection.FORWARD;
             info["AILevel"] = AiLevel;
+            info["TargetConfigID"] = TargetConfig;
             // One lap and one opponent where the mode lets the player choose.
             foreach (string key in new[] { "Laps", "NumAI" })
                 if (meta.ParameterInfo.ContainsKey(key) && !meta.ParameterInfo[key].IsFixed)
@@ -299,6 +302,24 @@ namespace LORVOLIA.Tests.Game.Race
             Frames(30);
         }
 
+        // Does what a click or key does: inside a frame's Update (a Destroy it causes takes effect at that frame's end).
+        public static void InFrame(Action action)
+        {
+            GameObject go = new GameObject("Input");
+            go.AddComponent<FrameAction>().Action = action;
+            Frames(2);
+            UnityEngine.Object.Destroy(go);
+        }
+
+        class FrameAction : MonoBehaviour
+        {
+            public Action Action;
+            void Update()
+            {
+                if (Action != null) { Action(); Action = null; }
+            }
+        }
+
         // Effect prefabs a mode loads from its bundle: an object with a particle system.
         public static void Effects(params int[] ids)
         {
@@ -310,6 +331,13 @@ namespace LORVOLIA.Tests.Game.Race
                 RacingWorld.Asset(id, fx);
                 UnityEngine.Object.DontDestroyOnLoad(fx);
             }
+        }
+
+        // A prefab a mode loads from its bundle that racers fly through: a trigger sphere.
+        public static void TriggerAsset(int id)
+        {
+            Effects(id);
+            ((GameObject)AssetManager.Instance.IdToGameObject[id]).AddComponent<SphereCollider>().isTrigger = true;
         }
 
         // A hit that the weapon of the other racer deals, through shield then armor, as a projectile's impact would.
