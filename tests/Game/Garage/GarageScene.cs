@@ -267,7 +267,12 @@ namespace LORVOLIA.Tests.Game.Garage
                     // a list of widgets: six of them
                     Array parts = Array.CreateInstance(f.FieldType.GetElementType(), 6);
                     for (int i = 0; i < parts.Length; i++)
-                        parts.SetValue(Child(c.gameObject, f.Name + i).AddComponent(f.FieldType.GetElementType()), i);
+                    {
+                        Component part = Child(c.gameObject, f.Name + i).AddComponent(f.FieldType.GetElementType());
+                        if (depth < 3 && part.GetType().Assembly == typeof(global::Game).Assembly)
+                            Fill(part, depth + 1);
+                        parts.SetValue(part, i);
+                    }
                     f.SetValue(c, parts);
                 }
                 else if (typeof(Component).IsAssignableFrom(f.FieldType) && !f.FieldType.IsAbstract)
@@ -289,6 +294,13 @@ namespace LORVOLIA.Tests.Game.Garage
                     go.SetActive(true);
                 }
             }
+        }
+
+        // Moves the grid's hover to the cell holding the item, as the pointer or the pad would.
+        public static void Hover(Func<object, bool> item)
+        {
+            CellManager.Instance.SetHoverCell(CellManager.Instance.CellList.FindIndex(c => c.EventData != null && item(c.EventData)));
+            Settle();
         }
 
         // Picks the grid cell holding the item as a click would (CellManager's keyboard selection).
