@@ -182,5 +182,14 @@ namespace LORVOLIA.Tests.Game.Race
             RaceWorld.DriveLaps(RaceWorld.User, 1);
             Ended(RewardMedals.BRONZE, "SingleRace");
         }
+    
+        [Fact]
+        public void BombTargetEndsWhenTheBossIsDown()
+        {
+            Run("BombTarget", true, "Duration", 30f);
+            Assert.True(Hud("BTBombCountdownGuiController"));
+            RaceWorld.Hit(RaceWorld.Players[1], RaceWorld.User, 100000f);
+            Ended(RewardMedals.BRONZE, "DefeatTheEnemy");
+        }
     }
 }
