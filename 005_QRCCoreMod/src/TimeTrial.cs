@@ -106,8 +106,10 @@ public class TimeTrial : ARace
     {
         float time = GetResultForPlayer(player);
         // Lower times are better: a time at or under a target earns that medal, checked from gold
-        // down.
-        if (goldTarget >= time)
+        // down. A race not finished has no time (-1) and earns none.
+        if (time < 0)
+            return RewardMedals.NONE;
+        else if (goldTarget >= time)
             return RewardMedals.GOLD;
         else if (silverTarget >= time)
             return RewardMedals.SILVER;

@@ -244,7 +244,7 @@ namespace LORVOLIA.Tests.Game.Race
                 go.AddComponent<BoxCollider>().isTrigger = true;
                 cps[i] = go.AddComponent<CheckpointTrigger2>();
                 cps[i].padId = i;
-                cps[i].IsStageStartEnd = i == 0;
+                cps[i].IsStageStartEnd = i % 2 == 0;
             }
             for (int i = 0; i < cps.Length; i++)
             {
