@@ -93,8 +93,8 @@ public class GUI_ArcadeModifierRange : GUI_ArcadeModifier
         }
         else if (parameter.ValueType == typeof(int))
         {
-            // Casting to int truncates. For example, 1 + 4 × 0.6 = 3.4 becomes 3.
-            currentValue = (int)(min + (max - min) * val);
+            // Rounded: a step's value may come out a hair below the integer (e.g. 51.999996).
+            currentValue = Mathf.RoundToInt(min + (max - min) * val);
         }
         else 
         {

@@ -20,6 +20,7 @@ namespace LORVOLIA.Tests.Game.Garage
             rows["IntegerParameters"] = new[] {
                 "TemplateID=1202202|LV=LV_PARAM_LAPS|ObjectName=Laps|Default=3|HideValue=3|InArcade=1|Maximum=9|Minimum=1",
                 "TemplateID=1202204|LV=LV_PARAM_NUMAI|ObjectName=NumAI|Default=0|Maximum=7",
+                "TemplateID=1202208|LV=LV_PARAM_RESPAWNLIMIT|ObjectName=RespawnLimit|Default=-1|HideValue=-1|InArcade=1|Maximum=99|Minimum=-1",
                 "TemplateID=1202211|LV=LV_PARAM_TRACKID|ObjectName=TrackID|Default=2000|HideValue=2000|InArcade=1|Maximum=2999|Minimum=2000" };
             rows["AITypes"] = new[] { "TemplateID=300000|ObjectName=AI300000|SteeringAbility=GOOD|SpeedMod=1|TurnMod=1|UpdateTime=0.1" };
             rows["BooleanParameters"] = new[] { "TemplateID=1202101|LV=LV_PARAM_HIDERANKING|ObjectName=HideRanking|InArcade=1|Optional=1" };
@@ -46,6 +47,9 @@ namespace LORVOLIA.Tests.Game.Garage
             Assert.Equal(2000, rows["TrackID"].Value);
             ((GUI_ArcadeModifierList)rows["TrackID"]).RightButton.gameObject.SendMessage("OnClick");
             Assert.Equal(2008, rows["TrackID"].Value);
+            // A range row takes the value of the step its slider is moved to (-1..99: step 53 is 52).
+            ((GUI_ArcadeModifierRange)rows["RespawnLimit"]).Slider.sliderValue = 53f / 100f;
+            Assert.Equal(52, rows["RespawnLimit"].Value);
 
             // The trail is kept in the profile: back to the main menu and into the garage again, the arcade
             // screens are replayed up to the parameters.

@@ -13,12 +13,12 @@ namespace LORVOLIA.Tests.Game.Garage
     // The garage as the program reaches it: data rows, the core module, the menu scene's objects (NGUI base,
     // cell manager, the windows by their GUI_Windows names), Game started, the menu scene loaded and a new
     // profile created, so that Game's state machine stands in GameGarageState with GUINavMenuState active.
-    // A garage test leaves no tracks in Track's tables for the next test's Game.Start.
+    // A garage test leaves neither its data records nor tracks in Track's tables to the next test.
     public abstract class GarageTest : IDisposable
     {
         public void Dispose()
         {
-            Track.DataMaps.Clear(); Track.TrackNames.Clear(); Track.TrackObjectNames.Clear();
+            GarageScene.ForgetData();
         }
     }
 
@@ -57,9 +57,7 @@ namespace LORVOLIA.Tests.Game.Garage
         public static global::Game Enter(Dictionary<string, string[]> rows, Action<string> buildLevel = null)
         {
             // The racer assets and records of one ship with its parts (RacingWorld), its maker the test's first one.
-            // A program run has one data mapping: none is left from an earlier test.
-            typeof(DataMapping).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-            Track.DataMaps.Clear(); Track.TrackNames.Clear(); Track.TrackObjectNames.Clear();
+            ForgetData();
             global::Game game = RacingWorld.NewGame();
             GameTables.Write(Rows(rows));
             DataMapping.Instance.AppendFromDirectory(Path.Combine(Application.dataPath, "Datamaps") + "/");
@@ -103,6 +101,13 @@ namespace LORVOLIA.Tests.Game.Garage
                 return game;
             }
             finally { Engine.LevelLoading -= build; }
+        }
+
+        // A program run has one data mapping and one set of tracks: none is left from an earlier test.
+        public static void ForgetData()
+        {
+            typeof(DataMapping).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Track.DataMaps.Clear(); Track.TrackNames.Clear(); Track.TrackObjectNames.Clear();
         }
 
         public static void Settle()
