@@ -16,22 +16,26 @@ namespace LORVOLIA.Tests.Game.Garage
         };
 
         [Fact]
-        public void TheTrailNamesEachScreenAndBackReturnsToTheManufacturers()
+        public void TheTrailNamesEachScreenAndBackOrACrumbReturnsToAnEarlierOne()
         {
             global::Game game = GarageScene.Enter(ArcadeRows);
             Assert.IsType<GameGarageState>(game.GameFSM.CurrentState);
-            GUINavigationMenu nav = GarageScene.Get<GUINavigationMenu>();
-            nav.ArcadeButton.gameObject.SendMessage("OnClick");
+            GarageScene.Get<GUINavigationMenu>().ArcadeButton.gameObject.SendMessage("OnClick");
             GarageScene.Settle();
-
             GarageScene.Pick(item => item is ShipManufacturer_DataMap);
-            GUIBreadCrumb crumb = GarageScene.Get<GUIBreadCrumb>();
-            Assert.True(crumb.Buttons[1].gameObject.active);
-            Assert.False(crumb.Buttons[2].gameObject.active);
-            Assert.Contains(CellManager.Instance.CellList, c => c.EventData is Ships_DataMap);
+            GarageScene.Pick(item => item is Ships_DataMap);
 
-            GUICellMenu grid = GarageScene.Get<GUICellMenu>();
-            grid.BackButton.gameObject.SendMessage("OnClick");
+            // manufacturer, racer, game mode
+            GUIBreadCrumb crumb = GarageScene.Get<GUIBreadCrumb>();
+            Assert.Equal(new[] { "LV_MANUFACTURER", "LV_TIER", "LV_CHALLENGE" }, crumb.Labels.Take(3).Select(l => l.text));
+            Assert.False(crumb.Buttons[3].gameObject.active);
+
+            GarageScene.Get<GUICellMenu>().BackButton.gameObject.SendMessage("OnClick");
+            GarageScene.Settle();
+            Assert.Contains(CellManager.Instance.CellList, c => c.EventData is Ships_DataMap);
+            Assert.False(crumb.Buttons[2].gameObject.active);
+
+            crumb.Buttons[0].gameObject.SendMessage("OnClick");
             GarageScene.Settle();
             Assert.Contains(CellManager.Instance.CellList, c => c.EventData is ShipManufacturer_DataMap);
             Assert.False(crumb.Buttons[1].gameObject.active);
