@@ -273,7 +273,12 @@ public class Dropper : ARace, IBuffRace, IAssetObserver
     {
         RewardMedals medal = RewardMedals.NONE;
         float time = GetResultForPlayer(player);
-        // A lower time is better, so each target is an upper bound on the finish time.
+        // A lower time is better, so each target is an upper bound on the finish time. A race not
+        // finished has no time (-1) and earns no medal.
+        if (time < 0)
+        {
+            return medal;
+        }
         if (goldTarget >= time)
         {
             medal = RewardMedals.GOLD;

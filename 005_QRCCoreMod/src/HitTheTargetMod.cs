@@ -184,7 +184,10 @@ public class HitTheTarget : ARace, IAssetObserver
         Debug.LogError("time: " + time);
         
         // Checked from best to worst, so the first threshold the time meets wins; this assumes
-        // gold is at most silver, which is at most bronze.
+        // gold is at most silver, which is at most bronze. A race not finished (end time -1) earns
+        // none, whatever the penalties add.
+        if (player.Racer.UnityObject.GetComponent<RacerTimer>().EndTime < 0)
+            return RewardMedals.NONE;
         if (goldTarget >= time)
             return RewardMedals.GOLD;
         if (silverTarget >= time)

@@ -52,10 +52,17 @@ namespace LORVOLIA.Tests.Game.Race
             Assert.Equal(RewardMedals.SILVER, RaceWorld.End["RewardMedal"]);
         }
 
-        [Fact]
-        public void ATimeTrialEndedByTheRespawnLimitEarnsNoMedal()
+        [Theory]
+        [InlineData("TimeTrial")]
+        [InlineData("Dropper")]
+        [InlineData("HitTheTarget")]
+        public void ATimedRaceEndedByTheRespawnLimitEarnsNoMedal(string mode)
         {
-            Run("TimeTrial", "RespawnLimit", 0, "Gold", 60f, "Silver", 90f, "Bronze", 120f);
+            // HitTheTarget's targets (its time is the end time plus a penalty for each missed one).
+            RaceWorld.Start();
+            RaceWorld.TriggerAsset(HitTheTarget.TargetAssetId);
+            Assert.NotNull(RaceWorld.StartRace(mode, false, "RespawnLimit", 0, "Gold", 60f, "Silver", 90f, "Bronze", 120f));
+            RaceWorld.Frames(220);
             RaceWorld.Pass(RaceWorld.User, RaceWorld.TrackCheckpoints()[0]);
             RaceWorld.Hit(RaceWorld.User, RaceWorld.User, 100000f);
             Assert.True((bool)RaceWorld.End["HasFinished"]);
