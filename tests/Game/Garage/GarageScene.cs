@@ -35,7 +35,7 @@ namespace LORVOLIA.Tests.Game.Garage
                 "TemplateID=150009|ObjectName=GUI_OptionsSound", "TemplateID=150012|ObjectName=GUI_OptionsGraphics",
                 "TemplateID=150013|ObjectName=GUI_OptionsKeyboard", "TemplateID=150014|ObjectName=GUI_OptionsController" } },
             { "CellConfig", new[] { "TemplateID=1000100|Color1=255,255,255,255|Color2=255,255,255,255|Color3=255,255,255,255|Color4=255,255,255,255" } },
-            { "CellPrefab", new[] { "TemplateID=1000000|ObjectName=Cell" } },
+            { "CellPrefab", new[] { "TemplateID=1000000|ObjectName=Cell", "TemplateID=1000003|ObjectName=ColourCell" } },
             { "GridConfig", Grids(1002000, 1002001, 1002002, 1002003, 1002006, 1002008, 1002020, 1002029) },
         };
 
@@ -74,6 +74,7 @@ namespace LORVOLIA.Tests.Game.Garage
             cell.AddComponent<BoxCollider>();
             UnityEngine.Object.DontDestroyOnLoad(cell);
             AssetManager.Instance.IdToGameObject[1000000] = cell;
+            AssetManager.Instance.IdToGameObject[1000003] = cell;
             foreach (UnityEngine.Object asset in AssetManager.Instance.IdToGameObject.Values)
                 UnityEngine.Object.DontDestroyOnLoad(asset);
 
