@@ -27,10 +27,11 @@ namespace LORVOLIA.Tests.Game.Race
             MatchResult result = (MatchResult)RaceWorld.End["Results"];
             Assert.Same(RaceWorld.User, result[1].Player);
             Assert.Equal(RewardMedals.GOLD, RaceWorld.End["RewardMedal"]);
-            // The profile holds the race: the mode's stats, the best lap and the track win of the observer.
+            // The profile holds the race: the mode's stats, the best lap and the observers' track and manufacturer wins.
             Assert.Equal(1, RaceWorld.Stat("SingleRace", "count"));
             Assert.True((double)RaceWorld.Stat("track", "1:2000:FORWARD:bestLap") > 0);
             Assert.Equal(1, RaceWorld.Stat("achievements", "wins.tracks.total.2000"));
+            Assert.Equal(1, RaceWorld.Stat("achievements", "wins.manu.total.0"));
 
             // Leaving from the results window: back in the garage.
             GuiWorld.Click(RaceWorld.Results.leaveButton.GetComponent<UIButton>());

@@ -37,6 +37,7 @@ namespace LORVOLIA.Tests.Game.Race
         {
             Track.DataMaps.Clear(); Track.TrackNames.Clear(); Track.TrackObjectNames.Clear();
             Game = RacingWorld.NewGame();
+            CareerData = null;
             // The data folder as the build fills it: the parameter tables and the modules.
             string modules = Path.Combine(Repo(), "out", "Data", "Modules");
             foreach (string d in Directory.GetDirectories(modules, "*", SearchOption.AllDirectories))
@@ -184,8 +185,13 @@ namespace LORVOLIA.Tests.Game.Race
             return values != null && values.ContainsKey(key) ? values[key] : null;
         }
 
+        // The career page's details the next race starts with (null: an arcade race).
+        public static Hashtable CareerData;
+
         static void Launch(Hashtable data)
         {
+            if (CareerData != null)
+                data.Add("CareerData", CareerData);
             Game.GameFSM.PerformTransition("startRace", data);
         }
 
