@@ -125,10 +125,10 @@ public class GUICareerChallengeState : GUIGridState
         // If a saved state to restore, set index to that challenge
         if(cachedDetails != null && cachedDetails["Challenge"] != null)
         {
-            // The index is worked out over unlocked challenges only, while the grid holds every
-            // challenge, so it matches the grid position only when no locked challenges come
-            // before it.
-            index = unlockedChallenges.Keys.ToList().IndexOf(((IChallenges_DataMap)cachedDetails["Challenge"]).GetTemplateID());
+            // The grid holds every challenge at its slot number, so the focus is the cached
+            // challenge's slot.
+            int cachedId = ((IChallenges_DataMap)cachedDetails["Challenge"]).GetTemplateID();
+            index = challenges.ContainsValue(cachedId) ? challenges.First(pair => pair.Value == cachedId).Key : -1;
             if (index < 0)
                 index = 0;
         }

@@ -53,6 +53,11 @@ namespace LORVOLIA.Tests.Game.Garage
             GarageScene.Settle();
             GarageScene.Pick(item => item is CampaignTier_DataMap);
             Assert.False(Cell(9002).ClickDisabled);
+            GarageScene.Hover(item => item is SingleRace_DataMap && ((SingleRace_DataMap)item).GetTemplateID() == 9002);
+            GarageScene.Get<GUICellMenu>().BackButton.gameObject.SendMessage("OnClick");
+            GarageScene.Settle();
+            GarageScene.Pick(item => item is CampaignTier_DataMap);
+            Assert.Same(Cell(9002), CellManager.Instance.HoverCell); // the screen comes back to the challenge last looked at
             Hashtable unlocked = new Hashtable();
             unlocked["ids"] = new List<int> { 2010 };
             EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.FILTER_UNLOCKED_LIST, new ActionEventArgs(unlocked));
