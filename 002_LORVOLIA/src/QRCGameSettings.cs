@@ -335,7 +335,7 @@ public class QRCGameSettings : MonoBehaviour
                         break;
                 }
 
-                if ((int)shadowCascade != QualitySettings.shadowCascades)
+                if (setting != QualitySettings.shadowCascades)
                 {
                     QualitySettings.shadowCascades = setting;
                 }

@@ -152,6 +152,8 @@ namespace LORVOLIA.Tests.Game.Garage
             EntryWindow<GUI_Achievements>("GUI_Achievements");
             ModifierWindow();
             Window<GUIOptionsMain>("GUI_OptionsMain");
+            Window<GUIOptionsGraphics>("GUI_OptionsGraphics");
+            new GameObject("GameSettings").AddComponent<QRCGameSettings>();
             ControlsWindow<GUIOptionsKeyboard>("GUI_OptionsKeyboard");
             ControlsWindow<GUIOptionsController>("GUI_OptionsController");
         }

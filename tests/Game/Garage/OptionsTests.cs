@@ -23,7 +23,7 @@ namespace LORVOLIA.Tests.Game.Garage
         }
 
         [Fact]
-        public void KeyAndPadBindingsChosenInTheGaragesOptionsAreAppliedAndSaved()
+        public void BindingsAndGraphicsChosenInTheGaragesOptionsAreAppliedAndSaved()
         {
             global::Game game = GarageScene.Enter(new Dictionary<string, string[]>());
             GarageScene.Get<GUINavigationMenu>().OptionsButton.SendMessage("OnClick");
@@ -46,6 +46,16 @@ namespace LORVOLIA.Tests.Game.Garage
             Press(KeyCode.Joystick1Button3);
             Click(pad.BackButton);
             Assert.Equal(KeyCode.Joystick1Button3, first.CtrlKey);
+
+            // Graphics: the shadow cascades chosen on the page reach the quality settings.
+            Click(options.GraphicsButton);
+            UIOptionScroller cascades = GarageScene.Get<GUIOptionsGraphics>().ShadowCascadesScroller;
+            for (int i = 0; i < 3 && cascades.SelectionLabel.text != "LV_TwoCascades"; i++)
+                cascades.gameObject.SendMessage("OnKey", KeyCode.RightArrow);
+            Assert.Equal(2, QualitySettings.shadowCascades);
+            cascades.gameObject.SendMessage("OnKey", KeyCode.RightArrow);
+            Assert.Equal("LV_FourCascades", cascades.SelectionLabel.text);
+            Assert.Equal(4, QualitySettings.shadowCascades);
 
             // Saved in the player prefs: control 0 as main, alternative key and pad button.
             string saved = PlayerPrefs.GetString(LORVOLIA.GameIndependent.Client.Input.LORVOLIACustomInputs.NAME_PREFS_KEYCODES);
