@@ -21,6 +21,14 @@ namespace LORVOLIA.Tests.Game.Race
             // After the countdown the AI drives by itself (the stand-in's physics moves no body); the user drives the lap.
             Assert.NotNull(ai.Racer.UnityObject.GetComponent<BasicAi>());
             Assert.True(ai.Racer.ExternalEngine.CurrentSpeed > 0f, "AI speed " + ai.Racer.ExternalEngine.CurrentSpeed);
+            // Its guide point runs ahead along the waypoints' path, and on as the AI comes along the track.
+            Transform guide = ((Tractor)Object.FindObjectOfType(typeof(Tractor))).transform;
+            Vector3 ahead = guide.position;
+            Assert.InRange(ahead.magnitude, 0.9f * RaceWorld.Radius, 1.1f * RaceWorld.Radius);
+            RaceWorld.DriveLaps(ai, 0);
+            RaceWorld.Pass(ai, RaceWorld.TrackCheckpoints()[1]);
+            Assert.InRange(guide.position.magnitude, 0.9f * RaceWorld.Radius, 1.1f * RaceWorld.Radius);
+            Assert.True(Vector3.Distance(ahead, guide.position) > 10f, "guide at " + guide.position);
             RaceWorld.DriveLaps(RaceWorld.User, 1);
 
             Assert.True((bool)RaceWorld.End["HasFinished"]);
