@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using QRCModuleInterface;
 using UnityEngine;
 using Xunit;
@@ -61,10 +62,16 @@ namespace LORVOLIA.Tests.Game.Garage
             rows = window.Grid.GetComponentsInChildren<GUI_ArcadeModifier>().ToDictionary(m => m.Key);
             Assert.True(rows.ContainsKey("Laps"));
 
+            // The rows' values go into the match: ranking hidden, five laps (1..9: step 5 of 9).
+            rows["HideRanking"].gameObject.SendMessage("OnKey", KeyCode.Return);
+            ((GUI_ArcadeModifierRange)rows["Laps"]).Slider.sliderValue = 0.5f;
             window.StartButton.gameObject.SendMessage("OnClick");
             GarageScene.Settle();
-            Assert.IsType<GameRaceState>(game.GameFSM.CurrentState);
+            GameRaceState race = Assert.IsType<GameRaceState>(game.GameFSM.CurrentState);
             Assert.Equal("TrackA", game.Levelloader.SceneLoading);
+            var info = (IDictionary<string, object>)typeof(GameRaceState).GetField("matchInfo", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(race);
+            Assert.Equal(true, info["HideRanking"]);
+            Assert.Equal(5, info["Laps"]);
         }
     }
 }
