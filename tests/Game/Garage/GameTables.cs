@@ -14,12 +14,7 @@ namespace LORVOLIA.Tests.Game.Garage
     {
         static string TablesDir()
         {
-            string dir = AppContext.BaseDirectory;
-            while (dir != null && !Directory.Exists(Path.Combine(dir, "002_LORVOLIA", "Data", "tables")))
-                dir = Path.GetDirectoryName(dir);
-            if (dir == null)
-                dir = "/work/main";
-            return Path.Combine(dir, "002_LORVOLIA", "Data", "tables");
+            return Path.Combine(GarageScene.RepoRoot(), "002_LORVOLIA", "Data", "tables");
         }
 
         public static void Write(Dictionary<string, string[]> rows)

@@ -10,9 +10,6 @@ using LORVOLIA.Tests.Game.Racing;
 
 namespace LORVOLIA.Tests.Game.Garage
 {
-    // The garage as the program reaches it: data rows, the core module, the menu scene's objects (NGUI base,
-    // cell manager, the windows by their GUI_Windows names), Game started, the menu scene loaded and a new
-    // profile created, so that Game's state machine stands in GameGarageState with GUINavMenuState active.
     // A garage test leaves neither its data records nor tracks in Track's tables to the next test.
     public abstract class GarageTest : IDisposable
     {
@@ -22,6 +19,9 @@ namespace LORVOLIA.Tests.Game.Garage
         }
     }
 
+    // The garage as the program reaches it: data rows, the core module, the menu scene's objects (NGUI base,
+    // cell manager, the windows by their GUI_Windows names), Game started, the menu scene loaded and a new
+    // profile created, so that Game's state machine stands in GameGarageState with GUINavMenuState active.
     public static class GarageScene
     {
         public const int Maker = 5000;
@@ -54,7 +54,7 @@ namespace LORVOLIA.Tests.Game.Garage
             return all;
         }
 
-        public static global::Game Enter(Dictionary<string, string[]> rows, Action<string> buildLevel = null)
+        public static global::Game Enter(Dictionary<string, string[]> rows)
         {
             // The racer assets and records of one ship with its parts (RacingWorld), its maker the test's first one.
             ForgetData();
@@ -67,6 +67,7 @@ namespace LORVOLIA.Tests.Game.Garage
                 { "DefaultShields", RacingWorld.ShieldId }, { "DefaultWeapon", RacingWorld.Gun }, { "GuiImageID", -1 } })
                 typeof(Ships_DataMap).GetField("m_" + v.Key, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(ship, v.Value);
             CopyModule("QRCCoreMod");
+            Directory.CreateDirectory(Path.Combine(Application.dataPath, "Modules/QRCCoreMod/SceneBundles"));
             File.WriteAllText(Path.Combine(Application.dataPath, "Modules/QRCCoreMod/SceneBundles/GUI_Main_Menu_Stage.scenebundle"), "");
 
             GameObject cell = new GameObject("Cell");
@@ -80,9 +81,8 @@ namespace LORVOLIA.Tests.Game.Garage
 
             Action<string> build = name =>
             {
-                if (name != "GUI_Main_Menu_Stage") return;
-                BuildMenuStage();
-                if (buildLevel != null) buildLevel(name);
+                if (name == "GUI_Main_Menu_Stage")
+                    BuildMenuStage();
             };
             Engine.LevelLoading += build;
             try
@@ -116,12 +116,9 @@ namespace LORVOLIA.Tests.Game.Garage
             Engine.Run(40);
         }
 
-        static string RepoRoot()
+        public static string RepoRoot([System.Runtime.CompilerServices.CallerFilePath] string here = "")
         {
-            string dir = AppContext.BaseDirectory;
-            while (dir != null && !Directory.Exists(Path.Combine(dir, "002_LORVOLIA")))
-                dir = Path.GetDirectoryName(dir);
-            return dir ?? "/work/main";
+            return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(here), "..", "..", ".."));
         }
 
         static void CopyModule(string module)
