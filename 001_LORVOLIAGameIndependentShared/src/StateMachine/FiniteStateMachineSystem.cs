@@ -79,7 +79,12 @@ namespace LORVOLIA.GameIndependent.Shared.StateMachine
 			states.Add(state);
 
 			if (currentState == null)
+			{
 				currentState = state;
+				// the trail starts with the first state, so it is shown before the machine runs
+				if (keepCrumbTrail)
+					crumbTrail.Add(new Crumb(state, string.Empty));
+			}
 		}
 
 		public void Update()

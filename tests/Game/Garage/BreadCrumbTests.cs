@@ -22,11 +22,14 @@ namespace LORVOLIA.Tests.Game.Garage
             Assert.IsType<GameGarageState>(game.GameFSM.CurrentState);
             GarageScene.Get<GUINavigationMenu>().ArcadeButton.gameObject.SendMessage("OnClick");
             GarageScene.Settle();
+            GUIBreadCrumb crumb = GarageScene.Get<GUIBreadCrumb>();
+            Assert.Equal("LV_MANUFACTURER", crumb.Labels[0].text);
+            Assert.True(crumb.Buttons[0].gameObject.active);
+            Assert.False(crumb.Buttons[1].gameObject.active);
             GarageScene.Pick(item => item is ShipManufacturer_DataMap);
             GarageScene.Pick(item => item is Ships_DataMap);
 
             // manufacturer, racer, game mode
-            GUIBreadCrumb crumb = GarageScene.Get<GUIBreadCrumb>();
             Assert.Equal(new[] { "LV_MANUFACTURER", "LV_TIER", "LV_CHALLENGE" }, crumb.Labels.Take(3).Select(l => l.text));
             Assert.False(crumb.Buttons[3].gameObject.active);
 
