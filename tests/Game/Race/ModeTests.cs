@@ -65,8 +65,14 @@ namespace LORVOLIA.Tests.Game.Race
         {
             Run("DeathMatch", false, "Duration", 5f, "Gold", 1f, "Silver", 1f, "Bronze", 1f);
             Assert.True(Hud("DeathMatchGuiController"));
-            RaceWorld.Hit(RaceWorld.Players[1], RaceWorld.User, 100000f);
-            Waits(5f);
+            IPlayer ai = RaceWorld.Players[1];
+            RaceWorld.Hit(ai, RaceWorld.User, 100000f);
+            Assert.True(ai.Racer.IsDead);
+            // The AI respawns after its respawn time and races on.
+            Waits(2f);
+            Assert.False(ai.Racer.IsDead);
+            Assert.True(ai.Racer.ExternalArmor.CurrentArmor > 0);
+            Waits(3f);
             Ended(RewardMedals.GOLD, "DeathMatch");
             Assert.Equal(1, RaceWorld.Stat("DeathMatch", "kills"));
             Assert.Equal(1, RaceWorld.Stat("achievements", "kills.manu.total.0"));
