@@ -46,6 +46,11 @@ namespace LORVOLIA.Tests.Game.Garage
             Press(KeyCode.Joystick1Button3);
             Click(pad.BackButton);
             Assert.Equal(KeyCode.Joystick1Button3, first.CtrlKey);
+            // The inputs read the new bindings: the pad button now drives control 0.
+            InputState.SetKey(KeyCode.Joystick1Button3, true);
+            Engine.Frame();
+            Assert.Equal(1f, first.CurValue);
+            InputState.SetKey(KeyCode.Joystick1Button3, false);
 
             // Graphics: the shadow cascades chosen on the page reach the quality settings.
             Click(options.GraphicsButton);
