@@ -4,6 +4,7 @@ using QRCModuleInterface.Ai;
 using UnityEngine;
 using UnityEngine.Hosting;
 using LORVOLIA.Tests.Game.Gui;
+using LORVOLIA.Tests.Game.Racing;
 using Xunit;
 
 namespace LORVOLIA.Tests.Game.Race
@@ -45,6 +46,29 @@ namespace LORVOLIA.Tests.Game.Race
             GuiWorld.Click(RaceWorld.Results.leaveButton.GetComponent<UIButton>());
             RaceWorld.Frames(5);
             Assert.IsType<GameGarageState>(RaceWorld.Game.GameFSM.CurrentState);
+        }
+    
+        [Fact]
+        public void AnAiDrivingOverAPickupPadFiresThePickupByItsBehaviour()
+        {
+            RaceWorld.Start();
+            Assert.NotNull(RaceWorld.StartRace("SingleRace", false));
+            // The countdown, and the five seconds after it in which SingleRace holds back the weapons.
+            RaceWorld.Frames(220 + 260);
+            IPlayer ai = RaceWorld.Players[1];
+            AssetPoolManager.CreatePickupPool(RacingWorld.Rocket, 12);
+            GameObject pad = new GameObject("PickupPad");
+            new GameObject("PickupIcon").transform.parent = pad.transform;
+            GameObject trigger = new GameObject("Trigger");
+            trigger.transform.parent = pad.transform;
+            trigger.AddComponent<PickupTrigger>().FillWith(new[] { RacingWorld.Rocket }, new[] { 1 }, 1, false);
+            RaceWorld.Frames(5);
+
+            // Physics reports the AI's hull on the pad.
+            trigger.SendMessage("OnTriggerEnter", ((RacerBase)ai.Racer).BodyCollider);
+            Assert.NotNull(ai.Racer.ExternalPickups.SelectedPickup);
+            RaceWorld.Frames(50);
+            Assert.Single(Object.FindObjectsOfType(typeof(Projectile_Bullet)));
         }
     }
 }

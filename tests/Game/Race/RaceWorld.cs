@@ -57,7 +57,12 @@ namespace LORVOLIA.Tests.Game.Race
             RacingWorld.Record<EnergyBehaviour_DataMap>(303000);
             RacingWorld.Record<OffensiveBehaviour_DataMap>(304000, "AttackAngle", 30, "AttackRange", 100);
             RacingWorld.Record<DefensiveBehaviour_DataMap>(305000);
-            RacingWorld.Record<PickupBehaviour_DataMap>(306000);
+            // The AI fires a rocket it holds at once (any temperature is over -1, always).
+            RacingWorld.Record<PickupBehaviour_DataMap>(306000, "ExpireAfterSeconds", 60, "IndividualPickupBehaviours", new[] { 310000 });
+            RacingWorld.Record<PickupBehaviourToIndividualPickupBehaviour_DataMap>(310000, "PickupID", RacingWorld.Rocket, "IndividualPickupBehaviourID", 309000);
+            RacingWorld.Record<IndividualPickupBehaviour_DataMap>(309000, "PickupUsage", 308000, "ChangeBoostBehaviour", 302000,
+                "ChangeDefensiveBehaviour", 305000, "ChangeEnergyBehaviour", 303000, "ChangeOffensiveBehaviour", 304000, "ChangePathfindingBehaviour", 301000);
+            RacingWorld.Record<PickupUsage_DataMap>(308000, "Probability", 100, "TemperatureOver", -1, "TargetsInRange", -1);
             RacingWorld.Record<Names_DataMap>(307000, "LV", "Anna");
             RacingWorld.Record<Names_DataMap>(307001, "LV", "Bert");
             RacingWorld.Record<Names_DataMap>(307002, "LV", "Carl");
@@ -79,7 +84,9 @@ namespace LORVOLIA.Tests.Game.Race
             GameObject skeleton = (GameObject)AssetManager.Instance.IdToGameObject[RacingWorld.Skeleton];
             skeleton.AddComponent<CheckpointSystem>().enabled = false;
             RacingWorld.Record<Standard_DataMap>(4, "ObjectName", "RacerNetwork");
-            AssetManager.Instance.IdToGameObject[4] = (GameObject)UnityEngine.Object.Instantiate(skeleton);
+            GameObject network = (GameObject)UnityEngine.Object.Instantiate(skeleton);
+            UnityEngine.Object.DestroyImmediate(network.GetComponent<PickupWeapon>());
+            AssetManager.Instance.IdToGameObject[4] = network;
             // Bundle assets are no scene objects: loading a level leaves them.
             foreach (UnityEngine.Object asset in AssetManager.Instance.IdToGameObject.Values)
                 UnityEngine.Object.DontDestroyOnLoad(asset);
