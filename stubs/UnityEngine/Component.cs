@@ -58,7 +58,7 @@ namespace UnityEngine
             {
                 if (enabledFlag == value) return;
                 enabledFlag = value;
-                if (owner != null) Engine.Sync(owner);
+                if (owner != null) Engine.Sync(this, owner.activeInHierarchy);
             }
         }
     }

@@ -172,28 +172,32 @@ namespace UnityEngine.Hosting
         {
             GameObject go = t.gameObject;
             foreach (Component c in go.components.ToArray())
-            {
-                Behaviour b = c as Behaviour;
-                if (b == null || b.destroyed) continue;
-                if (active && !b.awoken)
-                {
-                    b.awoken = true;
-                    CallMessage(b, "Awake");
-                }
-                bool shouldLive = active && b.enabledFlag && b.awoken && go.activeInHierarchy && !b.destroyed;
-                if (shouldLive && !b.live)
-                {
-                    b.live = true;
-                    CallMessage(b, "OnEnable");
-                }
-                else if (!shouldLive && b.live)
-                {
-                    b.live = false;
-                    CallMessage(b, "OnDisable");
-                }
-            }
+                Sync(c as Behaviour, active);
             foreach (Transform child in t.children.ToArray())
                 SyncTree(child, active && child.gameObject.activeSelfFlag);
+        }
+
+        /// One behaviour alone, as AddComponent and enabled touch only theirs (an Awake adding a component does not
+        /// run its own OnEnable before it returns).
+        internal static void Sync(Behaviour b, bool active)
+        {
+            if (b == null || b.destroyed) return;
+            if (active && !b.awoken)
+            {
+                b.awoken = true;
+                CallMessage(b, "Awake");
+            }
+            bool shouldLive = active && b.enabledFlag && b.awoken && b.owner.activeInHierarchy && !b.destroyed;
+            if (shouldLive && !b.live)
+            {
+                b.live = true;
+                CallMessage(b, "OnEnable");
+            }
+            else if (!shouldLive && b.live)
+            {
+                b.live = false;
+                CallMessage(b, "OnDisable");
+            }
         }
 
         internal static Array TypedArray(Type type, List<Object> items)

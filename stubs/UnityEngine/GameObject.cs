@@ -93,7 +93,7 @@ namespace UnityEngine
                 foreach (Type t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
                     if (t != null && GetComponent(t) == null) AddComponent(t);
             Component c = CreateComponent(componentType);
-            Engine.Sync(this);
+            Engine.Sync(c as Behaviour, activeInHierarchy);
             return c;
         }
 
