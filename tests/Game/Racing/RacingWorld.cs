@@ -106,6 +106,7 @@ namespace LORVOLIA.Tests.Game.Racing
         static GameObject NewSkeleton()
         {
             GameObject racer = new GameObject("RacerSkeleton");
+            racer.SetActive(false); // put together whole before its scripts wake, as a prefab is
             racer.AddComponent<Rigidbody>();
             racer.AddComponent<CapsuleCollider>();
             new GameObject("Body").transform.parent = racer.transform;
@@ -120,6 +121,9 @@ namespace LORVOLIA.Tests.Game.Racing
             racer.AddComponent<RacerPickups>();
             racer.AddComponent<RacerInputs>();
             racer.AddComponent<RacerBase>().shotgunPellets = new List<GameObject>(); // a serialised list: empty, not null
+            foreach (MonoBehaviour b in racer.GetComponents<MonoBehaviour>())
+                b.enabled = false;
+            racer.SetActive(true);
             UnityEngine.Object.DestroyImmediate(racer.GetComponent<PickupWeapon>());
             return racer;
         }
