@@ -28,7 +28,6 @@ namespace UnityEngine
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
         public static string loadedLevelName { get { return Engine.loadedLevelName; } }
-        public static int loadedLevel { get { return Engine.loadedLevel; } }
         public static bool isLoadingLevel { get { return Engine.LoadingLevel; } }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
@@ -36,8 +35,6 @@ namespace UnityEngine
         public static void LoadLevel(int index) { Engine.QueueLevel(Engine.LevelName(index), false); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.QueueLevel(levelName, false); }
         public static AsyncOperation LoadLevelAsync(int index) { return Engine.QueueLevel(Engine.LevelName(index), false); }
-        public static void LoadLevelAdditive(string name) { Engine.QueueLevel(name, true); }
-        public static void LoadLevelAdditive(int index) { Engine.QueueLevel(Engine.LevelName(index), true); }
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Engine.QueueLevel(levelName, true); }
         public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Engine.QueueLevel(Engine.LevelName(index), true); }
 
@@ -55,14 +52,12 @@ namespace UnityEngine
         public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = Math.Max(value, 0f); } }
         public static float realtimeSinceStartup { get { return Engine.realTime; } }
         public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }
-        public static int frameCount { get { return Engine.frameCount; } }
     }
 
     public struct Resolution
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
     }
 
     public sealed class Screen
@@ -76,7 +71,7 @@ namespace UnityEngine
 
         public static Resolution currentResolution
         {
-            get { return new Resolution { width = 1920, height = 1080, refreshRate = 60 }; }
+            get { return new Resolution { width = 1920, height = 1080 }; }
         }
 
         public static Resolution[] resolutions
@@ -84,7 +79,7 @@ namespace UnityEngine
             get
             {
                 Resolution[] all = new Resolution[sizes.GetLength(0)];
-                for (int i = 0; i < all.Length; i++) all[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1], refreshRate = 60 };
+                for (int i = 0; i < all.Length; i++) all[i] = new Resolution { width = sizes[i, 0], height = sizes[i, 1] };
                 return all;
             }
         }
@@ -172,16 +167,12 @@ namespace UnityEngine
 
         public static int GetInt(string key) { return Get(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Get(key, defaultValue); }
-        public static float GetFloat(string key) { return Get(key, 0f); }
-        public static float GetFloat(string key, float defaultValue) { return Get(key, defaultValue); }
         public static string GetString(string key) { return Get(key, ""); }
         public static string GetString(string key, string defaultValue) { return Get(key, defaultValue); }
         public static void SetInt(string key, int value) { Prefs[key] = value; }
-        public static void SetFloat(string key, float value) { Prefs[key] = value; }
         public static void SetString(string key, string value) { Prefs[key] = value ?? ""; }
         public static bool HasKey(string key) { return Prefs.ContainsKey(key); }
         public static void DeleteKey(string key) { Prefs.Remove(key); }
-        public static void DeleteAll() { Prefs.Clear(); }
 
         public static void Save()
         {

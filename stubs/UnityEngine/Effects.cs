@@ -117,15 +117,6 @@ namespace UnityEngine
 
         public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
 
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            RemoveClip(newName);
-            AnimationState s = new AnimationState();
-            s.clip = clip;
-            s.name = newName;
-            s.wrapMode = clip.wrapMode;
-            m_States.Add(s);
-        }
         public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
         public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
 

@@ -65,7 +65,6 @@ namespace UnityEngine
 
     public class PhysicMaterial : Object
     {
-        public PhysicMaterial() { }
         public PhysicMaterial(string name) { this.name = name; }
     }
 
@@ -81,7 +80,6 @@ namespace UnityEngine
             get { return m_Material ?? (m_Material = new PhysicMaterial("Default (Instance)")); }
             set { m_Material = value; }
         }
-        public PhysicMaterial sharedMaterial { get { return m_Material; } set { m_Material = value; } }
 
         // The collider's box in its own space.
         internal virtual Vector3 LocalCenter { get { return Vector3.zero; } }
@@ -182,8 +180,6 @@ namespace UnityEngine
     /// <summary>No physics world: every cast and overlap finds nothing.</summary>
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
         public static Vector3 gravity { get; set; } = new Vector3(0f, -9.81f, 0f);
 
         public static bool Raycast(Vector3 origin, Vector3 direction) { return false; }

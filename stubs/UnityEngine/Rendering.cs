@@ -240,12 +240,6 @@ namespace UnityEngine
         {
             if (x >= 0 && y >= 0 && x < width && y < height) m_Pixels[y * width + x] = color;
         }
-        public Color GetPixel(int x, int y)
-        {
-            x = Mathf.Clamp(x, 0, width - 1);
-            y = Mathf.Clamp(y, 0, height - 1);
-            return m_Pixels.Length > 0 ? m_Pixels[y * width + x] : Color.clear;
-        }
         public void Apply() { }
 
         /// <summary>Reads from the active render target: nothing is drawn, so the pixels read are black.</summary>
