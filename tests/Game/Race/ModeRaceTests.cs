@@ -1,6 +1,7 @@
 using System.Collections;
 using QRCModuleInterface;
 using QRCModuleInterface.Ai;
+using QRCModuleInterface.Racer;
 using UnityEngine;
 using UnityEngine.Hosting;
 using LORVOLIA.Tests.Game.Gui;
@@ -46,6 +47,20 @@ namespace LORVOLIA.Tests.Game.Race
             GuiWorld.Click(RaceWorld.Results.leaveButton.GetComponent<UIButton>());
             RaceWorld.Frames(5);
             Assert.IsType<GameGarageState>(RaceWorld.Game.GameFSM.CurrentState);
+        }
+
+        [Fact]
+        public void AnAiBoostsByItsBoostBehaviourOnceTheCountdownIsOver()
+        {
+            RaceWorld.Start();
+            Assert.NotNull(RaceWorld.StartRace("SingleRace", false));
+            IRacerBase ai = RaceWorld.Players[1].Racer;
+            RaceWorld.Frames(230);
+
+            // Its boost behaviour asks for the boost through the racer's inputs; the booster runs, speeding it up and heating it.
+            Assert.True(ai.ExternalBooster.IsBoosting);
+            Assert.True(ai.ExternalModifiers.Contains(typeof(BoosterModifier)));
+            Assert.True(ai.ExternalCooler.CurrentTemperature > 0f);
         }
     
         [Fact]

@@ -50,10 +50,12 @@ namespace LORVOLIA.Tests.Game.Race
 
             foreach (int id in new[] { 300000, AiLevel, Boss })
                 RacingWorld.Record<AITypes_DataMap>(id, "ObjectName", "AI" + id, "SteeringAbility", "GOOD", "SpeedMod", 1f,
-                    "TurnMod", 1f, "UpdateTime", 0.1f, "PathfindingBehaviour", 301000, "BoostBehaviour", 302000,
+                    "TurnMod", 1f, "UpdateTime", 0.1f, "ProhibitTemperatureRise", 20, "PathfindingBehaviour", 301000, "BoostBehaviour", 302000,
                     "EnergyBehaviour", 303000, "OffensiveBehaviour", 304000, "DefensiveBehaviour", 305000, "PickupBehaviour", 306000);
             RacingWorld.Record<PathfindingBehaviour_DataMap>(301000, "UseShortestPath", 100);
-            RacingWorld.Record<BoostBehaviour_DataMap>(302000, "FrontDistance", 10, "UsageProbability", 50, "UsageTime", 1);
+            // The AI boosts whenever it may (probability 100): below a fifth of full heat (ProhibitTemperatureRise above),
+            // so a boost of a second (UsageTime) never overheats it.
+            RacingWorld.Record<BoostBehaviour_DataMap>(302000, "FrontDistance", 10, "UsageProbability", 100, "UsageTime", 1);
             RacingWorld.Record<EnergyBehaviour_DataMap>(303000);
             RacingWorld.Record<OffensiveBehaviour_DataMap>(304000, "AttackAngle", 30, "AttackRange", 100);
             RacingWorld.Record<DefensiveBehaviour_DataMap>(305000);
