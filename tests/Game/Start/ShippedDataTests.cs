@@ -29,6 +29,16 @@ namespace LORVOLIA.Tests.Game.Start
             Assert.IsType<GameMainMenuState>(game.GameFSM.CurrentState);
             Assert.Equal("GUI_Main_Menu_Stage", ((QRLevelLoader)game.Levelloader).LastLoadedLevel);
             Assert.Equal(new[] { "CoreModule", "Module" }, game.ModuleManager.FoundModulesAndPaths.Keys.Select(m => m.GetType().Name).OrderBy(n => n));
+            // ModuleManager found both deployed modules, the core module's modes and observers, both language folders.
+            ModuleManager modules = game.ModuleManager;
+            string core = Path.Combine(ShippedData(), "Modules", "QRCCoreMod"), dlc = Path.Combine(ShippedData(), "Modules", "DLC0EA");
+            Assert.Equal(new[] { core, dlc }, modules.FoundModulesAndPaths.Values.OrderByDescending(p => p));
+            Assert.Equal(new[] { "AgainstTheClock", "BombTarget", "Courier", "DamageControl", "DeathMatch", "DefeatTheEnemy",
+                "DevilsTriplet", "Disabler", "Dropper", "EnergySucker", "HitTheTarget", "Leaker", "Multipickup", "PrecisionSlam",
+                "Shielder", "SingleRace", "Smoker", "TimeTrial" }, modules.FoundGameModeMetaInfo.Select(m => m.InternalName).OrderBy(n => n));
+            Assert.Equal(new[] { "KillsByManufacturerObserver", "WinsByManufacturerObserver", "WinsByTrackObserver" },
+                modules.FoundAchievementObservers.Select(o => o.GetType().Name));
+            Assert.Equal(new[] { core + "/LangFiles/", dlc + "/LangFiles/" }, modules.GetLangFilePaths().OrderByDescending(p => p));
             Assert.Equal("en", Lv.CurrentLang);
             Assert.Equal("Loading ...", Lv.GetRandom("load_hint").ToString());
         }
