@@ -39,7 +39,6 @@ namespace UnityEngine
         public Rigidbody rigidbody { get { return owner.rigidbody; } }
         public Collider collider { get { return owner.collider; } }
         public Camera camera { get { return owner.camera; } }
-        public Light light { get { return owner.light; } }
         public Renderer renderer { get { return owner.renderer; } }
         public Animation animation { get { return owner.animation; } }
         public NetworkView networkView { get { return owner.networkView; } }

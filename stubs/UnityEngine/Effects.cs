@@ -10,7 +10,6 @@ namespace UnityEngine
         public struct Particle
         {
             public Vector3 position { get; set; }
-            public Vector3 velocity { get; set; }
             public Color32 color { get; set; }
             public float size { get; set; }
             public float lifetime { get; set; }
@@ -72,7 +71,6 @@ namespace UnityEngine
 
     public class ParticleEmitter : Component
     {
-        public bool enabled { get; set; } = true;
         public float minSize { get; set; } = 0.1f;
         public float maxSize { get; set; } = 0.1f;
     }
@@ -82,7 +80,6 @@ namespace UnityEngine
     public class AnimationClip : Object
     {
         public float length { get; set; }
-        public WrapMode wrapMode { get; set; }
     }
 
     public class TrackedReference
@@ -96,7 +93,6 @@ namespace UnityEngine
         public float time { get; set; }
         public float speed { get; set; } = 1f;
         public bool enabled { get; set; }
-        public WrapMode wrapMode { get; set; }
         public float length { get { return clip != null ? clip.length : 0f; } }
         public float normalizedTime
         {
