@@ -34,9 +34,7 @@ namespace UnityEngine
         public static void LoadLevel(string name) { Engine.QueueLevel(name, false); }
         public static void LoadLevel(int index) { Engine.QueueLevel(Engine.LevelName(index), false); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.QueueLevel(levelName, false); }
-        public static AsyncOperation LoadLevelAsync(int index) { return Engine.QueueLevel(Engine.LevelName(index), false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Engine.QueueLevel(levelName, true); }
-        public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Engine.QueueLevel(Engine.LevelName(index), true); }
 
         public static void Quit() { Engine.QuitRequested = true; }
 
