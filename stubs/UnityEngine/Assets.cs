@@ -55,7 +55,6 @@ namespace UnityEngine
         internal AssetBundle(string name) { this.name = name; }
 
         public Object mainAsset { get { return null; } }
-        public Object Load(string name) { return null; }
         public Object Load(string name, Type type) { return null; }
         public void Unload(bool unloadAllLoadedObjects) { destroyed = true; }
     }

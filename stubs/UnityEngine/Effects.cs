@@ -38,7 +38,6 @@ namespace UnityEngine
         public void Play(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = true; }
         public void Stop() { Stop(true); }
         public void Stop(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.isPlaying = false; }
-        public void Clear() { Clear(true); }
         public void Clear(bool withChildren) { foreach (ParticleSystem p in Systems(withChildren)) p.m_Particles.Clear(); }
 
         public void Emit(int count)
