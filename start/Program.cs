@@ -22,6 +22,8 @@ public static class Program
 		// Leaving at the frame limit is closing the game: Unity sends OnApplicationQuit in a last frame.
 		Application.Quit();
 		Engine.Frame();
+		// A player's process ends when the game quits, with whatever threads the game left running.
+		Environment.Exit(0);
 	}
 
 	/// <summary>
