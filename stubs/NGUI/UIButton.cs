@@ -1,9 +1,7 @@
-// Stand-in for NGUI 2.x buttons (UIButtonColor, UIButton, UIButtonKeys, UIButtonSound).
+// Stand-in for NGUI 2.x buttons (UIButton, UIButtonKeys, UIButtonSound).
 using UnityEngine;
 
-public class UIButtonColor : MonoBehaviour { }
-
-public class UIButton : UIButtonColor
+public class UIButton : MonoBehaviour
 {
 	bool mEnabled = true;
 

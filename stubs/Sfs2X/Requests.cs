@@ -1,4 +1,4 @@
-// Stand-in for the SmartFox 2X client: the requests, which hold what they were given.
+// Stand-in for the SmartFox 2X client: the requests, keeping those of their arguments that are read back.
 using Sfs2X.Entities;
 using Sfs2X.Entities.Data;
 
@@ -22,42 +22,19 @@ namespace Sfs2X.Requests
 
 	public class LoginRequest : IRequest
 	{
-		public readonly string UserName, Password, ZoneName;
-		public readonly ISFSObject Parameters;
-
-		public LoginRequest(string userName, string password, string zoneName, ISFSObject parameters)
-		{
-			UserName = userName;
-			Password = password;
-			ZoneName = zoneName;
-			Parameters = parameters;
-		}
+		public LoginRequest(string userName, string password, string zoneName, ISFSObject parameters) { }
 	}
 
 	public class PublicMessageRequest : IRequest
 	{
-		public readonly string Message;
-		public readonly ISFSObject Parameters;
 		public readonly Room TargetRoom;
 
-		public PublicMessageRequest(string message, ISFSObject parameters, Room targetRoom)
-		{
-			Message = message;
-			Parameters = parameters;
-			TargetRoom = targetRoom;
-		}
+		public PublicMessageRequest(string message, ISFSObject parameters, Room targetRoom) { TargetRoom = targetRoom; }
 	}
 
 	public class PrivateMessageRequest : IRequest
 	{
-		public readonly string Message;
-		public readonly int RecipientId;
-
-		public PrivateMessageRequest(string message, int recipientId)
-		{
-			Message = message;
-			RecipientId = recipientId;
-		}
+		public PrivateMessageRequest(string message, int recipientId) { }
 	}
 
 	public class LeaveRoomRequest : IRequest
@@ -72,8 +49,6 @@ namespace Sfs2X.Requests.Buddylist
 {
 	public class GoOnlineRequest : IRequest
 	{
-		public readonly bool Online;
-
-		public GoOnlineRequest(bool online) { Online = online; }
+		public GoOnlineRequest(bool online) { }
 	}
 }

@@ -113,7 +113,6 @@ namespace UnityEngine
         public bool isPlaying { get { return m_States.Exists(s => s.enabled); } }
 
         public void RemoveClip(string clipName) { m_States.RemoveAll(s => s.name == clipName); }
-        public void RemoveClip(AnimationClip clip) { m_States.RemoveAll(s => s.clip == clip); }
 
         public bool Play() { return clip != null && Play(clip.name); }
         public bool Play(string animation)

@@ -10,11 +10,8 @@ namespace UnityEngine
         public static bool GetKeyDown(KeyCode key) { return InputState.thisFrame.Contains(key) && !InputState.lastFrame.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return !InputState.thisFrame.Contains(key) && InputState.lastFrame.Contains(key); }
 
-        public static float GetAxis(string axisName)
-        {
-            float value;
-            return InputState.axes.TryGetValue(axisName, out value) ? value : 0f;
-        }
+        /// <summary>No stick or mouse movement reaches this host: every axis stands at rest.</summary>
+        public static float GetAxis(string axisName) { return 0f; }
 
         public static float GetAxisRaw(string axisName) { return GetAxis(axisName); }
 
@@ -26,12 +23,11 @@ namespace UnityEngine
 
 namespace UnityEngine.Hosting
 {
-    /// <summary>What Input reads: keys and mouse buttons (sampled at the start of each frame), axes and the mouse position.</summary>
+    /// <summary>What Input reads: keys (sampled at the start of each frame) and the mouse position.</summary>
     public static class InputState
     {
         static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>();
         internal static HashSet<KeyCode> thisFrame = new HashSet<KeyCode>(), lastFrame = new HashSet<KeyCode>();
-        internal static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 
         public static Vector3 mousePosition { get; set; }
 
@@ -40,10 +36,6 @@ namespace UnityEngine.Hosting
             if (down) keys.Add(key);
             else keys.Remove(key);
         }
-
-        public static void SetAxis(string axisName, float value) { axes[axisName] = value; }
-
-        public static void SetMouseButton(int button, bool down) { SetKey(KeyCode.Mouse0 + button, down); }
 
         internal static void BeginFrame()
         {
@@ -56,7 +48,6 @@ namespace UnityEngine.Hosting
             keys.Clear();
             thisFrame = new HashSet<KeyCode>();
             lastFrame = new HashSet<KeyCode>();
-            axes.Clear();
             mousePosition = Vector3.zero;
         }
     }

@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RPCMode { Server = 0, Others = 1, OthersBuffered = 5, All = 2, AllBuffered = 6 }
+    public enum RPCMode { Server = 0, Others = 1, All = 2 }
     public enum NetworkStateSynchronization { Off = 0, ReliableDeltaCompressed = 1, Unreliable = 2 }
 
     public struct NetworkPlayer

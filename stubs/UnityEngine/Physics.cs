@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine
 {
-    public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
+    public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
 
     [Flags]
     public enum RigidbodyConstraints
@@ -40,7 +40,6 @@ namespace UnityEngine
             switch (mode)
             {
                 case ForceMode.Force: return amount * (Time.fixedDeltaTime / m_Mass);
-                case ForceMode.Acceleration: return amount * Time.fixedDeltaTime;
                 case ForceMode.Impulse: return amount / m_Mass;
                 default: return amount;
             }
@@ -122,14 +121,13 @@ namespace UnityEngine
         public Vector3 center { get; set; }
         public float radius { get; set; } = 0.5f;
         public float height { get; set; } = 2f;
-        public int direction { get; set; } = 1;
         internal override Vector3 LocalCenter { get { return center; } }
         internal override Vector3 LocalSize
         {
             get
             {
                 float d = 2f * radius, h = Math.Max(height, d);
-                return direction == 0 ? new Vector3(h, d, d) : direction == 2 ? new Vector3(d, d, h) : new Vector3(d, h, d);
+                return new Vector3(d, h, d);
             }
         }
     }

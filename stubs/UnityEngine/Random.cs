@@ -41,13 +41,6 @@ namespace UnityEngine
             "TrackShell", "RacerBodies", "GUI_Standard",
         };
 
-        private int m_Mask;
-
-        public int value { get { return m_Mask; } set { m_Mask = value; } }
-
-        public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
-        public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
-
         public static int NameToLayer(string layerName)
         {
             if (string.IsNullOrEmpty(layerName)) return -1;
@@ -58,22 +51,13 @@ namespace UnityEngine
     public struct Keyframe
     {
         public float time, value;
-
-        public Keyframe(float time, float value) { this.time = time; this.value = value; }
     }
 
     public sealed class AnimationCurve
     {
         private readonly List<Keyframe> m_Keys = new List<Keyframe>();
 
-        public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }
-        public AnimationCurve() { }
-
-        public Keyframe[] keys
-        {
-            get { return m_Keys.ToArray(); }
-            set { m_Keys.Clear(); if (value != null) { m_Keys.AddRange(value); m_Keys.Sort((a, b) => a.time.CompareTo(b.time)); } }
-        }
+        public Keyframe[] keys { get { return m_Keys.ToArray(); } }
 
         /// <summary>Adds a key in time order; -1 if a key already stands at that time.</summary>
         public int AddKey(float time, float value)
@@ -81,7 +65,7 @@ namespace UnityEngine
             int i = 0;
             while (i < m_Keys.Count && m_Keys[i].time < time) i++;
             if (i < m_Keys.Count && m_Keys[i].time == time) return -1;
-            m_Keys.Insert(i, new Keyframe(time, value));
+            m_Keys.Insert(i, new Keyframe { time = time, value = value });
             return i;
         }
 

@@ -117,13 +117,7 @@ namespace UnityEngine
     {
         private readonly Dictionary<string, object> m_Props = new Dictionary<string, object>();
 
-        public Material(Shader shader) { this.shader = shader; }
-        public Material(Material source)
-        {
-            shader = source.shader;
-            name = source.name;
-            foreach (KeyValuePair<string, object> p in source.m_Props) m_Props[p.Key] = p.Value;
-        }
+        internal Material(Shader shader) { this.shader = shader; }
 
         public Shader shader { get; set; }
         public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
@@ -138,61 +132,23 @@ namespace UnityEngine
     public class Renderer : Component
     {
         private Material[] m_Materials = new Material[0];
-        private bool m_Instanced;
 
         public bool enabled { get; set; } = true;
 
-        public Material sharedMaterial
-        {
-            get { return m_Materials.Length > 0 ? m_Materials[0] : null; }
-            set { m_Materials = new Material[] { value }; m_Instanced = false; }
-        }
-
-        /// <summary>The renderer's own copies of its materials (made on first use).</summary>
+        /// <summary>The renderer's own materials (a default one made on first use).</summary>
         public Material material
         {
             get
             {
                 if (m_Materials.Length == 0) m_Materials = new Material[] { new Material(Shader.Find("Diffuse")) };
-                Instance();
                 return m_Materials[0];
             }
-            set { m_Materials = new Material[] { value }; m_Instanced = true; }
+            set { m_Materials = new Material[] { value }; }
         }
         public Material[] materials
         {
-            get { Instance(); return (Material[])m_Materials.Clone(); }
-            set { m_Materials = (Material[])value.Clone(); m_Instanced = true; }
-        }
-
-        private void Instance()
-        {
-            if (m_Instanced) return;
-            for (int i = 0; i < m_Materials.Length; i++)
-                if (m_Materials[i] != null)
-                {
-                    Material copy = new Material(m_Materials[i]);
-                    copy.name = m_Materials[i].name + " (Instance)";
-                    m_Materials[i] = copy;
-                }
-            m_Instanced = true;
-        }
-
-        /// <summary>A unit box placed by the transform (no mesh data here).</summary>
-        public Bounds bounds
-        {
-            get
-            {
-                MeshFilter mf = gameObject.GetComponent<MeshFilter>();
-                Bounds local = mf != null && mf.sharedMesh != null ? mf.sharedMesh.bounds : new Bounds(Vector3.zero, Vector3.one);
-                Transform t = transform;
-                Vector3 s = Vector3.Scale(local.extents, t.lossyScale);
-                Quaternion q = t.rotation;
-                Vector3 ax = q * new Vector3(s.x, 0f, 0f), ay = q * new Vector3(0f, s.y, 0f), az = q * new Vector3(0f, 0f, s.z);
-                Vector3 e = new Vector3(Math.Abs(ax.x) + Math.Abs(ay.x) + Math.Abs(az.x),
-                    Math.Abs(ax.y) + Math.Abs(ay.y) + Math.Abs(az.y), Math.Abs(ax.z) + Math.Abs(ay.z) + Math.Abs(az.z));
-                return new Bounds(t.TransformPoint(local.center), e * 2f);
-            }
+            get { return (Material[])m_Materials.Clone(); }
+            set { m_Materials = (Material[])value.Clone(); }
         }
     }
 
@@ -229,11 +185,8 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.format = format;
             m_Pixels = new Color[Math.Max(width * height, 0)];
         }
-
-        public TextureFormat format { get; private set; }
 
         public void SetPixel(int x, int y, Color color)
         {
@@ -256,12 +209,8 @@ namespace UnityEngine
         {
             this.width = width;
             this.height = height;
-            this.depth = depth;
-            this.format = format;
         }
 
-        public int depth { get; set; }
-        public RenderTextureFormat format { get; set; }
         public static RenderTexture active { get; set; }
     }
 
