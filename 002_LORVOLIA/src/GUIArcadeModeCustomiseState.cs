@@ -125,7 +125,7 @@ public class GUIArcadeModeCustomiseState : AbstractWindowLoadingGUIState
 		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.CELLGUI_SKELETON_CREATED, 
 			HandleCellSkeletonCreated);
 		
-		// The grid is built on CELL_SKELETON_CREATED, so the subscription above has to be in place
+		// The grid is built on CELLGUI_SKELETON_CREATED, so the subscription above has to be in place
 		// before this call.
 		CellManager.Instance.InitGrid(1002003); 
 		

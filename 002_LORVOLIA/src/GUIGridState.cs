@@ -28,7 +28,7 @@ public class GUIGridState : AbstractFiniteStateMachineState {
 	public virtual GUICellMenu GridGUI { get; set; }
 
     protected void BuildGrid(int gridConfigId, int cellprefabId, Dictionary<string, KeyValuePair<string, string>> items, int focusedItem) {
-        // Back stays disabled and the spinner shows until CELL_MENU_CREATED arrives and
+        // Back stays disabled and the spinner shows until CELLGUI_ON_CREATED arrives and
         // PrepareGridDisplay runs.
         GridGUI.BackButton.isEnabled = false;
         GridGUI.GuiLoadingSpinner.SetActiveRecursively(true);

@@ -269,7 +269,7 @@ internal class MatchBuilder
     /// </summary>
     private void GotoRace()
     {
-        // Unsubscribing here keeps later RACER_CREATED events from running GotoRace a second time.
+        // Unsubscribing here keeps later RACER_CHANGED events from running GotoRace a second time.
         EventSystem.GameEvents.UnsubscribeFrom(racerHolder, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventHandler(OnRacerCreated));
         EventSystem.GameEvents.UnsubscribeFrom(bossHolder, GameEventDispatcher.EventType.RACER_CHANGED, new ActionEventHandler(OnRacerCreated));
 

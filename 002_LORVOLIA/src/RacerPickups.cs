@@ -119,7 +119,7 @@ public class RacerPickups : ARacerPickups
 	}
 
 	/// <summary>
-	/// firstEntered controls only whether a full inventory raises InventoryFull; a failed add
+	/// firstEntered controls only whether a full inventory raises PICKUP_ADD_FAILED; a failed add
 	/// returns false either way.
 	/// </summary>
 	public bool AddPickup(int id, int charges, bool firstEntered, int tier)
