@@ -66,6 +66,8 @@ namespace LORVOLIA.Tests.Game.Gui
 
             Assert.True(options.gameObject.activeSelf);
             Assert.Contains("_Master|0.25", PlayerPrefs.GetString("AudioConfig_Volumes"));
+            GuiWorld.Click(options.BackButton);
+            Assert.False(options.gameObject.activeSelf);
         }
 
         [Fact]

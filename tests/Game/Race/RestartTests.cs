@@ -26,6 +26,7 @@ namespace LORVOLIA.Tests.Game.Race
             Assert.True(RaceWorld.Mode.IsRunning);
             Assert.Equal(1, Count<EndMatchByRoundsBehaviour>(RaceWorld.User));
             Assert.Equal(1, Count<CountingRacerDeathRespawnBehaviour>(RaceWorld.User));
+            Assert.Equal(1, Count<TargetHitBehaviour>(RaceWorld.User));
 
             Object[] targets = Object.FindObjectsOfType(typeof(HitTheTargetTargetBehaviour));
             Assert.Equal(2, targets.Length);
