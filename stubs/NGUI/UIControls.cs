@@ -126,11 +126,6 @@ public class UIInput : MonoBehaviour
 	public bool selected
 	{
 		get { return UICamera.selectedObject == gameObject; }
-		set
-		{
-			if (value) UICamera.selectedObject = gameObject;
-			else if (UICamera.selectedObject == gameObject) UICamera.selectedObject = null;
-		}
 	}
 }
 

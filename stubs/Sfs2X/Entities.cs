@@ -13,16 +13,9 @@ namespace Sfs2X.Entities
 
 	public class User
 	{
-		public User(int id, string name, bool isItMe)
-		{
-			Id = id;
-			Name = name;
-			IsItMe = isItMe;
-		}
-
-		public int Id { get; private set; }
-		public string Name { get; private set; }
-		public bool IsItMe { get; private set; }
+		public int Id { get; }
+		public string Name { get; }
+		public bool IsItMe { get; }
 	}
 
 	public class Buddy

@@ -5,20 +5,16 @@ public enum AAMode { FXAA1PresetA }
 
 public enum ColorCorrectionMode { YRGB }
 
-public class PostEffectsBase : MonoBehaviour
-{
-}
-
-public class AntialiasingAsPostEffect : PostEffectsBase
+public class AntialiasingAsPostEffect : MonoBehaviour
 {
     public AAMode mode;
 }
 
-public class BloomAndLensFlares : PostEffectsBase
+public class BloomAndLensFlares : MonoBehaviour
 {
 }
 
-public class ColorCorrectionCurves : PostEffectsBase
+public class ColorCorrectionCurves : MonoBehaviour
 {
     public AnimationCurve redChannel;
     public AnimationCurve greenChannel;
@@ -30,15 +26,15 @@ public class ColorCorrectionCurves : PostEffectsBase
     }
 }
 
-public class ContrastEnhance : PostEffectsBase
+public class ContrastEnhance : MonoBehaviour
 {
 }
 
-public class Crease : PostEffectsBase
+public class Crease : MonoBehaviour
 {
 }
 
-public class ScreenOverlay : PostEffectsBase
+public class ScreenOverlay : MonoBehaviour
 {
 }
 
@@ -46,10 +42,10 @@ public class SSAOEffect : MonoBehaviour
 {
 }
 
-public class Tonemapping : PostEffectsBase
+public class Tonemapping : MonoBehaviour
 {
 }
 
-public class Vignetting : PostEffectsBase
+public class Vignetting : MonoBehaviour
 {
 }

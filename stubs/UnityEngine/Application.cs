@@ -31,7 +31,6 @@ namespace UnityEngine
         public static bool isLoadingLevel { get { return Engine.LoadingLevel; } }
         public static ThreadPriority backgroundLoadingPriority { get; set; } = ThreadPriority.BelowNormal;
 
-        public static void LoadLevel(string name) { Engine.QueueLevel(name, false); }
         public static void LoadLevel(int index) { Engine.QueueLevel(Engine.LevelName(index), false); }
         public static AsyncOperation LoadLevelAsync(string levelName) { return Engine.QueueLevel(levelName, false); }
         public static AsyncOperation LoadLevelAdditiveAsync(string levelName) { return Engine.QueueLevel(levelName, true); }
@@ -46,7 +45,7 @@ namespace UnityEngine
         public static float time { get { return Engine.inFixedStep ? Engine.fixedTime : Engine.time; } }
         public static float deltaTime { get { return Engine.inFixedStep ? Engine.fixedDeltaTime : Engine.FrameTime * Engine.timeScale; } }
         public static float smoothDeltaTime { get { return Engine.FrameTime * Engine.timeScale; } }
-        public static float fixedDeltaTime { get { return Engine.fixedDeltaTime; } set { Engine.fixedDeltaTime = Math.Max(value, 0.0001f); } }
+        public static float fixedDeltaTime { get { return Engine.fixedDeltaTime; } }
         public static float timeScale { get { return Engine.timeScale; } set { Engine.timeScale = Math.Max(value, 0f); } }
         public static float realtimeSinceStartup { get { return Engine.realTime; } }
         public static float timeSinceLevelLoad { get { return time - Engine.levelLoadTime; } }

@@ -1,7 +1,6 @@
 // Stand-in for the Unity engine (4.x API): Resources, TextAsset, AssetBundle and WWW — files are read, no engine assets exist.
 using System;
 using System.IO;
-using System.Text;
 using UnityEngine.Hosting;
 
 namespace UnityEngine
@@ -38,8 +37,6 @@ namespace UnityEngine
     {
         readonly byte[] data;
 
-        public TextAsset() { data = new byte[0]; }
-
         internal TextAsset(string name, byte[] data)
         {
             this.name = name;
@@ -47,7 +44,6 @@ namespace UnityEngine
         }
 
         public byte[] bytes { get { return data; } }
-        public string text { get { return Encoding.UTF8.GetString(data); } }
     }
 
     public sealed class AssetBundle : Object
@@ -84,7 +80,6 @@ namespace UnityEngine
         public float progress { get { return 1f; } }
         public string error { get { return errorText; } }
         public byte[] bytes { get { return data; } }
-        public string text { get { return Encoding.UTF8.GetString(data); } }
 
         public AssetBundle assetBundle
         {

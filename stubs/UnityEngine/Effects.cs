@@ -18,7 +18,7 @@ namespace UnityEngine
 
         private readonly List<Particle> m_Particles = new List<Particle>();
 
-        public float duration { get; set; } = 5f;
+        public float duration { get; } = 5f;
         public float time { get; set; }
         public bool isPlaying { get; private set; }
         public bool enableEmission { get; set; } = true;
@@ -26,7 +26,7 @@ namespace UnityEngine
         public Color startColor { get; set; } = Color.white;
         public float startLifetime { get; set; } = 5f;
         public float startSize { get; set; } = 1f;
-        public float startSpeed { get; set; } = 5f;
+        public float startSpeed { get; } = 5f;
         public int particleCount { get { return m_Particles.Count; } }
 
         private IEnumerable<ParticleSystem> Systems(bool withChildren)
@@ -74,21 +74,17 @@ namespace UnityEngine
         public float maxSize { get; set; } = 0.1f;
     }
 
-    public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
+    public enum WrapMode { ClampForever = 8 }
 
     public class AnimationClip : Object
     {
-        public float length { get; set; }
+        public float length { get; }
     }
 
-    public class TrackedReference
-    {
-    }
-
-    public class AnimationState : TrackedReference
+    public class AnimationState
     {
         public AnimationClip clip { get; internal set; }
-        public string name { get; set; }
+        public string name { get; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
         public bool enabled { get; set; }
@@ -105,7 +101,7 @@ namespace UnityEngine
     {
         private readonly List<AnimationState> m_States = new List<AnimationState>();
 
-        public AnimationClip clip { get; set; }
+        public AnimationClip clip { get; }
         public WrapMode wrapMode { get; set; }
 
         public AnimationState this[string name] { get { return m_States.Find(s => s.name == name); } }

@@ -367,13 +367,12 @@ namespace UnityEngine.Hosting
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, string methodName, IEnumerator routine)
+        internal static void StopCoroutines(MonoBehaviour owner, string methodName)
         {
             foreach (Coroutine c in coroutines.ToArray())
             {
                 if (c.owner != owner) continue;
                 if (methodName != null && c.methodName != methodName) continue;
-                if (routine != null && c.routine != routine) continue;
                 c.done = true;
                 coroutines.Remove(c);
             }

@@ -1,32 +1,29 @@
 // Stand-in for the Unity engine (4.x API): immediate-mode GUI; nothing is drawn and no control is ever clicked.
 namespace UnityEngine
 {
-    public enum EventType { MouseDown = 0, MouseUp = 1, MouseMove = 2, MouseDrag = 3, KeyDown = 4, KeyUp = 5, ScrollWheel = 6, Repaint = 7, Layout = 8, Ignore = 11, Used = 12 }
-    public enum FocusType { Native = 0, Keyboard = 1, Passive = 2 }
-    public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+    public enum EventType { MouseDown = 0, MouseUp = 1, Layout = 8 }
+    public enum FocusType { Passive = 2 }
+    public enum FontStyle { Bold = 1, Italic = 2, BoldAndItalic = 3 }
+    public enum TextAnchor { MiddleLeft = 3, MiddleCenter = 4 }
 
     public class Event
     {
-        public static Event current { get; set; } = new Event();
+        public static Event current { get; } = new Event();
 
-        public EventType type { get; set; } = EventType.Layout;
-        public Vector2 mousePosition { get; set; }
+        public EventType type { get; } = EventType.Layout;
+        public Vector2 mousePosition { get; }
 
         public EventType GetTypeForControl(int controlID) { return type; }
     }
 
     public class GUIContent
     {
-        public GUIContent() { text = ""; }
         public GUIContent(string text) { this.text = text; }
         public GUIContent(Texture image) { this.image = image; text = ""; }
         public GUIContent(string text, Texture image) { this.text = text; this.image = image; }
-        public GUIContent(string text, string tooltip) { this.text = text; this.tooltip = tooltip; }
 
         public string text { get; set; }
         public Texture image { get; set; }
-        public string tooltip { get; set; }
     }
 
     public class GUIStyleState
@@ -92,7 +89,7 @@ namespace UnityEngine
 
     public class GUISkin : ScriptableObject
     {
-        public GUIStyle toggle { get; set; } = "toggle";
+        public GUIStyle toggle { get; } = "toggle";
     }
 
     public class GUIUtility
@@ -105,7 +102,7 @@ namespace UnityEngine
 
     public class GUI
     {
-        public static GUISkin skin { get; set; } = new GUISkin();
+        public static GUISkin skin { get; } = new GUISkin();
 
         public static void Label(Rect position, string text) { }
         public static void Label(Rect position, string text, GUIStyle style) { }

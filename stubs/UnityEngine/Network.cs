@@ -3,8 +3,8 @@ using System;
 
 namespace UnityEngine
 {
-    public enum RPCMode { Server = 0, Others = 1, All = 2 }
-    public enum NetworkStateSynchronization { Off = 0, ReliableDeltaCompressed = 1, Unreliable = 2 }
+    public enum RPCMode { Others = 1 }
+    public enum NetworkStateSynchronization { Off = 0, ReliableDeltaCompressed = 1 }
 
     public struct NetworkPlayer
     {
@@ -32,7 +32,7 @@ namespace UnityEngine
 
     public class NetworkView : Behaviour
     {
-        public NetworkViewID viewID { get; set; }
+        public NetworkViewID viewID { get; }
         public new NetworkPlayer owner { get { return new NetworkPlayer(); } }
         public NetworkStateSynchronization stateSynchronization { get; set; } = NetworkStateSynchronization.ReliableDeltaCompressed;
 

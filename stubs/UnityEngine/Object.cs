@@ -217,15 +217,6 @@ namespace UnityEngine
 
     public class ScriptableObject : Object
     {
-        public static ScriptableObject CreateInstance(Type type)
-        {
-            ScriptableObject so = (ScriptableObject)Activator.CreateInstance(type, true);
-            Engine.assets.Add(so);
-            Engine.CallMessage(so, "Awake");
-            Engine.CallMessage(so, "OnEnable");
-            return so;
-        }
-
     }
 
     public class UnityException : Exception

@@ -103,7 +103,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap((float)(ex * (180 / Math.PI))), Wrap((float)(ey * (180 / Math.PI))), Wrap((float)(ez * (180 / Math.PI))));
             }
-            set { this = Euler(value); }
         }
 
         private static float Wrap(float deg)
