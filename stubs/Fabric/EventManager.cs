@@ -1,4 +1,4 @@
-// Stand-in for the Fabric audio middleware: keeps the posted events, which are active on which object, and their parameters; plays nothing.
+// Stand-in for the Fabric audio middleware: keeps the posted events and which are active on which object; plays nothing, so parameters change nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -8,7 +8,6 @@ namespace Fabric
     {
         private static EventManager instance;
         private readonly HashSet<KeyValuePair<string, GameObject>> active = new HashSet<KeyValuePair<string, GameObject>>();
-        private readonly Dictionary<KeyValuePair<string, GameObject>, float> parameters = new Dictionary<KeyValuePair<string, GameObject>, float>();
 
         public static EventManager Instance
         {
@@ -42,7 +41,6 @@ namespace Fabric
 
         public void SetParameter(string eventName, string parameterName, float value, GameObject parent)
         {
-            parameters[new KeyValuePair<string, GameObject>(eventName + "/" + parameterName, parent)] = value;
         }
     }
 }
