@@ -854,7 +854,7 @@ public class AssetManager : MonoBehaviour
         
         if ( Application.platform == RuntimePlatform.OSXWebPlayer || Application.platform == RuntimePlatform.WindowsWebPlayer) 
         {
-            path = WebProtocolPrefix + "/" + AssetBundleHostServer + "/"+ dataPath;
+            path = WebProtocolPrefix + AssetBundleHostServer + "/"+ dataPath;
         } 
         else 
         {
@@ -957,13 +957,23 @@ public class AssetManager : MonoBehaviour
 
         int failCount = 0;
         // The stream is polled every 2 seconds for at most 11 waits, about 22 seconds. If it is
-        // still not done, the loop gives up without informing anyone.
+        // still not done, the loop gives up and the waiting preloaders are failed.
         while (!stream.isDone)
         {
             yield return new WaitForSeconds(2);
 
             if(++failCount > 10)
                 break;
+        }
+
+        if (!stream.isDone)
+        {
+            DebugLog.Error("Timed out loading asset: " + assetName);
+            string bundleName = assetName.Split(new char[] { '.' })[0];
+            assetBundlesDownloading.Remove(bundleName);
+            bundlesDownloading.Remove(bundleName);
+            InformFailedBundlePreloaders(bundleName);
+            yield break;
         }
 
         if (stream.isDone && !string.IsNullOrEmpty(stream.error))
