@@ -156,15 +156,15 @@ namespace LORVOLIA.GameIndependent.Shared.Assets
             }
 
             /// <summary>
-            /// Assumes the named transform has a ParticleSystem; there is no null check on the
-            /// component.
+            /// A named transform without a ParticleSystem is skipped.
             /// </summary>
             public override void RevertSettings(Transform transform)
             {
                 if (transform != null)
                 {
                     ParticleSystem comp = transform.GetComponent<ParticleSystem>();
-                    comp.startSize = mfCachedStartSize;
+                    if (comp != null)
+                        comp.startSize = mfCachedStartSize;
                 }
             }
         }
@@ -188,14 +188,15 @@ namespace LORVOLIA.GameIndependent.Shared.Assets
             }
 
             /// <summary>
-            /// Assumes the named transform has a Light; there is no null check on the component.
+            /// A named transform without a Light is skipped.
             /// </summary>
             public override void RevertSettings(Transform transform)
             {
                 if (transform != null)
                 {
                     Light comp = transform.GetComponent<Light>();
-                    comp.intensity = mfCachedIntensity;
+                    if (comp != null)
+                        comp.intensity = mfCachedIntensity;
                 }
             }
         }
