@@ -60,14 +60,14 @@ namespace LORVOLIA.GameIndependent.Shared.Assets
         #region internal
 
         /// <summary>
-        /// Parks the object under the pool parent at the origin and deactivates it; called whenever
-        /// a new asset arrives, so a fresh asset always starts despawned.
+        /// Parks the object under the pool parent at the origin and deactivates it; called on
+        /// despawn and when the first asset arrives, so a fresh asset always starts despawned.
         /// </summary>
         internal void Reset()
         {
             gameObject.transform.parent = myPool.PoolParent;
             gameObject.transform.position = Vector3.zero;
-            gameObject.transform.rotation = default(Quaternion);
+            gameObject.transform.rotation = Quaternion.identity;
             gameObject.SetActiveRecursively(false);
         }
 
@@ -141,11 +141,11 @@ namespace LORVOLIA.GameIndependent.Shared.Assets
                     {
                         // use new asset
                         gameObject = loadedObject;
-                    }
 
-                    //The first instance of the asset controlled object will be instantiated some time later than its asset (because of async load)
-                    //so we need to reset its properties
-                    Reset();
+                        //The first instance of the asset controlled object will be instantiated some time later than its asset (because of async load)
+                        //so we need to reset its properties
+                        Reset();
+                    }
                 }
             }
             else
