@@ -29,10 +29,10 @@ namespace LORVOLIA.GameIndependent.Shared.DataMapping
             }
 
             System.Reflection.Assembly datamapAssembly = mapper.GetDatamapAssembly();
-            Type[] types = datamapAssembly.GetExportedTypes();
+            Type[] types;
             try
             {
-                types = datamapAssembly.GetExportedTypes();
+                types = datamapAssembly.GetTypes();
             }
             catch (System.Reflection.ReflectionTypeLoadException e)
             {
