@@ -75,13 +75,15 @@ namespace LORVOLIA.GameIndependent.Shared.DataMapping
             }
             try
             {
-                FileStream fs = File.OpenRead(path);
-                result = new byte[fs.Length];
-                // One Read call may return fewer bytes; a short read is treated as a failure and
-                // falls back to Resources.
-                int retval = fs.Read(result, 0, (int)fs.Length);
-                if (retval != fs.Length)
-                    result = null;
+                using (FileStream fs = File.OpenRead(path))
+                {
+                    result = new byte[fs.Length];
+                    // One Read call may return fewer bytes; a short read is treated as a failure and
+                    // falls back to Resources.
+                    int retval = fs.Read(result, 0, (int)fs.Length);
+                    if (retval != fs.Length)
+                        result = null;
+                }
             }
             catch(Exception e)
             {
