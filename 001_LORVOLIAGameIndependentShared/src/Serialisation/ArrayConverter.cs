@@ -39,7 +39,7 @@ namespace LORVOLIA.GameIndependent.Shared.Serialisation
 
             byte[] b = new byte[nFinalLength];
             b[0] = (byte) sb.Length;
-            Array.Copy(sb, 0, b, 1, sb.Length);
+            Buffer.BlockCopy(sb, 0, b, 1, sb.Length);
 
             return b;
         }
@@ -90,9 +90,8 @@ namespace LORVOLIA.GameIndependent.Shared.Serialisation
 
             int nResultLength = b[start];
 
-            // The size check uses the whole array length and ignores start, so it only passes when
-            // start is 0 and nothing follows the data.
-            if ((b.Length - 1)/4 != nResultLength || (b.Length - 1)%4 != 0)
+            // The size check counts from start and allows further data to follow the floats.
+            if (b.Length - start - 1 < nResultLength * 4)
                 throw new Exception("byte array has invalid size");
 
             float[] f = new float[nResultLength];
@@ -111,11 +110,11 @@ namespace LORVOLIA.GameIndependent.Shared.Serialisation
             if (b == null || b.Length <= 0)
                 throw new Exception("byte array must not be emty or null");
 
-            // No size check is made; a short buffer makes Array.Copy throw.
+            // No size check is made; a short buffer makes Buffer.BlockCopy throw.
             int nResultLength = b[start];
 
             sbyte[] sb = new sbyte[nResultLength];
-            Array.Copy(b, start + 1, sb, 0, nResultLength);
+            Buffer.BlockCopy(b, start + 1, sb, 0, nResultLength);
 
             return sb;
         }
@@ -131,7 +130,7 @@ namespace LORVOLIA.GameIndependent.Shared.Serialisation
 
             int nResultLength = b[0];
 
-            if ((b.Length - 1)/4 != nResultLength || (b.Length - 1)%4 != 0)
+            if (b.Length - 1 < nResultLength * 4)
                 throw new Exception("byte array has invalid size");
             if (nResultLength > result.Length)
                 throw new Exception("result array is to short");
