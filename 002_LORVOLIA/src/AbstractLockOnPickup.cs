@@ -81,7 +81,7 @@ public abstract class AbstractLockOnPickup : AbstractWeaponPickup
 
         Transform trans = racer.UnityObject.transform;
 
-        RaycastHit[] raycastResults = Physics.CapsuleCastAll(trans.position - (trans.right * 100), trans.position + (trans.right * 100), 100, trans.forward, weaponData.GetLockonDistance(), 1 | trans.gameObject.layer);
+        RaycastHit[] raycastResults = Physics.CapsuleCastAll(trans.position - (trans.right * 100), trans.position + (trans.right * 100), 100, trans.forward, weaponData.GetLockonDistance(), 1 | (1 << trans.gameObject.layer));
         // Hits are grouped by their root object so that several colliders on one racer count once.
         var tagFilter = raycastResults.Where(h => h.collider.transform.root.tag.Equals("Racer"));
         var removeSender = tagFilter.Where(h => h.collider.transform.root.gameObject != trans.gameObject);
@@ -270,7 +270,7 @@ public abstract class AbstractLockOnPickup : AbstractWeaponPickup
             }  else {
                 // While autopilot is working, the camera test is replaced by a side-of-plane test
                 // through the racer's origin.
-                Plane plane = new Plane(racer.UnityObject.transform.forward, racer.UnityObject.transform.right);
+                Plane plane = new Plane(racer.UnityObject.transform.forward, racer.UnityObject.transform.position);
                 return plane.GetSide(target.UnityObject.transform.position);
             }
             return true;
