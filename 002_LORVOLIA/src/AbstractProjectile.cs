@@ -163,12 +163,13 @@ public abstract class AbstractProjectile : MonoBehaviour, IProjectile
 	public void AddSplashDamageAll(Vector3 sourcePoint, Collider excludeThis)
 	{
 		Collider[] objects = Physics.OverlapSphere(sourcePoint, properties.splashRadius);
+		HashSet<ARacerBase> damagedRacers = new HashSet<ARacerBase>();
 		foreach (Collider obj in objects)
 		{
 			// Splash targets are resolved from the collider's root, so a racer with several
-			// colliders inside the sphere is damaged once per collider.
+			// colliders inside the sphere is damaged only once.
 			ARacerBase hitRacer = obj.transform.root.gameObject.GetComponent<ARacerBase>();
-			if(hitRacer != null && IsValidTarget(excludeThis, obj)) 
+			if(hitRacer != null && IsValidTarget(excludeThis, obj) && damagedRacers.Add(hitRacer)) 
 				AddSplashDamage(hitRacer, sourcePoint);
 		}
 	}
