@@ -37,16 +37,19 @@ public abstract class AbstractSelfPickup<M> : AbstractPickup, QRCModuleInterface
 
         // Duration is worked out at each use, from tier lifetime adjusted by the owner's quirk.
         duration = ((ARacerBase)owner).quirk.GetEffectiveLifeTime(GetPickupLifeTimeForTier(weaponData, tier), weaponData.GetTemplateID());
-        // An existing modifier of the same type is extended, and a new modifier is still created
-        // and added afterwards.
+        // An existing modifier of the same type is extended; otherwise a new modifier is created
+        // and added.
         M modifier = racer.ExternalModifiers.GetModifier<M>();
         if (modifier != null)
         {
             modifier.ExtendDuration(duration);
         }
-        modifier = GetModifier();
+        else
+        {
+            modifier = GetModifier();
 
-        racer.ExternalModifiers.Add(modifier);
+            racer.ExternalModifiers.Add(modifier);
+        }
 
         FinishedUsage(true);
     }
