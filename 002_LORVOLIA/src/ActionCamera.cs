@@ -141,8 +141,8 @@ public class ActionCamera : MonoBehaviour
 
         float cameraOffsetX, cameraOffsetZ;
 
-        // The check uses y, not z. A grid flat in y skips panning and stays centred.
-        if (b.extents.x > 0.1f && b.extents.y > 0.1f)
+        // A grid without extent in x or z skips panning and stays centred.
+        if (b.extents.x > 0.1f && b.extents.z > 0.1f)
         {
             Bounds frustumBounds = GetCameraFrustumBounds(center, out centerOffset);
 
