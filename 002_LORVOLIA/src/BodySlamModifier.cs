@@ -72,12 +72,14 @@ public class BodySlamModifier : AbstractDurableModifier
     {
         gravMechs.ModifyHoverHeight += ModHoverHeight;
         engine.ModifyForwardForce += ModForwardForce;
+        engine.ModifyTopSpeed += ModEngineTopSpeed;
     }
 
     public override void OnRemove(IRacerModifierList list)
     {
         gravMechs.ModifyHoverHeight -= ModHoverHeight;
         engine.ModifyForwardForce -= ModForwardForce;
+        engine.ModifyTopSpeed -= ModEngineTopSpeed;
     }
 
     public override int GetModifierTypeAsInt()
