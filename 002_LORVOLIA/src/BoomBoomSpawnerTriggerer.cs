@@ -131,10 +131,10 @@ public class BoomBoomSpawnerTriggerer : MonoBehaviour {
         float boomboomRadius = boomboomProps.splashRadius;
         float boomboomColRadius = boomboomProps.colliderRadius;
         // Example: trackWidth 30, splash 2, collider 0.5 gives 30 - (int)5 = 25 usable, and
-        // FloorToInt(25 / 2.5) = 10 mines. The int cast drops the fraction of the margin, so a
+        // FloorToInt(25 / 5) = 5 mines. The int cast drops the fraction of the margin, so a
         // margin of 5.8 removes only 5.
         float usableWidth = trackWidth - (int)(2 * (boomboomRadius + boomboomColRadius)); // needs to be an int to force an off-by-one error
-        numBoomBooms = Mathf.FloorToInt(usableWidth / (boomboomRadius + boomboomColRadius));
+        numBoomBooms = Mathf.FloorToInt(usableWidth / (2 * (boomboomRadius + boomboomColRadius)));
 
         int trackLayerMask = LORVOLIAGameObject.GetLayerMask("Track");
 
