@@ -62,6 +62,7 @@ public class CameraPositionTween : MonoBehaviour {
 			if(instantly || Vector3.Distance(instance.transform.position, trans.position) <= instance.positionTolerance) {
 				instance.transform.position = trans.position;
 				instance.transform.rotation = trans.rotation;
+				instance.moving = false;
 				instance.tweenWaitTime = Time.deltaTime;
 			} else {
 				instance.startTime = Time.time;
