@@ -169,14 +169,19 @@ public class CellInfo : MonoBehaviour, IAssetObserver
 			CellManager.Instance.CellList[CellIndex] != this)
         {
 			UnityEngine.Object.Destroy(go);
+			return;
 		}
 
 		access.Info = this;
-		access.SetData(cellData);
+		if ( cellData != null ) {
+			access.SetData(cellData);
+		}
 		// tell the new gameobject prefab to finish setup
 		access.PrepareForSwitch();
 
-		EventData = cellData.EventData;
+		if ( cellData != null ) {
+			EventData = cellData.EventData;
+		}
 
 		UITweener.OnFinished callback = (UITweener tweener) => {
 			if ( cellAnimation != null ) {
