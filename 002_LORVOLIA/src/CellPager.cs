@@ -129,7 +129,9 @@ public class CellPager
 		if ( dataLength == 0 ) {
 			Debug.LogWarning("CellPager: Datasize is zero, there will be no visible cells!");
 			
-			OnPagingDone(); // there is no data we will get no backs, so no tween will happen, but we call back from here
+			if ( OnPagingDone != null ) {
+				OnPagingDone(); // there is no data we will get no backs, so no tween will happen, but we call back from here
+			}
 		} else {
 			FillCells(celldata);
 		}
