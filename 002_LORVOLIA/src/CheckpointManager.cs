@@ -40,7 +40,7 @@ public class CheckpointManager : MonoBehaviour, ICheckpointManager
 			DebugLog.Warn("There are no checkpoints in the scene.");
 			return null;
 		}
-		return Checkpoints[0].GetPredecessors(direction)[0];
+		return Checkpoints[0].GetPredecessors(direction).FirstOrDefault();
 	}
 
 	/// <summary>
