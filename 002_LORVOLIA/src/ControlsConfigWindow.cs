@@ -120,10 +120,9 @@ public abstract class ControlsConfigWindow : AbstractGUIWindow
         for (int i = 0; i < lblDescription.Length; i++)
         {
             int keyIndex = i + offset;
-            // The key is taken from the enum value at keyIndex, not from the keys list, so it
-            // assumes the InputKeys values run in order from 0.
-            QRButton button = Game.Instance.CustomInput[(QRCustomInputs.InputKeys)keyIndex];
-            lblDescription[i].text = Lv.Get("LV_Control_" + ((QRCustomInputs.InputKeys)keyIndex).ToString(), Lv.CurrentLang).ToString();
+            // The key is taken from the keys list at keyIndex, matching the key WaitForKey rebinds.
+            QRButton button = Game.Instance.CustomInput[keys[keyIndex]];
+            lblDescription[i].text = Lv.Get("LV_Control_" + keys[keyIndex].ToString(), Lv.CurrentLang).ToString();
 			UpdateGUIEntry(i, button);
         }
     }
