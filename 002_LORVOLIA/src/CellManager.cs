@@ -1,5 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Text.RegularExpressions;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
@@ -86,7 +87,7 @@ public class CellManager : MonoBehaviour
 			throw new CellMenuException("Positions must contain exactly 2 values (x and z). This one had "+pos.Length);
 		}
 
-		Vector3 generatedPos = new Vector3(float.Parse(pos[0]), 0, float.Parse(pos[1]) );
+		Vector3 generatedPos = new Vector3(float.Parse(pos[0], CultureInfo.InvariantCulture), 0, float.Parse(pos[1], CultureInfo.InvariantCulture) );
 		return generatedPos;
 	}
 	

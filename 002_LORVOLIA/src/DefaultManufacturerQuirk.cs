@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using System.Collections.Generic;
@@ -203,8 +204,8 @@ public class DefaultManufacturerQuirk : IManufacturerQuirk {
             if (parts[0] == valName)
             {
                 float val;
-                // Parsing uses the current culture.
-                if (!float.TryParse(parts[1], out val))
+                // Parsing uses the invariant culture.
+                if (!float.TryParse(parts[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                 {
                     DebugLog.Warn("Expected float, got: " + parts[1]);
                     continue;
@@ -238,7 +239,7 @@ public class DefaultManufacturerQuirk : IManufacturerQuirk {
                 foreach (var entry in entries)
                 {
                     float val;
-                    if (!float.TryParse(entry, out val))
+                    if (!float.TryParse(entry, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                     {
                         DebugLog.Warn("Expected float, got: " + entry);
                         continue;

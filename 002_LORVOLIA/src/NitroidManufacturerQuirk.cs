@@ -2,6 +2,7 @@ using System.Linq;
 using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using System.Collections.Generic;
+using System.Globalization;
 using QRCModuleInterface.Racer;
 using UnityEngine;
 
@@ -94,7 +95,7 @@ public class NitroidManufacturerQuirk : DefaultManufacturerQuirk
             if (parts[0] == valName)
             {
                 float val;
-                if (!float.TryParse(parts[1], out val))
+                if (!float.TryParse(parts[1], NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                 {
                     DebugLog.Warn("Expected float, got: " + parts[1]);
                     continue;
@@ -125,7 +126,7 @@ public class NitroidManufacturerQuirk : DefaultManufacturerQuirk
                 foreach (var entry in entries)
                 {
                     float val;
-                    if (!float.TryParse(entry, out val))
+                    if (!float.TryParse(entry, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out val))
                     {
                         DebugLog.Warn("Expected float, got: " + entry);
                         continue;
