@@ -132,7 +132,7 @@ public static class DetailInfoHelper
         {
             int shipid = part.GetBodyFilter();
             Ships_DataMap ship = (Ships_DataMap)DataMapping.Instance.GetAssetDataMappingForID(shipid);
-            return ship.GetTier();
+            return (ship != null ? ship.GetTier() : -1);
         }
         else
         {

@@ -530,7 +530,8 @@ public class GUI_ItemInfo : AbstractGUIWindow, IAssetObserver {
 
 		// The comparison baseline is the default configuration of the ship that this part's body
 		// filter points to.
-		var defaultInfo = ShipConfigInfo.GetDefaultInfo((Ships_DataMap)DataMapping.Instance.GetAssetDataMappingForID(data.GetBodyFilter()));
+		Ships_DataMap bodyShip = (Ships_DataMap)DataMapping.Instance.GetAssetDataMappingForID(data.GetBodyFilter());
+		var defaultInfo = bodyShip != null ? ShipConfigInfo.GetDefaultInfo(bodyShip) : null;
 		bool isOwnedForShip = false;
 		// This flag is always false here, so the label always reads as a comparison with the
 		// default part.
