@@ -101,6 +101,7 @@ public class DevelopersStartUp2 : MonoBehaviour {
 	private IDictionary<string, GameModeParameter> parameters;
 	private IDictionary<string, object> matchInfo;
 	private Popup enumPopup;
+	private Dictionary<string, Popup> enumPopups = new Dictionary<string, Popup>();
 	
 	private RacerHolder playerHolder;
 	
@@ -230,9 +231,9 @@ public class DevelopersStartUp2 : MonoBehaviour {
 				List<string> eTypeNames = Enum.GetValues(kvp.Value.ValueType).Cast<object>().Select(e => e.ToString()).ToList();
 				string defaultValue = matchInfo.ContainsKey(kvp.Key) ? matchInfo[kvp.Key].ToString() : eTypeNames[0];
 				
-				// All enum parameters share one popup field, so after this loop it holds the popup
-				// built for the last enum parameter in dictionary order.
+				// Each enum parameter gets its own popup, kept by parameter name.
 				enumPopup = new Popup(new Rect(-1, -1, 0 , 0), eTypeNames.IndexOf(defaultValue), new GUIContent(defaultValue), eTypeNames.ToArray(), normalPopupStyle, normalPopupStyle, normalPopupListStyle, screenHeight);
+				enumPopups[kvp.Key] = enumPopup;
 			}
 		}
 		
@@ -541,10 +542,11 @@ public class DevelopersStartUp2 : MonoBehaviour {
 	void DrawEnumInput(int left, KeyValuePair<string, GameModeParameter> kvp) {
 		List<string> eTypeNames = Enum.GetValues(kvp.Value.ValueType).Cast<object>().Select(e => e.ToString()).ToList();
 		
-		enumPopup.MoveTo(new Rect(left + parameterLabelSpace, currentY, 100, lineHeight));
+		Popup popup = enumPopups[kvp.Key];
+		popup.MoveTo(new Rect(left + parameterLabelSpace, currentY, 100, lineHeight));
 		// The popup index is mapped back through the enum names, so the stored value is a real
 		// enum member of the parameter's type.
-		matchInfo[kvp.Key] = Enum.Parse(kvp.Value.ValueType, eTypeNames[enumPopup.Select()]);
+		matchInfo[kvp.Key] = Enum.Parse(kvp.Value.ValueType, eTypeNames[popup.Select()]);
 	}
 
 	void DrawPadConfigInput(int left, KeyValuePair<string, GameModeParameter> kvp) {
