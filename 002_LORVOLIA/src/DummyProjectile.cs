@@ -11,7 +11,7 @@ public class DummyProjectile : AbstractProjectile
 
     public static AbstractProjectile AddProjectileType(GameObject targetProjectile, AWeapon sourceWeapon)
     {
-        Projectile_Bullet projScript = targetProjectile.AddComponent<Projectile_Bullet>();
+        DummyProjectile projScript = targetProjectile.AddComponent<DummyProjectile>();
         return projScript;
     }
 }
