@@ -227,6 +227,17 @@ public class FeedbackSystem : MonoBehaviour, IAssetObserver {
 				FeedbackGUIWindows[n].CurrentFeedback = null;
 			}
 		}
+
+		// Fill empty slots with waiting notices
+		foreach (GUI_OnScreenMessage window in FeedbackGUIWindows) {
+			if (window.CurrentFeedback == null) {
+				Feedback next = GetNextFeedback();
+				if (next == null) {
+					break;
+				}
+				window.CurrentFeedback = next;
+			}
+		}
 	}
 
 	/// <summary>
