@@ -162,7 +162,10 @@ public class GUIArcadeModeCustomiseState : AbstractWindowLoadingGUIState
 		base.OnDeactivate();
 		
 		// disable and enable buttons
-		UIEventListener.Get(modifierGui.StartButton.gameObject).onClick -= OnStartClicked;
+		if (modifierGui != null)
+		{
+			UIEventListener.Get(modifierGui.StartButton.gameObject).onClick -= OnStartClicked;
+		}
 		
 		UIEventListener.Get(GridGUI.BackButton.gameObject).onClick -= OnBackClicked;
 		UIEventListener.Get(GridGUI.CustomButton.gameObject).onClick -= OnCustomClicked;
@@ -175,8 +178,11 @@ public class GUIArcadeModeCustomiseState : AbstractWindowLoadingGUIState
 		
 		// The grid is cleared here because SetupModifierGUI adds every modifier again on the next
 		// activation.
-		modifierGui.ClearGrid();
-		modifierGui.SetWindowVisible(false);
+		if (modifierGui != null)
+		{
+			modifierGui.ClearGrid();
+			modifierGui.SetWindowVisible(false);
+		}
 	}
 	
 	/// <summary>
