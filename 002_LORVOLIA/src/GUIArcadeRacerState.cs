@@ -172,7 +172,7 @@ public class GUIArcadeRacerState : GUIGridState {
 	{
 		if (racer != null)
 		{
-			if (IsActive)
+			if (IsActive && shipObjsById != null)
 			{
 				GameObject spawnedRacerShellInstance = racer.Base.gameObject;
 				int bodyId = racer.Base.ShipInfo.BodyID;
