@@ -46,8 +46,8 @@ public class GUIArcadeSlider : AbstractGUIWindow
 	}
 	
 	/// <summary>
-	/// Maps the parameter range onto the slider's 0..1 range. For integers, steps = max - min snaps
-	/// the slider to whole values, e.g. a range of 1..5 gives 4 steps. TimeSpan values are handled
+	/// Maps the parameter range onto the slider's 0..1 range. For integers, steps = max - min + 1 snaps
+	/// the slider to whole values, e.g. a range of 1..5 gives 5 steps. TimeSpan values are handled
 	/// in seconds. If min equals max, the division yields NaN or infinity.
 	/// </summary>
 	public void UpdateValue(QRCModuleInterface.GameModeParameter parameter, object val)
@@ -70,7 +70,7 @@ public class GUIArcadeSlider : AbstractGUIWindow
 			currentVal = (int) val;
 			// Integers are truncated in HandleValueChange, so snapping keeps the displayed value
 			// on an exact step.
-			steps = (int)(max - min);
+			steps = (int)(max - min) + 1;
 		}
 		else
 		{
