@@ -149,7 +149,11 @@ public class GUIBaseCustomisationState : GUIGridState, IAssetObserver
         // The asset arrives asynchronously. Results that come after deactivation, or that belong
         // to a category no longer selected, are discarded.
         if (!IsActive)
+        {
+            if (go != null)
+                GameObject.Destroy(go);
             return;
+        }
         if (itemDisplayObject != null)
         {
             GameObject.Destroy(itemDisplayObject);
@@ -159,6 +163,10 @@ public class GUIBaseCustomisationState : GUIGridState, IAssetObserver
         {
             GridGUI.DisplayRacer((GameObject)go, 0, true);
             itemDisplayObject = go;
+        }
+        else if (go != null)
+        {
+            GameObject.Destroy(go);
         }
     }
 
