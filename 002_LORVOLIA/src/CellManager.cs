@@ -149,14 +149,14 @@ public class CellManager : MonoBehaviour
 		Debug.Log("Generated " + CellStructure.Count + " columns");
 
 		float avgDistance = 0;
-		for ( int j = 0; j < CellStructure[0].Count; j++ ) {
+		for ( int j = 0; CellStructure.Count > 0 && j < CellStructure[0].Count; j++ ) {
 			if ( j+1 < CellStructure[0].Count ) {
 				avgDistance += Vector3.Distance(CellStructure[0][j].transform.localPosition, CellStructure[0][j+1].transform.localPosition);
 			}
 		}
 
 		// There has to be a minimal distance of 10 for proper auto wrapping
-		avgDistance = Mathf.Max(10, avgDistance / CellStructure[0].Count * 1.1f); 
+		avgDistance = Mathf.Max(10, CellStructure.Count > 0 ? avgDistance / CellStructure[0].Count * 1.1f : 0); 
 
 		Debug.Log("Avg cell distance: " + avgDistance);
 

@@ -240,8 +240,8 @@ public class GUICellMenu : AbstractGUIWindow, IAssetObserver
     public void SetRacerPicToCam()
     {
         // The layer shows the camera's render texture directly. That texture is not owned by this
-        // menu, so changeAsset would destroy it if a later id-based picture replaced it on this
-        // layer.
+        // menu, so changeAsset leaves render textures alive when a later id-based picture replaces
+        // it on this layer.
         RacerTexture.mainTexture = bgObjCam.camera.targetTexture;
 		RacerTexture.enabled = true;
     }
@@ -436,11 +436,11 @@ public class GUICellMenu : AbstractGUIWindow, IAssetObserver
 
             if (texholder != null)
             {
-                // This menu owns the textures the asset manager delivers. The outgoing texture is
-                // destroyed before the new one takes its place, so replacing a picture does not
-                // leak the old one.
+                // This menu owns the textures the asset manager delivers. The outgoing texture,
+                // unless it is a camera render texture, is destroyed before the new one takes its
+                // place, so replacing a picture does not leak the old one.
                 Texture existingTex = texholder.mainTexture;
-                if(existingTex != null)
+                if(existingTex != null && !(existingTex is RenderTexture))
                 {
                     GameObject.Destroy(existingTex);
                 }
@@ -1301,8 +1301,11 @@ public class ColumnCellSort : CellSort
         }
 
         // Submit the last column also.
-        this.OrderBy(ref currentCells, CellManager.Instance.SortingType);
-        output.Add(currentCells);
+        if (currentCells != null)
+        {
+            this.OrderBy(ref currentCells, CellManager.Instance.SortingType);
+            output.Add(currentCells);
+        }
 
         // Write the column and row indices back to every cell.
         for (int i = 0; i < output.Count; i++)
