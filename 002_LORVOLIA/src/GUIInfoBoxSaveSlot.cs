@@ -84,7 +84,7 @@ public class GUIInfoBoxSaveSlot : AbstractGUIWindow
         }
 
         // Without an achievements key the label keeps whatever it showed before.
-        if (profileData.ContainsKey("achievements"))
+        if (achievementsLabel != null && profileData.ContainsKey("achievements"))
         {
             achievementsLabel.text = profileData["achievements"].ToString();
         }
