@@ -132,10 +132,12 @@ public class GUIItemSelectionList : AbstractGUIWindow
 
         foreach (GUISelectionListItem slot in shownItems)
         {
-            // Unlike the connect path, slot buttons are not null-checked here, so a slot without a
-            // button throws.
-            UIEventListener.Get(slot.SlotButton.gameObject).onHover -= HandleSlotButtonHover;
-            UIEventListener.Get(slot.SlotButton.gameObject).onClick -= HandleSlotButtonClick;
+            // As on the connect path, slots without a button are skipped.
+            if (slot.SlotButton != null)
+            {
+                UIEventListener.Get(slot.SlotButton.gameObject).onHover -= HandleSlotButtonHover;
+                UIEventListener.Get(slot.SlotButton.gameObject).onClick -= HandleSlotButtonClick;
+            }
         }
     }
 
@@ -171,7 +173,7 @@ public class GUIItemSelectionList : AbstractGUIWindow
     {
         // The fade arguments are ignored; the window is toggled immediately.
         SetWindowVisible(enable);
-        UpdateShownItems(highlightedSlot);
+        UpdateShownItems(indexOffset + highlightedSlot);
     }
 
     private void UpdateArrows()
