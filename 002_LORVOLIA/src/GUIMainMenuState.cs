@@ -61,8 +61,8 @@ public class GUIMainMenuState : AbstractWindowLoadingGUIState {
 
 	void FindWindows() {
 		if (mainMenuGUI == null) {
-			// If the window only arrives later through WindowFound, its buttons stay unconnected
-			// until the next activation.
+			// If the window only arrives later through WindowFound, its buttons are connected
+			// there while the state is active.
 			FindWindow(MainMenuID);
 		}
 	}
@@ -72,6 +72,9 @@ public class GUIMainMenuState : AbstractWindowLoadingGUIState {
 			mainMenuGUI = (GUIMainMenu)window;
 			// Visibility follows whether the state is active at the moment the window is found.
 			mainMenuGUI.SetWindowVisible(IsActive);
+			if (IsActive) {
+				ConnectEventHandlers();
+			}
 		}
 	}
 
