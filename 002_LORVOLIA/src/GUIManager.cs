@@ -378,9 +378,9 @@ public class GUIManager : MonoBehaviour
             }
             else
             {
-                // The check uses the window's root, so a window already nested under the panel is
-                // not reparented.
-                if (NGUITools.IsChild(nguiParent.PanelGUI.transform, window.transform.root) == false)
+                // The check uses the window's own transform, so a window already nested under the
+                // panel is not reparented.
+                if (NGUITools.IsChild(nguiParent.PanelGUI.transform, window.transform) == false)
                 {
                     window.transform.parent = nguiParent.PanelGUI.transform;
                     LORVOLIAGameObject.MoveToLayer(window.gameObject, nguiParent.PanelGUI.layer);
