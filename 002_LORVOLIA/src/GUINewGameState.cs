@@ -63,6 +63,9 @@ public class GUINewGameState : AbstractWindowLoadingGUIState {
 		if (assetKey == NewProfileWindowID) {
 			newprofileGUI = (GUINewProfile)window;
 			newprofileGUI.SetWindowVisible(IsActive);
+			if (IsActive) {
+				ConnectEventHandlers();
+			}
 		}
 	}
 
