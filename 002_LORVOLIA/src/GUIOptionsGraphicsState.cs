@@ -27,8 +27,8 @@ public class GUIOptionsGraphicsState : AbstractWindowLoadingGUIState {
 	}
 
 	protected override void OnActivate() {
-		// Handlers are connected only when the window is ready; a window that loads later stays
-		// unconnected until the next activation.
+		// Handlers are connected only when the window is ready; a window that loads later is
+		// connected once it has finished loading.
 		if (optionsGraphicsGUI != null && optionsGraphicsGUI.initialised) {
 			ConnectEventHandlers();
 			optionsGraphicsGUI.SetWindowVisible(true);
@@ -53,6 +53,9 @@ public class GUIOptionsGraphicsState : AbstractWindowLoadingGUIState {
 		if (assetKey == OptionsGraphicsWindowID) {
 			optionsGraphicsGUI = (GUIOptionsGraphics)window;
 			optionsGraphicsGUI.SetWindowVisible(IsActive);
+			if (IsActive) {
+				ConnectEventHandlers();
+			}
 		}
 	}
 
