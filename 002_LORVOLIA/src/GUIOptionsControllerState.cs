@@ -16,13 +16,19 @@ public class GUIOptionsControllerState : AbstractWindowLoadingGUIState {
 		}
 	}
 	void ConnectEventHandlers() {
+		if (controllerOptionsGUI == null) {
+			return;
+		}
 		DisconnectEventHandlers();
 
-		// Requires controllerOptionsGUI to be set before the first activation.
+		// A window found later is connected by WindowFound or WindowLoaded while the state is active.
 		UIEventListener.Get(controllerOptionsGUI.BackButton.gameObject).onClick += HandleBackClicked;
 	}
 
 	void DisconnectEventHandlers() {
+		if (controllerOptionsGUI == null) {
+			return;
+		}
 		UIEventListener.Get(controllerOptionsGUI.BackButton.gameObject).onClick -= HandleBackClicked;
 	}
 
@@ -43,6 +49,9 @@ public class GUIOptionsControllerState : AbstractWindowLoadingGUIState {
 		if (assetKey == OptionsControllerWindowID) {
 			controllerOptionsGUI = (GUIOptionsController)window;
 			controllerOptionsGUI.SetWindowVisible(IsActive);
+			if (IsActive) {
+				ConnectEventHandlers();
+			}
 		}
 	}
 
@@ -53,6 +62,9 @@ public class GUIOptionsControllerState : AbstractWindowLoadingGUIState {
 		if (assetKey == OptionsControllerWindowID) {
 			controllerOptionsGUI = (GUIOptionsController)window;
 			controllerOptionsGUI.SetWindowVisible(IsActive);
+			if (IsActive) {
+				ConnectEventHandlers();
+			}
 		}
 	}
 

@@ -14,6 +14,9 @@ public class GUIOptionsKeyboardState : AbstractWindowLoadingGUIState {
 	}
 	
 	private void ConnectEventHandlers() {
+		if(keyboardOptionsGUI == null) {
+			return;
+		}
 		// Removing first keeps repeated activations from stacking a second click handler on the
 		// same button.
 		DisconnectEventHandlers();
@@ -21,6 +24,9 @@ public class GUIOptionsKeyboardState : AbstractWindowLoadingGUIState {
 	}
 	
 	private void DisconnectEventHandlers() {
+		if(keyboardOptionsGUI == null) {
+			return;
+		}
 		UIEventListener.Get(keyboardOptionsGUI.BackButton.gameObject).onClick -= HandleBackClicked;
 	}
 	
@@ -47,6 +53,9 @@ public class GUIOptionsKeyboardState : AbstractWindowLoadingGUIState {
 		if(assetKey == OptionsKeyboardWindowID) {
 			keyboardOptionsGUI = (GUIOptionsKeyboard)window;
 			keyboardOptionsGUI.SetWindowVisible(IsActive);
+			if(IsActive) {
+				ConnectEventHandlers();
+			}
 		}
 	}
 	
@@ -55,6 +64,9 @@ public class GUIOptionsKeyboardState : AbstractWindowLoadingGUIState {
 		if(assetKey == OptionsKeyboardWindowID) {
 			keyboardOptionsGUI = (GUIOptionsKeyboard)window;
 			keyboardOptionsGUI.SetWindowVisible(IsActive);
+			if(IsActive) {
+				ConnectEventHandlers();
+			}
 		}
 	}
 	#endregion
