@@ -14,12 +14,14 @@ public class GUIOptionsSoundState : AbstractWindowLoadingGUIState {
 	}
 	
 	private void ConnectEventHandlers() {
+		if(optionsSoundGUI == null) return;
 		DisconnectEventHandlers();
-		// Requires the window to be found already, otherwise this throws on a null reference.
+		// Requires the window to be found already; otherwise WindowFound connects it later.
 		UIEventListener.Get(optionsSoundGUI.BackButton.gameObject).onClick += HandleBackClicked;
 	}
 	
 	private void DisconnectEventHandlers() {
+		if(optionsSoundGUI == null) return;
 		UIEventListener.Get(optionsSoundGUI.BackButton.gameObject).onClick -= HandleBackClicked;
 	}
 	
@@ -47,6 +49,7 @@ public class GUIOptionsSoundState : AbstractWindowLoadingGUIState {
 		if(assetKey == OptionsSoundWindowID) {
 			optionsSoundGUI = (GUIOptionsSound)window;
 			optionsSoundGUI.SetWindowVisible(IsActive);
+			if(IsActive) ConnectEventHandlers();
 		}
 	}
 	#endregion
