@@ -81,7 +81,7 @@ public class GUIPartCustomizationState<T> : GUIBaseCustomisationState where T : 
         // afterwards as the unlocked set.
         EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.FILTER_UNLOCKED_LIST, new ActionEventArgs(h));
 
-        retValue.AddRange(parts.Where(t => partIds.Contains(t.GetTemplateID())).ToList());
+        retValue.AddRange(parts.Where(t => t.GetCPPUnlock() > 0 && partIds.Contains(t.GetTemplateID())).ToList());
         return retValue;
     }
 
