@@ -54,7 +54,7 @@ public class GUIProfileCategoryState : GUIGridState
 			string categoryKey = item as string;
 			if (!string.IsNullOrEmpty(categoryKey))
 			{
-				string categoryName = string.Format("LV{0}", categoryKey.ToUpper());
+				string categoryName = string.Format("LV_{0}", categoryKey.ToUpper());
 				string categoryDescription = string.Format("{0}_DESC", categoryName);
 				GridGUI.StandardInfo.SetData(Lv.Get(categoryName).Format, Lv.Get(categoryDescription).Format);
 			}
