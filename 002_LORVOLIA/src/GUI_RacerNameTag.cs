@@ -84,7 +84,7 @@ public class GUI_RacerNameTag : MonoBehaviour
             opacity = 1f - (distX / fadeRange);
         }
         //only display up to a maxDistance
-        else if (distanceToPlayer > maxDistance)
+        else if (distanceToPlayer > maxDistance || distanceToPlayer < 0f)
         {
             opacity = 0f;
         }
