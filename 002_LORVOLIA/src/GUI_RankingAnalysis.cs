@@ -66,6 +66,7 @@ public class GUI_RankingAnalysis : AbstractGUIWindow, IAssetObserver
 
       // The icon is delivered later to changeAsset, which replaces the medal texture.
       AssetManager.Instance.GetTexture(metaInf.IconAssetId, this);
+      gameObject.SetActiveRecursively(true);
       return;
     }
     else
