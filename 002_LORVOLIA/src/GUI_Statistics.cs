@@ -236,8 +236,8 @@ public class GUI_Statistics : AbstractGUIWindow
 				trackKey += ":";
 			}
 			// A track key has the form "tier:trackId:direction:". Splitting it shows each part
-			// that is present; the trailing colon adds one empty part.
-			string[] iTrackKeys = trackKey.Split(new char[]{':'});
+			// that is present; the trailing colon is left out of the split.
+			string[] iTrackKeys = trackKey.Substring(0, trackKey.Length - 1).Split(new char[]{':'});
 				
 			if (iTrackKeys.Length > 0)
 			{
