@@ -63,9 +63,10 @@ public class GameGarageState: AbstractFiniteStateMachineState, IStateMachineEven
 		// changes.
 		EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.SAVE);
 
-		// Assumes the sub-state machine was built; deactivating right after a LoadScene entry
-		// would find it null.
-		internalStateMachine.IsActive = false;
+		// The sub-state machine may not be built yet when deactivating right after a LoadScene
+		// entry.
+		if (internalStateMachine != null)
+			internalStateMachine.IsActive = false;
 	}
 
 	protected override void OnEnter(Hashtable details)
