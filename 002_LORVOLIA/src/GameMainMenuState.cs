@@ -35,7 +35,7 @@ public class GameMainMenuState : AbstractWindowLoadingGUIState, IStateMachineEve
 	public GameMainMenuState() : base("GameMainMenuState")
 	{
 		// Subscribed in the constructor, so the grid can arrive before the sub-states exist; the
-		// handler then dereferences sub-states that are still null.
+		// handler then keeps it until the sub-states are created.
 		EventSystem.GUI.SubscribeBroadcast(GUIEventDispatcher.EventType.GRIDGUI_HOOKED_UP, HandleGridGuiHookedup);
     }
 
@@ -49,6 +49,11 @@ public class GameMainMenuState : AbstractWindowLoadingGUIState, IStateMachineEve
             newGameState = new GUINewGameState();
             loadProfileState = new GUILoadProfileState();
             profileManagementState = new GUIProfileManagementState();
+            if (gridMenu != null)
+            {
+                loadProfileState.GridGUI = gridMenu;
+                profileManagementState.GridGUI = gridMenu;
+            }
 
             // Named transitions; each sub-state's "back" returns one level, with new game going
             // back to profile management.
@@ -87,8 +92,11 @@ public class GameMainMenuState : AbstractWindowLoadingGUIState, IStateMachineEve
 		if (args != null && args.Data != null && args.Data.ContainsKey("GridGUI"))
 		{
 			gridMenu = args.Data["GridGUI"] as GUICellMenu;
-			loadProfileState.GridGUI = gridMenu;
-		    profileManagementState.GridGUI = gridMenu;
+			if (internalStateMachine != null)
+			{
+				loadProfileState.GridGUI = gridMenu;
+			    profileManagementState.GridGUI = gridMenu;
+			}
 		}
     }
 
@@ -139,11 +147,14 @@ public class GameMainMenuState : AbstractWindowLoadingGUIState, IStateMachineEve
 	protected override void OnDeactivate()
 	{
 		// Returns to the main menu sub-state before deactivating so the next visit starts there.
-		if (internalStateMachine.CurrentState != mainMenuState)
+		if (internalStateMachine != null)
 		{
-			internalStateMachine.PerformTransition(mainMenuState);
+			if (internalStateMachine.CurrentState != mainMenuState)
+			{
+				internalStateMachine.PerformTransition(mainMenuState);
+			}
+			internalStateMachine.IsActive = false;
 		}
-		internalStateMachine.IsActive = false;
 
 		if (mainMenuLogo != null && mainMenuLogo.initialised)
 		{
