@@ -87,10 +87,10 @@ public static class GameObjectTool
 			}
 			else
 			{
-				GameObject recursed = child.gameObject.FindChildRecursively(n);
+				GameObject[] recursed = child.gameObject.FindChildrenRecursively(n);
 				if (recursed != null)
 				{
-					objs.Add(recursed);
+					objs.AddRange(recursed);
 				}
 			}
 		}
