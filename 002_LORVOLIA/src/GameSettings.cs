@@ -156,11 +156,11 @@ public partial class GameSettings : MonoBehaviour
         set {
             // Also compares against the live QualitySettings value, so assigning the same level
             // still reapplies it if something else changed the engine's setting. The enum's
-            // numeric value is passed straight through as the MSAA sample count, for example
-            // LV_HighAA gives 3.
-            if (value != gameSetting_GUIAntiAliasing || (int)value != QualitySettings.antiAliasing) {
+            // numeric value is mapped to an MSAA sample count, for example
+            // LV_HighAA gives 8.
+            if (value != gameSetting_GUIAntiAliasing || GUIAASampleCount(value) != QualitySettings.antiAliasing) {
                 gameSetting_GUIAntiAliasing = value;
-                QualitySettings.antiAliasing = (int)value; // unlikely to cause any more negative effect on GUI than off
+                QualitySettings.antiAliasing = GUIAASampleCount(value); // unlikely to cause any more negative effect on GUI than off
             }
         }
     }
@@ -290,13 +290,13 @@ public partial class GameSettings : MonoBehaviour
 	public TextureResolution GameSetting_TextureRes {
 		get { return gameSetting_TextureRes; }
 		set {
-            if (value != gameSetting_TextureRes || (int)value != QualitySettings.masterTextureLimit) {
+            if (value != gameSetting_TextureRes || (2 - (int)value) != QualitySettings.masterTextureLimit) {
 				gameSetting_TextureRes = value;
 				// masterTextureLimit is a mip offset, where 0 is full resolution and higher values
-				// are smaller textures, yet the enum's raw value is written as is. LV_High writes
-				// 2 and LV_Low writes 0.
-				if ((int)gameSetting_TextureRes != QualitySettings.masterTextureLimit) {
-					QualitySettings.masterTextureLimit = (int)gameSetting_TextureRes;
+				// are smaller textures, so the enum's raw value is inverted. LV_High writes
+				// 0 and LV_Low writes 2.
+				if ((2 - (int)gameSetting_TextureRes) != QualitySettings.masterTextureLimit) {
+					QualitySettings.masterTextureLimit = 2 - (int)gameSetting_TextureRes;
 				}
 			}
 		}
@@ -315,9 +315,9 @@ public partial class GameSettings : MonoBehaviour
     public ShadowCascadesSetting GameSetting_ShadowCascade {
         get { return gameSetting_ShadowCascade; }
         set {
-            if (value != gameSetting_ShadowCascade || (int)value != QualitySettings.shadowCascades) {
+            if (value != gameSetting_ShadowCascade || ShadowCascadeCount(value) != QualitySettings.shadowCascades) {
                 gameSetting_ShadowCascade = value;
-                if ((int)gameSetting_ShadowCascade != QualitySettings.shadowCascades) {
+                if (ShadowCascadeCount(gameSetting_ShadowCascade) != QualitySettings.shadowCascades) {
 					// The enum indices 0, 1 and 2 stand for 1, 2 and 4 cascades, so the value must
 					// be mapped before it is assigned.
 					int cascades = 1;		// default for OneCascades
@@ -451,6 +451,14 @@ public partial class GameSettings : MonoBehaviour
     #region Utility methods.
 	public string GetCurrentResolutionAsString() {
 		return gameSetting_Resolution_Width + "x" + gameSetting_Resolution_Height;
+	}
+
+	private static int GUIAASampleCount(GUIAASetting setting) {
+		return setting == GUIAASetting.LV_Off ? 0 : 1 << (int)setting;
+	}
+
+	private static int ShadowCascadeCount(ShadowCascadesSetting setting) {
+		return setting == ShadowCascadesSetting.LV_FourCascades ? 4 : (int)setting + 1;
 	}
 			
 	void UpdateAnisotropicFiltering()

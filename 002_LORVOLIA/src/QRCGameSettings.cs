@@ -164,14 +164,15 @@ public class QRCGameSettings : MonoBehaviour
     public QRCGameSettings.GUIAASetting UIAntiAliasing
     {
         // Compares against both the cached value and QualitySettings, so an engine value changed
-        // elsewhere is pushed again even when the cached value matches. The enum's int value (0 to
-        // 3) is written directly as the antiAliasing value.
+        // elsewhere is pushed again even when the cached value matches. The enum maps to the MSAA
+        // sample count: Off 0, Low 2, Medium 4, High 8.
         set
         {
-            if (value != uiAntiAliasing || (int)value != QualitySettings.antiAliasing)
+            int samples = value == QRCGameSettings.GUIAASetting.LV_Off ? 0 : 1 << (int)value;
+            if (value != uiAntiAliasing || samples != QualitySettings.antiAliasing)
             {
                 uiAntiAliasing = value;
-                QualitySettings.antiAliasing = (int)value;
+                QualitySettings.antiAliasing = samples;
             }
         }
         get { return uiAntiAliasing; }
@@ -319,7 +320,7 @@ public class QRCGameSettings : MonoBehaviour
         set
         {
             // The enum index is not the cascade count. One maps to 1, Two to 2 and Four to 4.
-            if (value != shadowCascade || (int)value != QualitySettings.shadowCascades)
+            if (value != shadowCascade || (1 << (int)value) != QualitySettings.shadowCascades)
             {
                 shadowCascade = value;
                 int setting = 1;
