@@ -81,7 +81,7 @@ public class GravRepulsorsGUI : AbstractGDGui {
                            // a Vector3 string such as "1, 0.5, 0".
                            Vector3 val = new Vector3(repulsor.PID.pFactor,repulsor.PID.iFactor,repulsor.PID.dFactor);
                            if(input.inputElement.selected==false)
-                              input.inputElement.text = val.ToString().Replace("(",string.Empty).Replace(")",string.Empty);
+                              input.inputElement.text = val.x.ToString("R") + ", " + val.y.ToString("R") + ", " + val.z.ToString("R");
                         }
                         else if(input.inputElement.selected==false)
                            input.inputElement.text = f.GetValue(repulsor).ToString().Replace("(",string.Empty).Replace(")",string.Empty);
