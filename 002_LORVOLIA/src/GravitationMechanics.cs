@@ -311,9 +311,9 @@ public class GravitationMechanics : AGravitationMechanics
             RaycastHit hit;
             if (Physics.Raycast(previousPosition, direction.normalized, out hit, magDirection, layerMask))
             {
-                // The offset uses the full step vector times its length, so how far the car is
-                // pulled back grows with the square of the step.
-                rigidbody.position = hit.point - (direction * magDirection * partialExtent);
+                // The car is pulled back from the hit point along the step direction by a fixed
+                // part of its smallest half size.
+                rigidbody.position = hit.point - (direction.normalized * partialExtent);
             }
         }
 
@@ -619,7 +619,7 @@ public class GravitationMechanics : AGravitationMechanics
     {
         rigidbody.velocity = Vector3.zero;
         rigidbody.angularVelocity = Vector3.zero;
-        transform.rotation = Quaternion.LookRotation(transform.InverseTransformDirection(Vector3.forward));
+        transform.rotation = Quaternion.LookRotation(transform.forward);
         transform.position += Vector3.up* 0.5f;
     }
 
