@@ -186,6 +186,8 @@ public class GravityDirectionModifier : ARacerModifier {
 				rBase.ExternalModifiers.Remove(gMod);
 			}
 		}
+		// A pending return to normal gravity from an earlier flip must not cut into this one.
+		gravMech.CancelInvoke("SetGravityBackToNormal");
 		
 		// Rotation from the racer's current up to the new up, which is the opposite of the new
 		// gravity.
