@@ -53,10 +53,11 @@ public class MouseOrbitWithZoom : MonoBehaviour {
                 transform.rotation = rotation;
             }
 
-            if (Input.GetMouseButton(1))
+            if (Input.GetMouseButton(0) || Input.GetMouseButton(1))
             {
                 // Zoom steps by 5 units per scroll unit, limited to distanceMin to distanceMax.
-                distance = Mathf.Clamp(distance - Input.GetAxis("Mouse ScrollWheel") * 5, distanceMin, distanceMax);
+                if (Input.GetMouseButton(1))
+                    distance = Mathf.Clamp(distance - Input.GetAxis("Mouse ScrollWheel") * 5, distanceMin, distanceMax);
                 // set the distance between max and min
  
                 RaycastHit hit;
