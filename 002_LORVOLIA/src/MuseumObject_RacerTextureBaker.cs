@@ -92,10 +92,13 @@ public class RacerTextureBaking : MonoBehaviour
         // runs.
         yield return null;
         
-        // The whole queue is drained in one frame; only the first valid entry becomes the target,
-        // since later ones are skipped while currObjectInstance is set.
+        // The queue is worked through one entry at a time; each entry waits until the previous
+        // shot has been rendered.
         while (objectsToShoot.Count > 0)
         {
+            while (this.Shooting || this.currObjectInstance != null)
+                yield return null;
+            
             // Entries whose object was destroyed are dropped without shooting.
             if (this.objectsToShoot[0].Original != null)
             {
