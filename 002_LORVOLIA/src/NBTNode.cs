@@ -232,6 +232,8 @@ public class NBTNode
 		foreach (NBTNode node in val)
 			if (node.Value is T)
 				entries.Add((T)node.Value);
+			else if (node is T)
+				entries.Add((T)(object)node);
 
 		return entries;
 	}
