@@ -2,6 +2,7 @@ using LORVOLIA.GameIndependent.Shared.DataMapping;
 using LORVOLIA.GameIndependent.Shared.DebugLog;
 using QRCModuleInterface.Racer;
 using System.Collections.Generic;
+using System.Globalization;
 
 ///<summary>
 /// Adds per-pickup modifiers to lock-on times and effect lifetimes.
@@ -64,7 +65,7 @@ public class OTRManufacturerQuirk : DefaultManufacturerQuirk
                 continue;
             }
             float val;
-            if (!float.TryParse(parts[1], out val))
+            if (!float.TryParse(parts[1], NumberStyles.Float, CultureInfo.InvariantCulture, out val))
             {
                 DebugLog.Warn("Expected float, got: " + parts[1]);
                 continue;
