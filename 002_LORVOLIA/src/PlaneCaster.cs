@@ -129,8 +129,8 @@ public class PlaneCaster : MonoBehaviour
 
     private bool Raycast(Vector3 mouse, out RaycastHit hitInfo)
     {
-        // NameToLayer returns a layer index, not a mask; this complement is of that index.
-        return Raycast(mouse, out hitInfo, ~LayerMask.NameToLayer("GUI_Standard"));
+        // NameToLayer returns a layer index, not a mask; the mask covers every layer except that one.
+        return Raycast(mouse, out hitInfo, ~(1 << LayerMask.NameToLayer("GUI_Standard")));
     }
 
     private bool Raycast(Vector3 mouse, out RaycastHit hitInfo, int layerMask)
