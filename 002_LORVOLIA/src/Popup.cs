@@ -84,6 +84,10 @@ public class Popup
 		}
 		case EventType.MouseUp:
 		{
+			if (GUIUtility.hotControl == this.controlID)
+			{
+				GUIUtility.hotControl = 0;
+			}
 			if (this.showList)
 			{
 				this.done = true;
