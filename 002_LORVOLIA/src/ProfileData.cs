@@ -103,11 +103,16 @@ public class ProfileData
 			output.Write(tmpbuf, 0, (int) tmp.Length);
 		}
 
-		// FileMode.Create truncates the old file before writing, so a crash mid-write loses the
-		// previous save.
-		FileStream file = new FileStream(Path, FileMode.Create);
+		// The data is written to a temporary file first and then swapped in, so a crash mid-write
+		// keeps the previous save.
+		string tmpPath = Path + ".tmp";
+		FileStream file = new FileStream(tmpPath, FileMode.Create);
 		file.Write(output.GetBuffer(), 0, (int) output.Position);
 		file.Close();
+		if (File.Exists(Path))
+			File.Replace(tmpPath, Path, null);
+		else
+			File.Move(tmpPath, Path);
 
 		return true;
 	}
