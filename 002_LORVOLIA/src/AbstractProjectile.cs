@@ -400,12 +400,12 @@ public abstract class AbstractProjectile : MonoBehaviour, IProjectile
 		}
 			
 		// Look for emitting components which have to be deactivated before despawning
-		LingeringEffectsHolder holder = impactController.GameObject.GetComponent<LingeringEffectsHolder>();
+		LingeringEffectsHolder holder = impactController.GameObject != null ? impactController.GameObject.GetComponent<LingeringEffectsHolder>() : null;
 		if (holder != null) {
 			float delay = holder.OnlyShowLingeringEffects (); 
 			Game.Instance.StartCoroutine (DespawnImpact (impactController, delay));
 		} else {
-			ParticleSystem particleSystem = impactController.GameObject.GetComponent<ParticleSystem>();
+			ParticleSystem particleSystem = impactController.GameObject != null ? impactController.GameObject.GetComponent<ParticleSystem>() : null;
 			if(particleSystem != null) { 
 				Game.Instance.StartCoroutine (DespawnImpact (impactController, particleSystem.duration));
 			} else {

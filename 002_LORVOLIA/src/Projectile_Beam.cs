@@ -243,7 +243,7 @@ public class Projectile_Beam : AbstractProjectile
         {
             if (impactController != null)
             {
-                ParticleSystem particleSystem = impactController.GameObject.GetComponent<ParticleSystem>();
+                ParticleSystem particleSystem = impactController.GameObject != null ? impactController.GameObject.GetComponent<ParticleSystem>() : null;
                 if (particleSystem != null)
                 {
                     particleSystem.enableEmission = false;
@@ -276,7 +276,7 @@ public class Projectile_Beam : AbstractProjectile
     [RPC]
     private void RPCMoveBeamImpact(Vector3 impactPos, Vector3 impactNormal)
     {
-        if (!Network.isServer && impactController != null)
+        if (!Network.isServer && impactController != null && impactController.GameObject != null)
         {
             impactController.GameObject.transform.position = impactPos;
             impactController.GameObject.transform.rotation = Quaternion.LookRotation(impactNormal);
