@@ -182,7 +182,7 @@ public class QRCustomInputs : LORVOLIACustomInputs
         {
             // Lists every action sharing the trigger key, so callers can handle actions bound
             // together.
-            allTriggeredActions = GetKeyUses(trigger);
+            allTriggeredActions = trigger == KeyCode.None ? new List<InputKeys> { action } : GetKeyUses(trigger);
             return true;
         }
         else
