@@ -33,6 +33,8 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 	/// </summary>
 	protected bool sceneloadReady = false;
 
+	private bool mLoadCompleted = false;
+
 	protected List<int> mPreloadAssets = null;
 
 	protected List<int> mPreloaded = null;
@@ -68,6 +70,7 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 
 		// Reset here so completion cannot fire until the new scene bundle has finished loading.
 		sceneloadReady = false;
+		mLoadCompleted = false;
 
 		// The coroutine starts now but yields one frame, so mPreloaded stays null until then.
 		StartCoroutine(PreloadAssets());
@@ -113,9 +116,6 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 	
 	protected override void TriggerEventForSceneLoadComplete ()
 	{
-		// The third completion condition; the other two are the empty preload and audio lists.
-		sceneloadReady = true;
-		
 		//unload unused bundles
 		foreach (var bundle in maSceneBundles.Values)
 			if (bundle!=null)
@@ -175,6 +175,9 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 			al.LoadAudioAssets();
 		}
 
+		// The third completion condition; the other two are the empty preload and audio lists.
+		sceneloadReady = true;
+
 		// With no audio ids nothing would ever call CheckIfComplete, so it is called once here.
 		CheckIfComplete();	//in case no audio assets were loaded
 	}
@@ -184,6 +187,7 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 	/// </summary>
 	private void TriggerCompleteEvent()
 	{
+		mLoadCompleted = true;
 		Resources.UnloadUnusedAssets();
 		// Runs before the after-load event so the freed memory is reclaimed before gameplay
 		// starts.
@@ -261,6 +265,9 @@ public class QRLevelLoader : LevelLoader, IPreloadObserver
 		// Every progress report restarts the timeout, so it measures 20 seconds of inactivity, not
 		// total load time.
 		CancelInvoke("HandlePreloadTimeOut");
+
+		if (mLoadCompleted)
+			return;
 
 		if (mPreloaded.Count <= 0 && mAudioAssets.Count <= 0 && sceneloadReady)
 		{
