@@ -305,6 +305,7 @@ public class RacerBase : ARacerBase
         Pickups = GetComponent<ARacerPickups>();
         Logger = GetComponent<RacerLogger>();
         checkPointSystem = GetComponent<CheckpointSystem>();
+        racerVisFX = GetComponent<RacerVisualEffects>();
 
         pickupWeapon = gameObject.AddComponent<PickupWeapon>();
 
