@@ -79,11 +79,14 @@ public class SceneBehaviour : MonoBehaviour
 
     private void handleCameraFartEnded(object sender, ActionEventArgs args)
     {
-        // Assumes raceCamera is set; it is never assigned in this class.
-        foreach (var c in this.raceCamera.GetComponentsInChildren<AbstractRacerGuiController>(true))
+        // raceCamera may be unset; it is never assigned in this class.
+        if (this.raceCamera != null)
         {
-            // GUI controllers are switched on only after the flight ends.
-            c.gameObject.SetActiveRecursively(true);            
+            foreach (var c in this.raceCamera.GetComponentsInChildren<AbstractRacerGuiController>(true))
+            {
+                // GUI controllers are switched on only after the flight ends.
+                c.gameObject.SetActiveRecursively(true);            
+            }
         }
         Game.Instance.MainPlayer.PlayerRacer.AdjustCamera();
         Game.Instance.LocalMatch.Ready(Game.Instance.MainPlayer);
