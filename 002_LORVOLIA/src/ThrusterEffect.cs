@@ -168,7 +168,10 @@ public class ThrusterEffect : MonoBehaviour  {
         {
             for (int i = 0; i < thrusterEffects.Length; i++)
             {
-                thrusterEffects[i].startSize = thrusterSizes[i] * sizeScale;
+                if (thrusterEffects[i] != null)
+                {
+                    thrusterEffects[i].startSize = thrusterSizes[i] * sizeScale;
+                }
             }
         }
  
@@ -189,7 +192,7 @@ public class ThrusterEffect : MonoBehaviour  {
             {
                 // Below the boost threshold the cached base colour is used unchanged.
                 Color newColor = isBoosting ? Color.Lerp(thrusterColors[i], boostColor, boostFrac) : thrusterColors[i];
-                if (boostColored[i].startColor != newColor)
+                if (boostColored[i] != null && boostColored[i].startColor != newColor)
                 {
                     boostColored[i].startColor = newColor;
                 }
