@@ -267,8 +267,8 @@ public class Track : ITrack
 	public List<GenericTriggerPad> GetTriggerPads(int padId)
 	{
 		List<GenericTriggerPad> list = new List<GenericTriggerPad>();
-		// The foreach casts each pad to GenericTriggerPad and throws on any other trigger type.
-		foreach (GenericTriggerPad pad in TriggerPads)
+		// Only pads that are GenericTriggerPad are considered; other trigger types are skipped.
+		foreach (GenericTriggerPad pad in TriggerPads.OfType<GenericTriggerPad>())
 		{
 			if (pad.padId == padId)
 			{
