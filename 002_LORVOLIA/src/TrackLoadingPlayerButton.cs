@@ -36,7 +36,7 @@ public class TrackLoadingPlayerButton : MonoBehaviour
 
         if(ReadyStatusObject == null)
         {
-            Transform[] transformTree = gameObject.GetComponentsInChildren<Transform>();
+            Transform[] transformTree = gameObject.GetComponentsInChildren<Transform>(true);
             foreach(Transform t in transformTree)
             {
                 // Matches any child whose lower-cased name contains the key; the first match in
