@@ -220,7 +220,7 @@ public class TrackLoadingScreen : AbstractGUIWindow
             }
             if(controlsInfoScreen.transform.GetChild(0).gameObject.active == false)
             {
-                MakeVisible(controlsInfoScreen.transform, false);
+                MakeVisible(controlsInfoScreen.transform, true);
             }
         }
         else
