@@ -320,7 +320,8 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
 
     private void CheckArray(ref Waypoint[] array)
     {
-        array = array.Where(obj => obj != null && obj != this).Distinct().ToArray();
+        var items = array;
+        array = items.Where((obj, i) => obj != null && obj != this && Array.FindIndex(items, o => ReferenceEquals(o, obj)) == i).ToArray();
     }
 
     /// <summary>
@@ -411,14 +412,14 @@ public class Waypoint : UnityEngine.MonoBehaviour, QRCModuleInterface.IWaypoint
         foreach (var predecessor in this.forwardPredecessors)
         {
             // Contains check keeps repeated enables from adding this waypoint twice.
-            if (!predecessor.forwardSuccessors.Contains(this))
+            if (!predecessor.forwardSuccessors.Any(succ => ReferenceEquals(succ, this)))
             {
                 predecessor.forwardSuccessors = predecessor.forwardSuccessors.Concat(new Waypoint[] { this }).ToArray();
             }
         }
         foreach (var predecessor in this.backwardPredecessors)
         {
-            if (!predecessor.backwardSuccessors.Contains(this))
+            if (!predecessor.backwardSuccessors.Any(succ => ReferenceEquals(succ, this)))
             {
                 predecessor.backwardSuccessors = predecessor.backwardSuccessors.Concat(new Waypoint[] { this }).ToArray();
             }
