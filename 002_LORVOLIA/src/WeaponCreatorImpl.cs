@@ -118,6 +118,11 @@ public class WeaponCreatorImpl : IWeaponCreator
 		
 		racer.MainWeapons = weapons.ToArray();
 		racer.CollectWeapons();
+		
+		if (weapons.Count == 0 && this.callback != null)
+		{
+			this.callback();
+		}
 	}
 
 
@@ -215,7 +220,7 @@ public class WeaponCreatorImpl : IWeaponCreator
 	}
 	
 	/// <summary>
-	/// With zero primary slots this never runs, so the callback is never called.
+	/// With zero primary slots this never runs; CreateWeapons then calls the callback itself.
 	/// </summary>
 	private void WeaponLoaded()
 	{
