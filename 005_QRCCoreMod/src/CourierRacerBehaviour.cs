@@ -225,6 +225,7 @@ public class CourierRacerBehaviour : MonoBehaviour
 				heldObjects[i] = go;
 				// HeldObjectCount assumes slots fill in order, matching the scan from index 0.
 				HeldObjectCount += 1;
+				LastCollectedTime = Time.time;
 				match.DespawnBox(go);
 				return true;
 			}
