@@ -51,16 +51,8 @@ public class CourierRacerSorter : IComparer<IPlayer>
 				return cb1.HeldObjectCount - cb2.HeldObjectCount;
 			}
 
-			// Equal pickup times still return -1, so two different racers never compare as equal
-			// here.
-			if (cb1.LastCollectedTime - cb2.LastCollectedTime > 0)
-			{
-				return 1;
-			}
-			else
-			{
-				return -1;
-			}
+			// Equal pickup times compare equal.
+			return cb1.LastCollectedTime > cb2.LastCollectedTime ? 1 : (cb1.LastCollectedTime < cb2.LastCollectedTime ? -1 : 0);
 		}
 	}
 }

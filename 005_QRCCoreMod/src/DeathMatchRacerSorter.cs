@@ -13,8 +13,7 @@ public class DeathMatchRacerSorter : IComparer<IPlayer>
 
     public int Compare(IPlayer p1, IPlayer p2)
     {
-        // The same player must compare equal, because the last-kill-time step below never returns
-        // 0.
+        // The same player must compare equal.
         if (p1 == p2)
         {
             return 0;
@@ -46,6 +45,6 @@ public class DeathMatchRacerSorter : IComparer<IPlayer>
         }
 
         // third tiebreaker: last killtime
-        return timer1.LastKillTime - timer2.LastKillTime > 0 ? 1 : -1;
+        return timer1.LastKillTime > timer2.LastKillTime ? 1 : (timer1.LastKillTime < timer2.LastKillTime ? -1 : 0);
     }
 }
