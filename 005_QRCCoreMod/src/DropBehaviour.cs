@@ -33,7 +33,7 @@ public class DropBehaviour : MonoBehaviour {
         if (other.tag.Equals("Racer")) {
             // The item only despawns when the match reports a hit.
             if (match.HitTarget(other.gameObject)) {
-                acgo.Despawn();
+                Despawn();
             }
         }
     }
