@@ -55,8 +55,8 @@ public abstract class AbstractRacerGuiController : MonoBehaviour
 	
 	public bool Init(IGuiHelper guiHelper, AGameMode observedMatch, IPlayer observedPlayer)
 	{
-		// Succeeds only once until DeInit. When a match is given, the player must be one of its
-		// players.
+		// Succeeds only once until DeInit. When a match and a player are given, the player must be
+		// one of its players.
 		if(!IsInitialized && CheckValidity(observedMatch, observedPlayer))
 		{
 			Match = observedMatch;
@@ -117,8 +117,8 @@ public abstract class AbstractRacerGuiController : MonoBehaviour
 	
 	private bool CheckValidity(AGameMode pMatch, IPlayer pPlayer)
 	{
-		// With no match, any player is accepted, including null.
-		return (pMatch == null || pMatch.Players.Contains(pPlayer));
+		// With no match, any player is accepted. With no player, any match is accepted.
+		return (pMatch == null || pPlayer == null || pMatch.Players.Contains(pPlayer));
 	}
 	
 	float timeUntilLabelUpdate = 0;
