@@ -133,12 +133,12 @@ namespace QRCModuleInterface.Ai.Behaviours
         {
             try
             {
-                // Below 2 there is no earlier waypoint to step back to, so nothing changes.
-                if (waypointIndex >= 2)
+                // Below 3 there is no earlier waypoint to step back to, so nothing changes.
+                if (waypointIndex >= 3)
                 {
                     // move back to last waypoint
-                    lastWaypoint = waypointQueue[waypointIndex - 2];
-                    SetTargetWaypoint(waypointQueue[waypointIndex - 1]);
+                    lastWaypoint = waypointQueue[waypointIndex - 3];
+                    SetTargetWaypoint(waypointQueue[waypointIndex - 2]);
                     waypointIndex -= 1;
                     FindCurrentSegment();
                 }
