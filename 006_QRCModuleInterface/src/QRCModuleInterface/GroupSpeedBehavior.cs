@@ -38,6 +38,10 @@ namespace QRCModuleInterface {
             if (rBase != null) {
                 // Unsubscribes so the racer does not call into a destroyed component.
                 rBase.UnsubscribeRacerEventHandler(RacerAttributesEventDispatcher.EventTypes.RACER_RESPAWNED, HandlePlayerRespawn);
+                if (mod != null) {
+                    rBase.ExternalModifiers.Remove(mod);
+                    mod = null;
+                }
                 rBase = null;
             }
 
