@@ -124,6 +124,7 @@ public class CourierRacerBehaviour : MonoBehaviour
 		IDamageSource damageSource = args.Data["source"] as IDamageSource;
 		if (damageSource != null
 			&& damageSource.Racer != null
+			&& damageSource.Racer.UnityObject != null
 			&& match.IsRunning)
 		{
 			CourierRacerBehaviour otherCourierBehaviour = damageSource.Racer.UnityObject.GetComponent<CourierRacerBehaviour>();

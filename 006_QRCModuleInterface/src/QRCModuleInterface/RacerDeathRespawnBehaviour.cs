@@ -183,7 +183,7 @@ public class CountingRacerDeathRespawnBehaviour : RacerDeathRespawnBehaviour
         if (src != null)
         {                
             IRacerBase killer = src.Racer;
-            Debug.Log(rBase.UnityObject.name + " died of " + src.Name + " (" + src.TemplateID + ") " + ((killer == null) ? "null" : killer.UnityObject.name));
+            Debug.Log(rBase.UnityObject.name + " died of " + src.Name + " (" + src.TemplateID + ") " + ((killer == null || killer.UnityObject == null) ? "null" : killer.UnityObject.name));
             // Self-inflicted deaths do not count as kills.
             if (killer != null && killer.UnityObject != null && killer != this.rBase)
             {
