@@ -138,7 +138,7 @@ public class RacerTimer : MonoBehaviour
         currentLap++;
         // Crossing start/finish for the first time makes lap 1, so the final crossing is the one
         // after MaxLaps laps, e.g. the 4th crossing for 3 laps.
-        bool isFinalLap = currentLap == MaxLaps + 1;
+        bool isFinalLap = MaxLaps > 0 && currentLap == MaxLaps + 1;
 
         if ( HasStartedFirstLap )
         {
