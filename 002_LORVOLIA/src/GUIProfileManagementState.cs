@@ -95,6 +95,7 @@ public class GUIProfileManagementState : GUIGridState {
 	}
 
 	void HandlePopupClosed(object sender, ActionEventArgs args) {
+		EventSystem.Popups.UnsubscribeBroadcast(GUIPopupEventDispatcher.EventType.POPUP_CLOSED, HandlePopupClosed);
 		Hashtable data = args.Data;
 
 		if ((bool)args.Data["yes"]) {
