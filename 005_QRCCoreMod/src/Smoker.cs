@@ -10,7 +10,7 @@ using UnityEngine;
 public class Smoker : SingleRace
 {
 	/// <summary>
-	/// Seconds the player races alone before the countdown ends for the NPCs.
+	/// Seconds the NPCs race before the countdown ends for the player.
 	/// </summary>
 	private float headStart = 0f;
 	private float smokeInterval = 8f;
