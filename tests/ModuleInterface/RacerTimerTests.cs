@@ -37,5 +37,29 @@ namespace LORVOLIA.Tests.ModuleInterface
             Assert.Equal(2f, timer.BestLapTime);
             Assert.True(timer.HasFinishedRace);
         }
+
+        [Fact]
+        public void WithoutALapLimitNoCrossingIsTheFinalLap()
+        {
+            Engine.Reset();
+            Fake<ICheckpointRecorder> recorder;
+            ICheckpointRecorder checkpoints = Fake<ICheckpointRecorder>.Create(out recorder);
+            Fake<ICheckpoint> line;
+            ICheckpoint startFinish = Fake<ICheckpoint>.Create(out line);
+            line.Answers["get_IsStartFinish"] = true;
+            line.Answers["IsPredecessorOf"] = true;
+            RacerTimer timer = new GameObject("Racer").AddComponent<RacerTimer>();
+            List<string> laps = new List<string>();
+            timer.LapChanged += (racer, lap, finalLap) => laps.Add(lap + (finalLap ? " final" : ""));
+            // MaxLaps 0: unlimited laps, as DeathMatch and AgainstTheClock race.
+            timer.Init(null, null, checkpoints, 0, TrackDirection.FORWARD);
+            CheckpointEventHandler pass = (CheckpointEventHandler)recorder.Events["CheckpointChanged"];
+
+            pass(checkpoints, startFinish);
+            pass(checkpoints, startFinish);
+
+            Assert.Equal(new[] { "1", "2" }, laps);
+            Assert.False(timer.HasFinishedRace);
+        }
     }
 }

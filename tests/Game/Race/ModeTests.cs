@@ -79,6 +79,18 @@ namespace LORVOLIA.Tests.Game.Race
         }
 
         [Fact]
+        public void DeathMatchAndCourierRankTheUserFirstWhileAllTie()
+        {
+            // At the start nobody has a kill or a packet: the players tie and keep their order.
+            foreach (string mode in new[] { "DeathMatch", "Courier" })
+            {
+                Run(mode, false, "Duration", 5f, "NumAI", 3);
+                Assert.Equal(4, RaceWorld.Players.Count);
+                Assert.Same(RaceWorld.User, RaceWorld.Mode.GetPlayerPlacements(true, false)[0]);
+            }
+        }
+
+        [Fact]
         public void DefeatTheEnemyEndsWhenTheBossIsDown()
         {
             Run("DefeatTheEnemy", true, "Gold", 600f, "Silver", 600f, "Bronze", 600f);
