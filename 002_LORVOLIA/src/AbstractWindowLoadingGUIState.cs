@@ -37,7 +37,7 @@ public abstract class AbstractWindowLoadingGUIState : AbstractFiniteStateMachine
 		realData.Add("StateID", ID);
  
 		ActionEventArgs e = new ActionEventArgs(realData);
-		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, 1, e);
+		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.GAME_STATE_CHANGED, e);
 	}
  
 	public void SendEnterEvent()

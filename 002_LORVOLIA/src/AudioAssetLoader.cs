@@ -287,8 +287,8 @@ public class AudioAssetLoader : MonoBehaviour
         
         Hashtable ht = new Hashtable();
         ht.Add("ID", ((GameObjectLoader)sender).AssetID);
-        // Event 19 carries the loaded asset's ID for listeners.
-        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, 19, new ActionEventArgs(ht));
+        // AUDIOASSET_LOADED carries the loaded asset's ID for listeners.
+        Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.AUDIOASSET_LOADED, new ActionEventArgs(ht));
 		// Removed after loading, so a later load attempt for this name is refused above.
 		datamaps.Remove(loadedObject.name);
 	}

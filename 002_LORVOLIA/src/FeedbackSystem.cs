@@ -117,7 +117,7 @@ public class FeedbackSystem : MonoBehaviour, IAssetObserver {
         for (int i = 0; i < NUMBER_DISPLAYED; i++) {
             // One window is requested per display slot; each window is added when it arrives in
             // changeAsset, so the window list can be shorter than NUMBER_DISPLAYED for a while.
-            AssetManager.Instance.GetGameObject(150011, this);
+            AssetManager.Instance.GetGameObject(GUIManager.GUI_ON_SCREEN_MESSAGE_WINDOW, this);
         }
 
 		ConnectEventHandlers();
@@ -247,7 +247,7 @@ public class FeedbackSystem : MonoBehaviour, IAssetObserver {
         GUI_OnScreenMessage newFeedback = AbstractGUIWindow.FindInObject(assetObj) as GUI_OnScreenMessage;
         // Only assets under the requested key are kept as windows; anything else is logged and
         // ignored.
-        if (newFeedback != null && assetKey == 150011) {
+        if (newFeedback != null && assetKey == GUIManager.GUI_ON_SCREEN_MESSAGE_WINDOW) {
             if (!newFeedback.Initialise()) {
                 DebugLog.Warn(newFeedback.name + " failed to initialise.");
             }

@@ -45,13 +45,13 @@ public class MatchLineUpPreviewCamera : LORVOLIAAbstractCamera
  
 		data.Clear();
 		data.Add("RacerGUIVisible", false);
-		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, 20, new ActionEventArgs(data));
+		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.TOGGLE_RACER_GUI_DISPLAY, new ActionEventArgs(data));
 	}
  
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler(11, HandleCameraFahrtStart);
+		Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.START_CAMERA_FAHRT, HandleCameraFahrtStart);
 		DisconnectEventHandlers();
 	}
  
@@ -61,8 +61,8 @@ public class MatchLineUpPreviewCamera : LORVOLIAAbstractCamera
 		originalCameraParent = cameraObject.transform.parent;
  
 		// Unsubscribing first keeps the handler from being registered twice.
-		Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler(11, HandleCameraFahrtStart);
-		Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler(11, HandleCameraFahrtStart);
+		Game.Instance.CentralDispatcher.GameEventDispatcher.UnsubscribeEventHandler((int)GameEventDispatcher.EventType.START_CAMERA_FAHRT, HandleCameraFahrtStart);
+		Game.Instance.CentralDispatcher.GameEventDispatcher.SubscribeEventHandler((int)GameEventDispatcher.EventType.START_CAMERA_FAHRT, HandleCameraFahrtStart);
 	}
  
 	protected override void SetNewTarget(Transform newTarget)
@@ -123,14 +123,14 @@ public class MatchLineUpPreviewCamera : LORVOLIAAbstractCamera
 		DebugLog.Debug("Performing camera movement");
  
 		StopAllCoroutines();
-		// A zero duration skips the sweep and sends the finish event (12) at once.
+		// A zero duration skips the sweep and sends the finish event (CAMERA_FAHRT_ENDED) at once.
 		if (cameraFahrtTime != 0)
 		{
 			StartCoroutine(DoCameraMovement(cameraFahrtTime));
 		}
 		else
 		{
-			Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, 12, null);
+			Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.CAMERA_FAHRT_ENDED, null);
 		}
 	}
  
@@ -193,8 +193,8 @@ public class MatchLineUpPreviewCamera : LORVOLIAAbstractCamera
  
 		LORVOLIACamera.Instance.enabled = true;
  
-		// Event 12 signals the end of the sweep after the camera is back on its parent.
-		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, 12, null);
+		// CAMERA_FAHRT_ENDED signals the end of the sweep after the camera is back on its parent.
+		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.CAMERA_FAHRT_ENDED, null);
 	}
  
 	private static int ToMultipleOfThree(int number)

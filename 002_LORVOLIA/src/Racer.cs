@@ -92,9 +92,9 @@ public class Racer {
 			photo = value;
 			Hashtable eventParameter = new Hashtable();
 			eventParameter.Add("PlayerID", 0);
-			// Every photo change fires GUI event 30 with PlayerID fixed at 0, whichever racer this
+			// Every photo change fires GUI event PLAYERRACER_PHOTO_DONE with PlayerID fixed at 0, whichever racer this
 			// is.
-			Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, 30, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(eventParameter));
+			Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.PLAYERRACER_PHOTO_DONE, new LORVOLIA.GameIndependent.Shared.EventSystem.ActionEventArgs(eventParameter));
 		}
 	}
 

@@ -18,7 +18,7 @@ public class BTDamageSource : IDamageSource {
     }
 
     public int TemplateID {
-        get { return 120054; }
+        get { return BombTarget.BOMB_PICKUP_ID; }
     }
 
     #endregion

@@ -28,7 +28,7 @@ public class CourierRacerBehaviour : MonoBehaviour
 	private int currentlyHeldObjects;
 	private int lostObjectsByDeath;
 	private float lastCollectedTime;
-	private GameObject[] heldObjects = new GameObject[3];
+	private GameObject[] heldObjects = new GameObject[Courier.MAX_HELD_OBJECTS];
 
 	public int TotalCollectedObjects
 	{
@@ -61,9 +61,9 @@ public class CourierRacerBehaviour : MonoBehaviour
 
 		private set
 		{
-            // Counts outside 0 to 3 are ignored entirely, so no event fires and no modifier
+            // Counts outside 0 to MAX_HELD_OBJECTS are ignored entirely, so no event fires and no modifier
             // changes.
-            if (value >= 0 && value <= 3)
+            if (value >= 0 && value <= Courier.MAX_HELD_OBJECTS)
 			{
 				if (currentlyHeldObjects != value
 					&& OnHeldChanged != null)
@@ -101,7 +101,7 @@ public class CourierRacerBehaviour : MonoBehaviour
 		racer.UnityObject.GetComponent<TrackShellHitRespawnBehaviour>().OnRespawn += ObjectsToLastCheckpoint;
 		currentlyHeldObjects = 0;
 		totalCollectedObjects = 0;
-		heldObjects = new GameObject[3];
+		heldObjects = new GameObject[Courier.MAX_HELD_OBJECTS];
 		// The fields are zeroed first so this assignment raises no change event but still sets the
 		// modifier factors.
 		HeldObjectCount = 0;
