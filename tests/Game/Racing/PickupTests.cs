@@ -66,6 +66,22 @@ namespace LORVOLIA.Tests.Game.Racing
             Assert.Equal(6, Rockets().Length);
         }
     
+        [Fact]
+        public void UsingAFirewallWhileOneIsActiveExtendsItInsteadOfAddingASecond()
+        {
+            RacingWorld.NewGame();
+            RacerBase racer = new Race().Join();
+            Engine.Frame();
+            RacingWorld.Record<Pickups_DataMap>(1002, "TypeName", "FirewallPickup", "LifeTime", new int[] { 5 },
+                "Damage", new float[] { 0f }, "ShieldMultiplicator", new float[] { 1f }, "SplashRadius", new float[] { 0f },
+                "TempsteigerungZiel", new float[] { 0f });
+
+            new FirewallPickup(1002, 1).Use(racer, racer.PickupWeapon, (id, ok, p) => { });
+            new FirewallPickup(1002, 1).Use(racer, racer.PickupWeapon, (id, ok, p) => { });
+
+            Assert.Single(racer.ExternalModifiers.GetModifiers<FirewallModifier>());
+        }
+
         [Theory]
         [InlineData(typeof(Projectile_BodySlam))]
         [InlineData(typeof(Projectile_Precisionslam))]
@@ -96,6 +112,8 @@ namespace LORVOLIA.Tests.Game.Racing
             slam.SendMessage("OnCollisionEnter", hit);
 
             Assert.True(target.rigidbody.velocity.y < 0f, "target pushed: " + target.rigidbody.velocity);
+            // The slam also caps the target's top speed (100 in top gear) at 90 while it lasts.
+            Assert.Equal(90f, target.Engine.CurrentTopSpeed);
         }
     }
 }

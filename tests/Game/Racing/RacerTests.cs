@@ -38,6 +38,29 @@ namespace LORVOLIA.Tests.Game.Racing
         }
     
         [Fact]
+        public void ARacerWhoseShipBodyHasNoPrimaryWeaponSlotsIsStillFinished()
+        {
+            RacingWorld.NewGame();
+            // The ship body model with a secondary weapon slot only.
+            GameObject body = new GameObject("TestShip");
+            body.AddComponent<RacerVisualEffects>();
+            GameObject grp = new GameObject("Body");
+            grp.transform.parent = body.transform;
+            GameObject weapons = new GameObject("Weapons");
+            weapons.transform.parent = grp.transform;
+            new GameObject("secondaryweapon01").transform.parent = weapons.transform;
+            GameObject hull = new GameObject("Hull");
+            hull.transform.parent = grp.transform;
+            hull.tag = "RacerBody";
+            hull.AddComponent<MeshCollider>();
+            RacingWorld.Asset(RacingWorld.Ship, body);
+
+            RacerBase racer = RacingWorld.NewRacer();
+            Assert.NotNull(racer);
+            Assert.Empty(racer.MainWeapons);
+        }
+
+        [Fact]
         public void DamageIsTakenByTheShieldFirstAndThenByTheArmor()
         {
             RacingWorld.NewGame();
