@@ -61,9 +61,7 @@ public class Achievement
 	// This will initialize maxProgress when created.
 	private void SetupProgress()
 	{
-		// The mapping singleton is cast to AssetMapper, so this throws if another mapper type is
-		// installed.
-		Achievements_DataMap achiev = ((AssetMapper)DataMapping.Instance).GetAssetDataMappingForID<Achievements_DataMap>(id);
+		Achievements_DataMap achiev = DataMapping.Instance.GetAssetDataMappingForID<Achievements_DataMap>(id);
 		
 		if (achiev == null)
 		{
@@ -101,7 +99,7 @@ public class Achievement
 				int campaignId = achiev.GetIds()[1];
 				// If the campaign is missing, maxProgress stays 0 and the achievement counts as
 				// unlocked.
-				CampaignTier_DataMap campaign = ((AssetMapper)DataMapping.Instance).GetAssetDataMappingForID(campaignId) as CampaignTier_DataMap;
+				CampaignTier_DataMap campaign = DataMapping.Instance.GetAssetDataMappingForID(campaignId) as CampaignTier_DataMap;
 				// Count number of challenges
 				if (campaign != null)
 					maxProgress = campaign.GetChallenges().Count;
@@ -156,13 +154,13 @@ public class Achievement
 			return false;
 		
 		// Get achievement instance from profile or create a new one
-		Achievement v;
+		Achievement achievement;
 		// A new instance is not added to achievs until it has progress, so checks that find
 		// nothing leave the dictionary untouched.
 		if (achievs.ContainsKey(id))
-			v = achievs[id];
+			achievement = achievs[id];
 		else
-			v = new Achievement(id);
+			achievement = new Achievement(id);
 		
 		// Do different checks depending if the achievement is new
 		// Get value for achievement (simple)
@@ -177,7 +175,7 @@ public class Achievement
 				// Get player stats and evaluate
 				int stat = GetStatsValue(stats, achiev.GetStatsSection(), achiev.GetKey());
 				// Update achiev progress (automatically limited to max)
-				v.UpdateProgress(stat);
+				achievement.UpdateProgress(stat);
 			}
 			break;
 		case "ACHIEVEMENTS":
@@ -189,16 +187,16 @@ public class Achievement
 				// Loop through all other achievements that we need progress on in this achievement and
 				// check how many has been unlocked. Achievement progress will be how many unlocked, 
 				// max progress is sum of all possible
-				int num = 0;
+				int unlockedCount = 0;
 				foreach (int nid in achiev.GetIds())
 				{
 					// Check if achievement exists and is unlocked
 					if (achievs.ContainsKey(nid) && achievs[nid].Unlocked)
-						num++;
+						unlockedCount++;
 				}
 				// Achievements listed here must be checked first in the same pass, or this count
 				// lags by one pass.
-				v.UpdateProgress(num);
+				achievement.UpdateProgress(unlockedCount);
 			}
 			break;
 		case "CHALLENGE":
@@ -217,25 +215,25 @@ public class Achievement
 				// The trailing colon keeps campaign 1 from matching keys of campaign 12, e.g.
 				// "5:1:" versus "5:12:3".
 				string ch = ids[0] + ":" + ids[1] + ":";
-				int num = 0;
+				int medalCount = 0;
 				foreach (var medal in challengeMedals)
 				{
 					if (medal.Key.StartsWith(ch) && medal.Value >= value)
-						num++;
+						medalCount++;
 				}
 				
 				// Sanity check, make sure campaign really exists, 
 				// if not, skip this achievement
-				CampaignTier_DataMap campaign = ((AssetMapper)DataMapping.Instance).GetAssetDataMappingForID(ids[1]) as CampaignTier_DataMap;
+				CampaignTier_DataMap campaign = DataMapping.Instance.GetAssetDataMappingForID(ids[1]) as CampaignTier_DataMap;
 				if (campaign != null)
-					v.UpdateProgress(num);
+					achievement.UpdateProgress(medalCount);
 			}
 			else if (ids.Length == 3)
 			{
 				// The key has no trailing colon, so it must equal the stored medal key exactly.
 				string ch = ids[0] + ":" + ids[1] + ":" + ids[2];
 				if (challengeMedals.ContainsKey(ch) && challengeMedals[ch] >= value)
-					v.UpdateProgress(1);
+					achievement.UpdateProgress(1);
 			}
 			else
 				return false;
@@ -243,12 +241,12 @@ public class Achievement
 		}
 		
 		// Add to profile achievements only if progress is not 0
-		if (v.Progress > 0 && !achievs.ContainsKey(id))
-			achievs.Add(id, v);
+		if (achievement.Progress > 0 && !achievs.ContainsKey(id))
+			achievs.Add(id, achievement);
 		
 		// A CHALLENGE entry whose campaign is missing still returns true, because its maximum is
 		// 0.
-		return v.Unlocked;
+		return achievement.Unlocked;
 	}
 
 	// Utility method for getting a stats value, or 0 if the section or key doesn't exist

@@ -97,10 +97,10 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 		// of the GUI event.
 		Hashtable hashtable = new Hashtable();
 		hashtable.Add("CameraMode", CameraModes.SPECTATOR);
-		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, 10, new ActionEventArgs(hashtable));
+		Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.CAMERA_MODE_CHANGE, new ActionEventArgs(hashtable));
 		hashtable.Clear();
 		hashtable.Add("RacerGUIVisible", false);
-		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, 20, new ActionEventArgs(hashtable));
+		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.TOGGLE_RACER_GUI_DISPLAY, new ActionEventArgs(hashtable));
         this.CheckSpectatorTarget();
         this.HandleSpectatorModeChange();
 	}
@@ -117,23 +117,23 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 			this.spectatorCam = base.GetComponent<Camera>();
 		}
 		this.originalCamParent = this.spectatorCam.transform.parent;
-		GameObject gameObject = GameObject.FindGameObjectWithTag("SpectatorComponents");
-		if (gameObject != null)
+		GameObject spectatorComponents = GameObject.FindGameObjectWithTag("SpectatorComponents");
+		if (spectatorComponents != null)
 		{
-			LORVOLIASpectatorCamera.camSwapTriggers.AddRange(gameObject.GetComponentsInChildren<CamSwapTrigger>(true));
-			foreach (CamSwapTrigger current in LORVOLIASpectatorCamera.camSwapTriggers)
+			LORVOLIASpectatorCamera.camSwapTriggers.AddRange(spectatorComponents.GetComponentsInChildren<CamSwapTrigger>(true));
+			foreach (CamSwapTrigger swapTrigger in LORVOLIASpectatorCamera.camSwapTriggers)
 			{
 				// Each trigger is given the target as it stands at Start; SetCurrentCamSwapTrigger
 				// corrects it later if the observed racer changes.
-				current.CameraTarget = this.spectatorTarget;
-				current.SpectatorCam = this.spectatorCam;
-				current.SpectatorScript = this;
+				swapTrigger.CameraTarget = this.spectatorTarget;
+				swapTrigger.SpectatorCam = this.spectatorCam;
+				swapTrigger.SpectatorScript = this;
 			}
-			LORVOLIASpectatorCamera.camModeTriggers.AddRange(gameObject.GetComponentsInChildren<CamModeTrigger>(true));
-			foreach (CamModeTrigger current2 in LORVOLIASpectatorCamera.camModeTriggers)
+			LORVOLIASpectatorCamera.camModeTriggers.AddRange(spectatorComponents.GetComponentsInChildren<CamModeTrigger>(true));
+			foreach (CamModeTrigger modeTrigger in LORVOLIASpectatorCamera.camModeTriggers)
 			{
-				current2.spectatorCam = this.spectatorCam;
-				current2.spectatorScript = this;
+				modeTrigger.spectatorCam = this.spectatorCam;
+				modeTrigger.spectatorScript = this;
 			}
 		}
 		this.ResetMouseOrbitCamera();
@@ -184,28 +184,28 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 			// When the watched ID is not found, the search starts from the last index so that
 			// stepping forward wraps to the first racer. With no racers the index is -1 and the
 			// camera is unparented.
-			int num = allRacingPlayers.Count - 1;
+			int index = allRacingPlayers.Count - 1;
 			for (int i = 0; i < allRacingPlayers.Count; i++)
 			{
 				if (allRacingPlayers[i].ID == this._playerObserved)
 				{
-					num = i;
+					index = i;
 				}
 			}
-			if (num >= 0)
+			if (index >= 0)
 			{
-				num = (forward ? (num + 1) : (num - 1));
-				if (num < 0)
+				index = (forward ? (index + 1) : (index - 1));
+				if (index < 0)
 				{
-					num = allRacingPlayers.Count - 1;
+					index = allRacingPlayers.Count - 1;
 				}
-				if (num >= allRacingPlayers.Count)
+				if (index >= allRacingPlayers.Count)
 				{
-					num = 0;
+					index = 0;
 				}
 				// Only the ID changes here; the target transform is still whatever spectatorTarget
 				// holds.
-				this.playerObserved = allRacingPlayers[num].ID;
+				this.playerObserved = allRacingPlayers[index].ID;
 			}
 			else
 			{
@@ -300,16 +300,15 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 		if (this._spectatorTarget != null)
 		{
 			this.camRacerMounts.Clear();
-			GameObject[] array = GameObject.FindGameObjectsWithTag("CameraMount");
-			GameObject[] array2 = array;
-			for (int i = 0; i < array2.Length; i++)
+			GameObject[] mounts = GameObject.FindGameObjectsWithTag("CameraMount");
+			for (int i = 0; i < mounts.Length; i++)
 			{
-				GameObject gameObject = array2[i];
+				GameObject mount = mounts[i];
 				// Only mounts whose root is the watched racer are kept, so the target must be a
 				// root transform.
-				if (gameObject.transform.root == this._spectatorTarget.transform)
+				if (mount.transform.root == this._spectatorTarget.transform)
 				{
-					this.camRacerMounts.Add(gameObject.transform);
+					this.camRacerMounts.Add(mount.transform);
 				}
 			}
 		}
@@ -321,8 +320,8 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 		{
 			if (this.Smooth)
 			{
-				Quaternion quaternion = Quaternion.LookRotation(this._spectatorTarget.position - base.transform.position);
-				base.transform.rotation = Quaternion.Slerp(base.transform.rotation, quaternion, Time.smoothDeltaTime * this.RotationSpeed);
+				Quaternion lookRotation = Quaternion.LookRotation(this._spectatorTarget.position - base.transform.position);
+				base.transform.rotation = Quaternion.Slerp(base.transform.rotation, lookRotation, Time.smoothDeltaTime * this.RotationSpeed);
 			}
 			else
 			{
@@ -337,8 +336,8 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 		{
 			// Force is multiplied by the drag, which cancels out the damping. With drag 5 and full
 			// throttle the force is 500 × power/100.
-			float num = Game.Instance.CustomInput[QRCustomInputs.InputKeys.Accelerate].Value * this.FreeCamForwardPower * base.rigidbody.drag;
-			base.rigidbody.AddForce(base.transform.forward * num);
+			float forwardForce = Game.Instance.CustomInput[QRCustomInputs.InputKeys.Accelerate].Value * this.FreeCamForwardPower * base.rigidbody.drag;
+			base.rigidbody.AddForce(base.transform.forward * forwardForce);
 			float x = (Game.Instance.CustomInput[QRCustomInputs.InputKeys.Right].Value - Game.Instance.CustomInput[QRCustomInputs.InputKeys.Left].Value) * this.FreeCamSteerPower * base.rigidbody.drag;
 			base.rigidbody.AddRelativeForce(Vector3.right * x);
 		}
@@ -377,27 +376,27 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 		}
 		if (this.SpectatorMode == SpectatorMode.SPECTATOR_FREECAM && this.allowKeyControl)
 		{
-			float num = Game.Instance.CustomInput[QRCustomInputs.InputKeys.AirbreakRight].Value - Game.Instance.CustomInput[QRCustomInputs.InputKeys.AirbreakLeft].Value;
+			float bank = Game.Instance.CustomInput[QRCustomInputs.InputKeys.AirbreakRight].Value - Game.Instance.CustomInput[QRCustomInputs.InputKeys.AirbreakLeft].Value;
 			// Lerp output is added to the accumulated value, not assigned, so roll builds up until
 			// the clamp stops it. Roll reuses the X look limits.
-			this.lookXYZ.z += Mathf.LerpAngle(this.lookXYZ.z, -num, Time.smoothDeltaTime * this.FreeCamBankPower);
+			this.lookXYZ.z += Mathf.LerpAngle(this.lookXYZ.z, -bank, Time.smoothDeltaTime * this.FreeCamBankPower);
 			this.lookXYZ.z = LORVOLIASpectatorCamera.ClampAngle(this.lookXYZ.z, this.LookMinXY.x, this.LookMaxXY.x);
 		}
-		Quaternion rhs = Quaternion.AngleAxis(this.lookXYZ.x, Vector3.up);
-		Quaternion rhs2 = Quaternion.AngleAxis(this.lookXYZ.y, Vector3.left);
-		Quaternion rhs3 = Quaternion.AngleAxis(this.lookXYZ.z, Vector3.forward);
-		Quaternion quaternion = rhs * rhs2 * rhs3;
-		base.transform.localRotation = Quaternion.Slerp(base.transform.localRotation, quaternion, Time.smoothDeltaTime * this.RotationSpeed);
+		Quaternion yaw = Quaternion.AngleAxis(this.lookXYZ.x, Vector3.up);
+		Quaternion pitch = Quaternion.AngleAxis(this.lookXYZ.y, Vector3.left);
+		Quaternion roll = Quaternion.AngleAxis(this.lookXYZ.z, Vector3.forward);
+		Quaternion lookRotation = yaw * pitch * roll;
+		base.transform.localRotation = Quaternion.Slerp(base.transform.localRotation, lookRotation, Time.smoothDeltaTime * this.RotationSpeed);
 	}
 
 	private void OrbitUpdate()
 	{
 		if (this._spectatorTarget != null)
 		{
-			int num = LayerMask.NameToLayer("Track");
-			int num2 = LayerMask.NameToLayer("TrackWall");
+			int trackLayer = LayerMask.NameToLayer("Track");
+			int trackWallLayer = LayerMask.NameToLayer("TrackWall");
 			// A layer bitmask of Track and TrackWall, so only those layers block the orbit camera.
-			int mask = 1 << num | 1 << num2;
+			int mask = 1 << trackLayer | 1 << trackWallLayer;
 			if (Input.GetMouseButton(0))
 			{
 				// Horizontal orbit speed grows with the camera distance, so the on-screen sweep
@@ -425,43 +424,43 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 					this.orbitXY.y += Game.Instance.CustomInput[QRCustomInputs.InputKeys.Accelerate].Value * this.OrbitSpeedXY.y * 0.02f;
 				}
 			}
-			Quaternion quaternion = Quaternion.Euler(this.orbitXY.y, this.orbitXY.x, 0f);
-			Quaternion quaternion2 = Quaternion.Slerp(base.transform.rotation, quaternion, Time.smoothDeltaTime * this.RotationSpeed);
+			Quaternion targetRotation = Quaternion.Euler(this.orbitXY.y, this.orbitXY.x, 0f);
+			Quaternion smoothedRotation = Quaternion.Slerp(base.transform.rotation, targetRotation, Time.smoothDeltaTime * this.RotationSpeed);
 			// Zoom steps are proportional to the current distance, giving an even feel across the
 			// range. The result is then clamped to the minimum and maximum.
 			this.desiredCameraDistance -= Input.GetAxis("Mouse ScrollWheel") * Time.deltaTime * this.OrbitZoomSpeed * Mathf.Abs(this.desiredCameraDistance);
 			this.desiredCameraDistance = Mathf.Clamp(this.desiredCameraDistance, this.CameraDistanceMin, this.CameraDistanceMax);
 			this.currentCameraDistance = this.desiredCameraDistance;
-			RaycastHit raycastHit;
-			Vector3 vector = this._spectatorTarget.position - quaternion2 * Vector3.forward * this.desiredCameraDistance;
-			Vector3 normalized = (this._spectatorTarget.position - vector).normalized;
+			RaycastHit hit;
+			Vector3 cameraPosition = this._spectatorTarget.position - smoothedRotation * Vector3.forward * this.desiredCameraDistance;
+			Vector3 direction = (this._spectatorTarget.position - cameraPosition).normalized;
 			// The cast extends MinCollideDistance past the camera, so walls just behind it also
 			// pull it in.
-			if (Physics.Linecast(this._spectatorTarget.position, vector - normalized * this.MinCollideDistance, out raycastHit, mask))
+			if (Physics.Linecast(this._spectatorTarget.position, cameraPosition - direction * this.MinCollideDistance, out hit, mask))
 			{
-				Vector3 zero = Vector3.zero;
-				Vector3 vector2 = vector;
-				Vector3 zero2 = Vector3.zero;
-				float num3 = Vector3.Distance(raycastHit.point, vector);
-				if (raycastHit.distance < Vector3.Distance(this._spectatorTarget.position, vector))
+				Vector3 velocity = Vector3.zero;
+				Vector3 pushedPosition = cameraPosition;
+				Vector3 basePosition = Vector3.zero;
+				float pushDistance = Vector3.Distance(hit.point, cameraPosition);
+				if (hit.distance < Vector3.Distance(this._spectatorTarget.position, cameraPosition))
 				{
-					normalized = (this._spectatorTarget.position - raycastHit.point).normalized;
-					num3 = this.MinCollideDistance;
-					zero2 = raycastHit.point;
+					direction = (this._spectatorTarget.position - hit.point).normalized;
+					pushDistance = this.MinCollideDistance;
+					basePosition = hit.point;
 				}
-				else if (num3 < this.MinCollideDistance)
+				else if (pushDistance < this.MinCollideDistance)
 				{
-					num3 = this.MinCollideDistance - num3;
-					zero2 = vector;
+					pushDistance = this.MinCollideDistance - pushDistance;
+					basePosition = cameraPosition;
 				}
-				vector2 = zero2 + normalized * num3;
+				pushedPosition = basePosition + direction * pushDistance;
 				// The velocity is reset to zero on every call and the time is one frame, so this
 				// hardly smooths at all.
-				zero2 = Vector3.SmoothDamp(zero2, vector2, ref zero, Time.deltaTime);
-				vector = zero2;
+				basePosition = Vector3.SmoothDamp(basePosition, pushedPosition, ref velocity, Time.deltaTime);
+				cameraPosition = basePosition;
 			}
-			this.spectatorCam.transform.position = vector;
-			this.spectatorCam.transform.rotation = quaternion2;
+			this.spectatorCam.transform.position = cameraPosition;
+			this.spectatorCam.transform.rotation = smoothedRotation;
 		}
 	}
 
@@ -480,8 +479,8 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 	{
 		// Whole turns are removed by truncation, keeping the sign. For example, 370 becomes 10 and
 		// -370 becomes -10; then the value is clamped.
-		int num = (int)(angle / 360f);
-		angle -= (float)(num * 360);
+		int turns = (int)(angle / 360f);
+		angle -= (float)(turns * 360);
 		return Mathf.Clamp(angle, min, max);
 	}
 
@@ -526,10 +525,10 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 	{
 		// This throws when the racer has no CameraMount children, since Range(0,0) returns 0 on an
 		// empty list.
-		Transform transform = this.camRacerMounts[UnityEngine.Random.Range(0, this.camRacerMounts.Count)];
-		if (transform != null)
+		Transform mountPoint = this.camRacerMounts[UnityEngine.Random.Range(0, this.camRacerMounts.Count)];
+		if (mountPoint != null)
 		{
-			this.CurrentMountPoint = transform;
+			this.CurrentMountPoint = mountPoint;
 		}
 	}
 

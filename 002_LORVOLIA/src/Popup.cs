@@ -136,10 +136,10 @@ public class Popup
 		{
 			return;
 		}
-		string[] array = new string[this.list.Length];
+		string[] labels = new string[this.list.Length];
 		for (int i = 0; i < this.list.Length; i++)
 		{
-			array[i] = this.list[i].ToString();
+			labels[i] = this.list[i].ToString();
 		}
 		// Each row is 20 pixels high. For example, 8 items give a 160-pixel list starting at the
 		// button's top edge.
@@ -165,12 +165,12 @@ public class Popup
 			this.scrollPos = GUI.BeginScrollView(this.scrollRect, this.scrollPos, rect);
 			// The selection can change while the list is open; the button shows it from the next
 			// Select call.
-			this.selected = GUI.SelectionGrid(rect, this.selected, array, 1, this.listStyle);
+			this.selected = GUI.SelectionGrid(rect, this.selected, labels, 1, this.listStyle);
 			GUI.EndScrollView();
 		}
 		else
 		{
-			this.selected = GUI.SelectionGrid(rect, this.selected, array, 1, this.listStyle);
+			this.selected = GUI.SelectionGrid(rect, this.selected, labels, 1, this.listStyle);
 		}
 		if (this.done)
 		{

@@ -125,8 +125,8 @@ public class RacerPickups : ARacerPickups
 	public bool AddPickup(int id, int charges, bool firstEntered, int tier)
 	{
         AbstractPickup item = PickupGenerator.GetItem(id, tier);
-		bool flag = AddPickup(item, charges);
-		if (flag)
+		bool added = AddPickup(item, charges);
+		if (added)
 		{
             Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.PICKUP_ADDED, null);
 		}
@@ -134,7 +134,7 @@ public class RacerPickups : ARacerPickups
 		{
             Racer.TriggerRacerEvent(RacerAttributesEventDispatcher.EventTypes.PICKUP_ADD_FAILED, null);
 		}
-		return flag;
+		return added;
 	}
 
     public override void DropActivePickup(bool force)

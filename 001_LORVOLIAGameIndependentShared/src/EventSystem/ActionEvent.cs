@@ -25,13 +25,12 @@ namespace LORVOLIA.GameIndependent.Shared.EventSystem
 			{
 				if (this.eventHandler != null)
 				{
-					Delegate[] array = this.eventHandler.GetInvocationList();
-					if (array != null)
+					Delegate[] handlers = this.eventHandler.GetInvocationList();
+					if (handlers != null)
 					{
-						Delegate[] array2 = array;
-						for (int i = 0; i < array2.Length; i++)
+						for (int i = 0; i < handlers.Length; i++)
 						{
-							ActionEventHandler actionEventHandler = (ActionEventHandler)array2[i];
+							ActionEventHandler actionEventHandler = (ActionEventHandler)handlers[i];
 							// Delegate equality compares target and method, so a separate delegate
 							// for the same method on the same object also counts as already added.
 							if (actionEventHandler == value)
@@ -47,13 +46,12 @@ namespace LORVOLIA.GameIndependent.Shared.EventSystem
 			{
 				if (this.eventHandler != null)
 				{
-					Delegate[] array = this.eventHandler.GetInvocationList();
-					if (array != null)
+					Delegate[] handlers = this.eventHandler.GetInvocationList();
+					if (handlers != null)
 					{
-						Delegate[] array2 = array;
-						for (int i = 0; i < array2.Length; i++)
+						for (int i = 0; i < handlers.Length; i++)
 						{
-							ActionEventHandler actionEventHandler = (ActionEventHandler)array2[i];
+							ActionEventHandler actionEventHandler = (ActionEventHandler)handlers[i];
 							if (actionEventHandler == value)
 							{
 								this.eventHandler = (ActionEventHandler)Delegate.Remove(this.eventHandler, value);

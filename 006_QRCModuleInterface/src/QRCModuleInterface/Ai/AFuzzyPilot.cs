@@ -145,14 +145,14 @@ namespace QRCModuleInterface.Ai
 
         protected override void OnTurnedOff()
         {
-            this.targetObject.GameObject = (GameObject) null;
+            this.targetObject.GameObject = null;
             if (this.pickupBehavour != null)
                 this.pickupBehavour.Deactivate();
             if (this.defensiveBehaviour != null)
                 this.defensiveBehaviour.Deactivate();
             // Unity's == treats a destroyed object as null, so BasicAi.InitTractor builds a new
             // tractor on the next turn-on.
-            if ((UnityEngine.Object) this.tractor != (UnityEngine.Object) null)
+            if (this.tractor != null)
                 UnityEngine.Object.Destroy((UnityEngine.Object) ((Component) this.tractor).gameObject);
             // Undoes the scaling from InitSteeringAbility. Engine values drift unless the two
             // always run in pairs.
@@ -212,7 +212,7 @@ namespace QRCModuleInterface.Ai
             // hits. Before any hit, startTime is 0, so they are off only during that many seconds
             // after startup.
             return this.visionScramblerTimer.IsIntervalReached() &&
-                   (double) this.outAngle < -(double) this.airbrakeAngle
+                   this.outAngle < -this.airbrakeAngle
                 ? 1f
                 : 0.0f;
         }
@@ -220,7 +220,7 @@ namespace QRCModuleInterface.Ai
         public override float GetAirbrakeRight()
         {
             return this.visionScramblerTimer.IsIntervalReached() &&
-                   (double) this.outAngle > (double) this.airbrakeAngle
+                   this.outAngle > this.airbrakeAngle
                 ? 1f
                 : 0.0f;
         }
@@ -475,23 +475,23 @@ namespace QRCModuleInterface.Ai
             }
 
             // With no object chosen, the tractor is the steering target.
-            Transform transform = this.targetObject.GameObject == (UnityEngine.Object) null
+            Transform target = this.targetObject.GameObject == null
                 ? this.tractor.CachedTransform
                 : this.targetObject.GameObject.transform;
-            Vector3 vector3 = transform.position - this.transform.position;
+            Vector3 toTarget = target.position - this.transform.position;
             // Signed pitch to the target, used to tilt the field of vision around the racer's
             // right axis.
-            float num = this.CalculateVerticalAngle(this.transform.forward, vector3, true);
-            Quaternion spreadTotal = Quaternion.AngleAxis(num, this.transform.right);
+            float pitch = this.CalculateVerticalAngle(this.transform.forward, toTarget, true);
+            Quaternion spreadTotal = Quaternion.AngleAxis(pitch, this.transform.right);
             this.FieldOfVision.Update(spreadTotal, this.lookBehind);
             // Objects within 150 units or more than 50° off the nose are dropped, but this tick
             // still steers at their position. Clearing while the tractor is the target changes
             // nothing, since the field is already null.
-            if (this.HasReached(transform.position) || this.HasPassed(transform.position))
-                this.targetObject.GameObject = (GameObject) null;
+            if (this.HasReached(target.position) || this.HasPassed(target.position))
+                this.targetObject.GameObject = null;
             // Evasion is applied after inference so it offsets the computed steering by 0.3
             // instead of being overwritten.
-            this.steeringInferenceSystem.Inference(this.transform, transform.position, out this.outAngle);
+            this.steeringInferenceSystem.Inference(this.transform, target.position, out this.outAngle);
             AddProjectileEvasion();
         }
 
@@ -525,29 +525,29 @@ namespace QRCModuleInterface.Ai
         {
             // Only a group whose condition holds and whose priority is equal to or higher than the
             // current target's can replace it.
-            if (!((this.targetObject.GameObject == (UnityEngine.Object) null ||
+            if (!((this.targetObject.GameObject == null ||
                    this.targetObject.Priority <= objects.Priority)) || !objects.Condition)
                 return;
-            float num1 = float.MaxValue;
-            float num2;
+            float nearestDistance = float.MaxValue;
+            float distance;
             for (int index = 0; index < objects.Objects.Length; ++index)
             {
-                GameObject gameObject = objects.Objects[index];
-                if (gameObject.active)
+                GameObject candidate = objects.Objects[index];
+                if (candidate.active)
                 {
-                    Vector3 position = gameObject.transform.position;
+                    Vector3 position = candidate.transform.position;
                     // Angle at the object between the directions to the tractor and to the racer.
                     // Above 140° the object lies close to the line between them; exactly on it
                     // gives 180°.
-                    float num3 = Vector3.Angle(position - this.tractor.CachedTransform.position,
+                    float angle = Vector3.Angle(position - this.tractor.CachedTransform.position,
                         position - this.transform.position);
-                    // num1 resets on each call. Within a group the nearest object wins, but a
+                    // nearestDistance resets on each call. Within a group the nearest object wins, but a
                     // later qualifying group replaces that choice even if its object is farther
                     // away.
-                    if (this.FieldOfVision.IsInside(position) && (double) num3 > 140.0 &&
-                        (double) (num2 = Vector3.Distance(position, this.transform.position)) < (double) num1)
+                    if (this.FieldOfVision.IsInside(position) && (double) angle > 140.0 &&
+                        (double) (distance = Vector3.Distance(position, this.transform.position)) < (double) nearestDistance)
                     {
-                        num1 = num2;
+                        nearestDistance = distance;
                         this.SetTarget(objects, index);
                     }
                 }
@@ -607,7 +607,7 @@ namespace QRCModuleInterface.Ai
             {
                 var gameObject = enemyRacers[index].UnityObject;
                 // Dead, missing or inactive rivals are skipped for every check below.
-                if (enemyRacers[index].IsDead || gameObject == (UnityEngine.Object) null || !gameObject.active)
+                if (enemyRacers[index].IsDead || gameObject == null || !gameObject.active)
                     continue;
                 bool isInside = this.FieldOfVision.IsInside(gameObject.transform.position);
                 if (!this.enemies.isEnemyInFront && isInside)
@@ -627,7 +627,7 @@ namespace QRCModuleInterface.Ai
                 float distance = Vector3.Distance(transform.position, gameObject.transform.position);
                 // Rivals are counted in range only on forward ticks, so isEnemyNear is always
                 // false on look-behind ticks.
-                if ((double) distance < (double) viewDistance && isInside == true && !lookBehind)
+                if (distance < viewDistance && isInside == true && !lookBehind)
                 {
                     this.enemies.ranges[this.enemies.inRange] = distance;
                     ++this.enemies.inRange;
@@ -639,7 +639,7 @@ namespace QRCModuleInterface.Ai
                 if (!this.enemies.canShoot && ((double) distance < offensiveBehaviour.AttackRange &&
                                                (double) this.CalculateHorizontalAngle(this.transform.forward,
                                                    gameObject.transform.position - this.transform.position, false) <
-                                               (double) offensiveBehaviour.AttackAngle))
+                                               offensiveBehaviour.AttackAngle))
                     this.enemies.canShoot = true;
             }
 

@@ -7,10 +7,10 @@ namespace QRCModuleInterface.Ai
     protected override void InitTractor()
     {
       // An existing tractor is kept. A destroyed one compares equal to null and is rebuilt.
-      if (!((UnityEngine.Object) this.tractor == (UnityEngine.Object) null))
+      if (!(this.tractor == null))
         return;
-      GameObject gameObject = new GameObject();
-      this.tractor = gameObject.AddComponent<Tractor>();
+      GameObject tractorObject = new GameObject();
+      this.tractor = tractorObject.AddComponent<Tractor>();
       this.tractor.Init(this, this.racer, this.trackDirection);
       this.tractor.keepDistance = this.racer.ExternalEngine.MaxNominalSpeed;
     }
@@ -30,7 +30,7 @@ namespace QRCModuleInterface.Ai
     public override bool IsFirst()
     {
       // Index 0 of the sorted list is taken as the leader, so the list must not be empty.
-      return this.racer.Equals((object) this.racer.GameModeInfo.GetSortedRacers()[0]);
+      return this.racer.Equals(this.racer.GameModeInfo.GetSortedRacers()[0]);
     }
   }
 }
