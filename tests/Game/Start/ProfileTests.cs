@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using LORVOLIA.GameIndependent.Shared.EventSystem;
+using UnityEngine;
 using UnityEngine.Hosting;
 using Xunit;
 
@@ -34,6 +35,43 @@ namespace LORVOLIA.Tests.Game.Start
             ProfileManager afterRestart = new ProfileManager(saves + "/");
             Assert.True(afterRestart.SelectMostRecentProfile());
             Assert.Equal("Ada", afterRestart.ActiveProfile.Name);
+        }
+
+        // The player's load arrives while the menu scene is still loading.
+        [Fact]
+        public void AProfileLoadedWhileTheMenuSceneIsStillLoadingStillLeavesTheMenuForTheGarage()
+        {
+            StartScene.NewFolders();
+            global::Game game = StartScene.Run();
+
+            Hashtable load = new Hashtable();
+            load["slotNum"] = 1;
+            load["profileName"] = "Ada";
+            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.LOAD, new ActionEventArgs(load));
+            Engine.Run(20);
+
+            Assert.IsType<GameGarageState>(game.GameFSM.CurrentState);
+        }
+
+        // Once the menu scene is loaded, a posted notice shows in an on-screen message window on the next frame.
+        [Fact]
+        public void ANoticePostedInTheMenuShowsInAMessageWindow()
+        {
+            StartScene.NewFolders();
+            global::Game game = StartScene.Run();
+            Engine.Run(20);
+            GUI_OnScreenMessage window = new GameObject("OnScreenMessage").AddComponent<GUI_OnScreenMessage>();
+            UILabel label = new GameObject("Label").AddComponent<UILabel>();
+            label.transform.parent = window.transform;
+            game.FeedBackSys.changeAsset(GUIManager.GUI_ON_SCREEN_MESSAGE_WINDOW, window.gameObject);
+
+            Hashtable notice = new Hashtable();
+            notice["Message"] = "Controls saved";
+            EventSystem.GameEvents.TriggerEvent(this, GameEventDispatcher.EventType.ADD_FEEDBACK, new ActionEventArgs(notice));
+            Engine.Frame();
+
+            Assert.Equal("Controls saved", label.text);
+            Assert.True(window.gameObject.activeSelf);
         }
 
         [Fact]
