@@ -59,7 +59,7 @@ public abstract class ACoolingSystemPart : RacerComponent, IRacerCooler {
         get{
             // Rounds up, so any heat above a whole degree reads as the next degree, e.g. 99.1
             // reads 100.
-            return (int) Mathf.CeilToInt(currentTemp);
+            return Mathf.CeilToInt(currentTemp);
         }
     }
 

@@ -44,7 +44,7 @@ public abstract class ARacerPickups : RacerComponent, IRacerPickups
                 currentIndex = value;
 
                 if (ActivePickup != null)
-                    ActivePickup.Activate((IRacerBase)Racer);
+                    ActivePickup.Activate(Racer);
 
                 OnSelectionChanged();
             }

@@ -88,7 +88,7 @@ public abstract class AbstractWeaponPickup : AbstractPickup, IPickup, IWeaponPic
         if (abstractBehaviour == null)
         {
             AbstractProjectile.AddProjectileTypeHandler handler = GetAddProjectileHandler();
-            abstractBehaviour = handler(bullet, (PickupWeapon)racer.UnityObject.GetComponent<PickupWeapon>());
+            abstractBehaviour = handler(bullet, racer.UnityObject.GetComponent<PickupWeapon>());
         }
         else {            
             abstractBehaviour.enabled = true;

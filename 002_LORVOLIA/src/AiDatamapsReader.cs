@@ -13,16 +13,16 @@ public static class AiDatamapsReader
     public static void ReadEm()
     {
         // The cast throws InvalidCastException if DataMapping.Instance is not an AssetMapper.
-        List<AITypes_DataMap> aiTypes = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<AITypes_DataMap>();
-        List<BoostBehaviour_DataMap> boostBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<BoostBehaviour_DataMap>();
-        List<DefensiveBehaviour_DataMap> defensiveBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<DefensiveBehaviour_DataMap>();
-        List<EnergyBehaviour_DataMap> energyBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<EnergyBehaviour_DataMap>();
-        List<OffensiveBehaviour_DataMap> offensiveBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<OffensiveBehaviour_DataMap>();
-        List<PathfindingBehaviour_DataMap> pathfindingBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<PathfindingBehaviour_DataMap>();
-        List<PickupUsage_DataMap> pickupUsageBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<PickupUsage_DataMap>();
-        List<IndividualPickupBehaviour_DataMap> IndividualPickupBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<IndividualPickupBehaviour_DataMap>();
-        List<PickupBehaviourToIndividualPickupBehaviour_DataMap> individualPickupBehaviourToPickupBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<PickupBehaviourToIndividualPickupBehaviour_DataMap>();
-        List<PickupBehaviour_DataMap> pickupBehaviours = ((AssetMapper)DataMapping.Instance).GetAllDataMapsForType<PickupBehaviour_DataMap>();
+        List<AITypes_DataMap> aiTypes = DataMapping.Instance.GetAllDataMapsForType<AITypes_DataMap>();
+        List<BoostBehaviour_DataMap> boostBehaviours = DataMapping.Instance.GetAllDataMapsForType<BoostBehaviour_DataMap>();
+        List<DefensiveBehaviour_DataMap> defensiveBehaviours = DataMapping.Instance.GetAllDataMapsForType<DefensiveBehaviour_DataMap>();
+        List<EnergyBehaviour_DataMap> energyBehaviours = DataMapping.Instance.GetAllDataMapsForType<EnergyBehaviour_DataMap>();
+        List<OffensiveBehaviour_DataMap> offensiveBehaviours = DataMapping.Instance.GetAllDataMapsForType<OffensiveBehaviour_DataMap>();
+        List<PathfindingBehaviour_DataMap> pathfindingBehaviours = DataMapping.Instance.GetAllDataMapsForType<PathfindingBehaviour_DataMap>();
+        List<PickupUsage_DataMap> pickupUsageBehaviours = DataMapping.Instance.GetAllDataMapsForType<PickupUsage_DataMap>();
+        List<IndividualPickupBehaviour_DataMap> IndividualPickupBehaviours = DataMapping.Instance.GetAllDataMapsForType<IndividualPickupBehaviour_DataMap>();
+        List<PickupBehaviourToIndividualPickupBehaviour_DataMap> individualPickupBehaviourToPickupBehaviours = DataMapping.Instance.GetAllDataMapsForType<PickupBehaviourToIndividualPickupBehaviour_DataMap>();
+        List<PickupBehaviour_DataMap> pickupBehaviours = DataMapping.Instance.GetAllDataMapsForType<PickupBehaviour_DataMap>();
 
         foreach (AITypes_DataMap dataAI in aiTypes)
         {
@@ -91,8 +91,8 @@ public static class AiDatamapsReader
                     dataPickupUsage.GetTargetBehind(),
                     dataPickupUsage.GetFrontClear(),
                     dataPickupUsage.GetOnHit(),
-                    (float)dataPickupUsage.GetTemperatureOver(),
-                    (float)dataPickupUsage.GetProbability(),
+                    dataPickupUsage.GetTemperatureOver(),
+                    dataPickupUsage.GetProbability(),
                     dataPickupUsage.GetUseAfterExpired());
         }
 

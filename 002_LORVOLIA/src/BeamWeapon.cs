@@ -52,7 +52,7 @@ public class BeamWeapon : SingleFireWeapon {
 		activeConstantProjectile = comp;
 		
 		// Setup bullet components
-		SphereCollider collider = (SphereCollider)bullet.GetComponent<SphereCollider>();
+		SphereCollider collider = bullet.GetComponent<SphereCollider>();
 		if (collider != null)
 		{	
 			// The collider and rigidbody are removed so the beam, attached to the ship, follows

@@ -127,12 +127,12 @@ public class CellManager : MonoBehaviour
 				cellContainers.Add("CellContainer "+i, new GameObject("CellContainer "+i));
 			}
 			
-			GameObject go = cellContainers[goName] as GameObject;
+			GameObject go = cellContainers[goName];
 			go.transform.parent = this.transform;
 			go.transform.localPosition = cellPositions[i];
 			
 			CellInfo info = go.AddComponent<CellInfo>();
-			CellLink link = go.AddComponent<HexCellLink>() as CellLink;
+			CellLink link = go.AddComponent<HexCellLink>();
 			link.Cell = info;
 			info.CellLinks = link;
 

@@ -64,7 +64,7 @@ public class CellPager
 		int cellNum = GetCellsPerPage();
 		
 		if ( cellNum > 0 ) {
-			return Mathf.CeilToInt((float)(dataIndex+1) / (float)cellNum);
+			return Mathf.CeilToInt((float)(dataIndex+1) / cellNum);
 		} else {
 			Debug.LogWarning("There are no cells per page set up. Can't calculate page for data index!");
 			return -1;
@@ -84,7 +84,7 @@ public class CellPager
 	{
 		int fillables = GetCellsPerPage();
 		
-		return Mathf.CeilToInt( (float)manager.NumDataSets / (float)fillables );
+		return Mathf.CeilToInt( (float)manager.NumDataSets / fillables );
 	}
 
 	public int GetPageStartIndex()

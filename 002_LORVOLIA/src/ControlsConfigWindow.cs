@@ -104,7 +104,7 @@ public abstract class ControlsConfigWindow : AbstractGUIWindow
         if (keys.Count > 0)
         {
             // Bar size is the share of keys that can be seen: 5 labels and 20 keys give 0.25.
-            scrollBar.barSize = (float)lblDescription.Length / (float)keys.Count;
+            scrollBar.barSize = (float)lblDescription.Length / keys.Count;
         }
         else
         {

@@ -196,7 +196,7 @@ public class DeltaCompressor : Compressor
                 fileIndex += 2;
                 break;
             case 192:
-                fileLength = ((UInt32)BitConverter.ToUInt32(compressed, 1)) + 2;
+                fileLength = BitConverter.ToUInt32(compressed, 1) + 2;
                 fileIndex += 4;
                 break;
         }

@@ -67,7 +67,7 @@ public static class DetailInfoHelper
         Ships_DataMap ship = (Ships_DataMap)DataMapping.Instance.GetAssetDataMappingForID(armor.GetBodyFilter());
         if (ship != null)
         {
-            return 100.0f / (1.0f + ((float)armor.GetMass() / (float)ship.GetMass()) * armor.GetSteerInfluence());
+            return 100.0f / (1.0f + ((float)armor.GetMass() / ship.GetMass()) * armor.GetSteerInfluence());
         }
         return 100.0f;
     }
@@ -77,7 +77,7 @@ public static class DetailInfoHelper
         Ships_DataMap ship = (Ships_DataMap)DataMapping.Instance.GetAssetDataMappingForID(armor.GetBodyFilter());
         if (ship != null)
         {
-            return 100.0f / (1.0f + ((float)armor.GetMass() / (float)ship.GetMass()) * armor.GetAccelerationInfluence());
+            return 100.0f / (1.0f + ((float)armor.GetMass() / ship.GetMass()) * armor.GetAccelerationInfluence());
         }
         return 100.0f;
     }
@@ -91,7 +91,7 @@ public static class DetailInfoHelper
         Ships_DataMap ship = (Ships_DataMap)DataMapping.Instance.GetAssetDataMappingForID(armor.GetBodyFilter());
         if (ship != null)
         {
-            return 100.0f * (1.0f + ((float)armor.GetMass() / (float)ship.GetMass()) * armor.GetSlideInfluence());
+            return 100.0f * (1.0f + ((float)armor.GetMass() / ship.GetMass()) * armor.GetSlideInfluence());
         }
         return 100.0f;
     }

@@ -273,13 +273,13 @@ public class GUICareerChallengeState : GUIGridState
                 GridGUI.ChallengeInfo.SetChallenge(campaign, tier, challenge, info);
 
                 // Get and set the track background
-                int trackid = (int)challenge.GetTrackID();
+                int trackid = challenge.GetTrackID();
                 // A track ID that doesn't resolve leaves the previous background in place.
                 Tracks_DataMap track = DataMapping.Instance.GetAssetDataMappingForID(trackid) as Tracks_DataMap; // cannot directly refernce as Tracks is not a valid datamap itself
 
                 if (track != null)
                 {
-                    GridGUI.SetBackgroundToId((int)track.GetGuiBGImageID());
+                    GridGUI.SetBackgroundToId(track.GetGuiBGImageID());
                 }
                 
                 // Get boss image

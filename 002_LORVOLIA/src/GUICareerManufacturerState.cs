@@ -24,7 +24,7 @@ public class GUICareerManufacturerState : GUIGridState {
     protected override void Setup(Hashtable details) {
         // The list is re-read on every setup. Grid cell indices follow this order, so the focused
         // index below must be looked up in this same list.
-        manufacturers = (DataMapping.Instance as AssetMapper).GetAllDataMapsForType<ShipManufacturer_DataMap>(); 
+        manufacturers = DataMapping.Instance.GetAllDataMapsForType<ShipManufacturer_DataMap>(); 
 
         int focusedIndex = 0;
         if (cachedDetails != null && cachedDetails["Manufacturer"] != null) {

@@ -60,7 +60,7 @@ public class GUICareerTierState : GUIGridState {
         // entries as there are tiers.
         for (int i = 0; i < allTierIds.Count; i++) {
             // Create the info
-            Ships_DataMap shipDatamap = (DataMapping.Instance as AssetMapper).GetAssetDataMappingForID(campaign.GetShips()[i]) as Ships_DataMap;
+            Ships_DataMap shipDatamap = DataMapping.Instance.GetAssetDataMappingForID(campaign.GetShips()[i]) as Ships_DataMap;
             ShipConfigInfo info = ShipConfigInfo.GetDefaultInfo(shipDatamap);
             // Keyed by tier template id. A campaign listing the same tier id twice would throw
             // here.
@@ -86,7 +86,7 @@ public class GUICareerTierState : GUIGridState {
         // The order here follows the asset mapper, not the campaign's tier list. The tier numbers
         // shown on screen come from positions in this list.
         campaignTiers = new List<CampaignTier_DataMap>(
-            (DataMapping.Instance as AssetMapper).GetAllDataMapsForType<CampaignTier_DataMap>()
+            DataMapping.Instance.GetAllDataMapsForType<CampaignTier_DataMap>()
                 .Where(t => allTierIds.Contains(t.GetTemplateID()))
                 .Cast<CampaignTier_DataMap>());
         
@@ -175,7 +175,7 @@ public class GUICareerTierState : GUIGridState {
 	            formattingVars.Add("VAR_PREV_TIER", (tierNumber + 0).ToString());
 	            formattingVars.Add("VAR_TIER", (tierNumber + 1).ToString());
 
-                Ships_DataMap shipDatamap = (DataMapping.Instance as AssetMapper).GetAssetDataMappingForID(shipConfigsByTierId[tierId].BodyID) as Ships_DataMap;
+                Ships_DataMap shipDatamap = DataMapping.Instance.GetAssetDataMappingForID(shipConfigsByTierId[tierId].BodyID) as Ships_DataMap;
                 if (shipDatamap != null) {
                     formattingVars.Add("VAR_RACER", Lv.Get(shipDatamap.GetLV()).ToString());
                 }
@@ -275,7 +275,7 @@ public class GUICareerTierState : GUIGridState {
             int tierNumber = campaignTiers.IndexOf(tier);
             int tierId = tier.GetTemplateID();
             
-            Ships_DataMap shipDatamap = (DataMapping.Instance as AssetMapper).GetAssetDataMappingForID(shipConfigsByTierId[tierId].BodyID) as Ships_DataMap;
+            Ships_DataMap shipDatamap = DataMapping.Instance.GetAssetDataMappingForID(shipConfigsByTierId[tierId].BodyID) as Ships_DataMap;
            
            // Assumes every unlocked tier's body id maps to a Ships_DataMap.
            return shipDatamap.GetGuiImageID();
@@ -311,11 +311,11 @@ public class GUICareerTierState : GUIGridState {
         IDataMap itemIDMap = (IDataMap) item;
 
         if (lockedTierIds.Contains(itemIDMap.GetTemplateID())) {
-            return (DataMapping.Instance as AssetMapper).GetAssetDataMappingForID<CellConfig_DataMap>(LOCKED_CELL_CONFIG_ID);
+            return DataMapping.Instance.GetAssetDataMappingForID<CellConfig_DataMap>(LOCKED_CELL_CONFIG_ID);
         }
 
         Campaign_DataMap campaign = cachedDetails["Campaign"] as Campaign_DataMap;
-        CellConfig_DataMap cellConfigDm = (DataMapping.Instance as AssetMapper).GetAssetDataMappingForID<CellConfig_DataMap>(campaign.GetCellPrefab());
+        CellConfig_DataMap cellConfigDm = DataMapping.Instance.GetAssetDataMappingForID<CellConfig_DataMap>(campaign.GetCellPrefab());
         return  cellConfigDm;
     }
     

@@ -35,7 +35,7 @@ public class GUIGridState : AbstractFiniteStateMachineState {
 
 
         IDictionary<int, CellData> cellData = new Dictionary<int, CellData>();
-        CellConfig_DataMap cellConfigDm = (DataMapping.Instance as AssetMapper).GetAssetDataMappingForID(DEFAULT_CELL_CONFIG_ID) as CellConfig_DataMap;
+        CellConfig_DataMap cellConfigDm = DataMapping.Instance.GetAssetDataMappingForID(DEFAULT_CELL_CONFIG_ID) as CellConfig_DataMap;
         int j = 0;
         foreach(string key in items.Keys) {
             // Empty keys are skipped, but j still advances, so cell indices keep matching the
@@ -220,6 +220,6 @@ public class GUIGridState : AbstractFiniteStateMachineState {
     }
 
     protected virtual CellConfig_DataMap GetCellConfigDatamap(object item) {
-        return (DataMapping.Instance as AssetMapper).GetAssetDataMappingForID<CellConfig_DataMap>(DEFAULT_CELL_CONFIG_ID);
+        return DataMapping.Instance.GetAssetDataMappingForID<CellConfig_DataMap>(DEFAULT_CELL_CONFIG_ID);
     }
 }

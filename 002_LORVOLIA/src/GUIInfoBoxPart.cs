@@ -135,11 +135,11 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		HideAllProperties();
 		propIndex = 0;
 		
-		var body = (Ships_DataMap) ((AssetMapper) DataMapping.Instance).GetAssetDataMappingForID(data.BodyID);
-		var engine = (Engine_DataMap) ((AssetMapper) DataMapping.Instance).GetAssetDataMappingForID(data.EngineID);
-		var cooler = (Cooler_DataMap) ((AssetMapper) DataMapping.Instance).GetAssetDataMappingForID(data.CoolerID);
-		var armor = (Armor_DataMap) ((AssetMapper) DataMapping.Instance).GetAssetDataMappingForID(data.ArmorID);
-		var shield = (Shield_DataMap) ((AssetMapper) DataMapping.Instance).GetAssetDataMappingForID(data.ShieldID);
+		var body = (Ships_DataMap) DataMapping.Instance.GetAssetDataMappingForID(data.BodyID);
+		var engine = (Engine_DataMap) DataMapping.Instance.GetAssetDataMappingForID(data.EngineID);
+		var cooler = (Cooler_DataMap) DataMapping.Instance.GetAssetDataMappingForID(data.CoolerID);
+		var armor = (Armor_DataMap) DataMapping.Instance.GetAssetDataMappingForID(data.ArmorID);
+		var shield = (Shield_DataMap) DataMapping.Instance.GetAssetDataMappingForID(data.ShieldID);
 		
 		if(titleLabel != null) titleLabel.name = body.GetLV();
 		
@@ -201,7 +201,7 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		float minShieldEnergy = 10000000;
 		float maxShieldEnergy = 0;
 		
-		var shieldMaps = ((AssetMapper) DataMapping.Instance).GetAllDataMapsForType<Shield_DataMap>();
+		var shieldMaps = DataMapping.Instance.GetAllDataMapsForType<Shield_DataMap>();
 		foreach(var shield in shieldMaps)
 		{
 			if(!boundsBodyIDs.Contains(shield.GetBodyFilter()))
@@ -230,7 +230,7 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		float maxMass = 0;
 		float maxSlide = 0;
 		
-		var armorMaps = ((AssetMapper) DataMapping.Instance).GetAllDataMapsForType<Armor_DataMap>();
+		var armorMaps = DataMapping.Instance.GetAllDataMapsForType<Armor_DataMap>();
 		foreach(var armor in armorMaps)
 		{
 			if(!boundsBodyIDs.Contains(armor.GetBodyFilter()))
@@ -280,7 +280,7 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		float maxSpeed = 0;
 		float maxSlide = 0;
 
-		var engineMaps = ((AssetMapper) DataMapping.Instance).GetAllDataMapsForType<Engine_DataMap>();
+		var engineMaps = DataMapping.Instance.GetAllDataMapsForType<Engine_DataMap>();
 		foreach(var engine in engineMaps)
 		{
 			if(!boundsBodyIDs.Contains(engine.GetBodyFilter()))
@@ -328,7 +328,7 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		float maxHeat = 0;
 		float maxEnergy = 0;
 
-		var boosterMaps = ((AssetMapper) DataMapping.Instance).GetAllDataMapsForType<Booster_DataMap>();
+		var boosterMaps = DataMapping.Instance.GetAllDataMapsForType<Booster_DataMap>();
 		foreach(var booster in boosterMaps)
 		{
 			if(!boundsBodyIDs.Contains(booster.GetBodyFilter()))
@@ -361,7 +361,7 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		float maxMaxTemp = 0;
 		float maxWaiting = 0;
 
-		var coolerMaps = ((AssetMapper) DataMapping.Instance).GetAllDataMapsForType<Cooler_DataMap>();
+		var coolerMaps = DataMapping.Instance.GetAllDataMapsForType<Cooler_DataMap>();
 		foreach(var cooler in coolerMaps)
 		{
 			if(!boundsBodyIDs.Contains(cooler.GetBodyFilter()))
@@ -401,9 +401,9 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		float maxShieldDamage = 0;
 		float maxFreq = 0;
 
-		Projectile_DataMap ammo = ((AssetMapper) DataMapping.Instance).GetAssetDataMappingForID(newData.GetMunitionstyp()) as Projectile_DataMap;
+		Projectile_DataMap ammo = DataMapping.Instance.GetAssetDataMappingForID(newData.GetMunitionstyp()) as Projectile_DataMap;
 		
-		var weaponMaps = ((AssetMapper) DataMapping.Instance).GetAllDataMapsForType<PrimaryWeapons_DataMap>();
+		var weaponMaps = DataMapping.Instance.GetAllDataMapsForType<PrimaryWeapons_DataMap>();
 		foreach(var weapon in weaponMaps)
 		{
 			if(!boundsBodyIDs.Contains(weapon.GetBodyFilter()))
@@ -425,7 +425,7 @@ public class GUIInfoBoxPart : AbstractGUIWindow
 		// Only BEAM_STATIC counts as a laser; its damage and heat are taken as already per second,
 		// while other weapons are multiplied by shots per second.
 		bool isLaser = newData.GetWaffengattung().Equals("BEAM_STATIC");
-		int proj = (int)newData.GetProjectileNumber();
+		int proj = newData.GetProjectileNumber();
 		// Per-second damage counts every projectile of one shot, e.g. damage 10, 3 projectiles and
 		// 120 shots per minute give 10 × 3 × 2 = 60 per second.
 		float dmgPerSec = newData.GetDamage() * proj;

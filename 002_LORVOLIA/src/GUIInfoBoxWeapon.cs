@@ -39,9 +39,9 @@ public class GUIInfoBoxWeapon : GUIInfoBoxPart
         float maxDamage = 0;
         float maxShieldDamage = 0;
 
-        var ammo = ((AssetMapper) DataMapping.Instance).GetAssetDataMappingForID(newData.GetMunitionstyp()) as Projectile_DataMap;
+        var ammo = DataMapping.Instance.GetAssetDataMappingForID(newData.GetMunitionstyp()) as Projectile_DataMap;
 
-        var weaponMaps = ((AssetMapper) DataMapping.Instance).GetAllDataMapsForType<PrimaryWeapons_DataMap>();
+        var weaponMaps = DataMapping.Instance.GetAllDataMapsForType<PrimaryWeapons_DataMap>();
         foreach (var weapon in weaponMaps)
         {
             if (!boundsBodyIDs.Contains(weapon.GetBodyFilter()))
@@ -57,7 +57,7 @@ public class GUIInfoBoxWeapon : GUIInfoBoxPart
         // Lasers skip the shots-per-second factor; other weapons turn rounds per minute into per
         // second, e.g. 300 per minute gives 5.
         bool isLaser = newData.GetWaffengattung().Equals("BEAM_STATIC");
-        int proj = (int) newData.GetProjectileNumber();
+        int proj = newData.GetProjectileNumber();
         float dmgPerSec = newData.GetDamage() * proj;
         float shieldDmgPerSec = dmgPerSec * newData.GetShieldMultiplicator();
 

@@ -519,13 +519,13 @@ public class GUIManager : MonoBehaviour
             nguiParent.CameraGUI.enabled = !modal;
 
             //Run the post effects 
-            Vignetting vignetting = nguiParent.CameraGUI.GetComponent<Vignetting>() as Vignetting;
+            Vignetting vignetting = nguiParent.CameraGUI.GetComponent<Vignetting>();
             if (vignetting != null)
             {
                 vignetting.enabled = modal;
             }
 
-            ScreenOverlay screenoverlay = nguiParent.CameraGUI.GetComponent<ScreenOverlay>() as ScreenOverlay;
+            ScreenOverlay screenoverlay = nguiParent.CameraGUI.GetComponent<ScreenOverlay>();
             if (screenoverlay != null)
             {
                 screenoverlay.enabled = modal;

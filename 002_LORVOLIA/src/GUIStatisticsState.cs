@@ -19,8 +19,8 @@ public class GUIStatisticsState : GUIGridState
 	/// </summary>
 	private List<string> context = new List<string>();
 
-	private const int STATS_GRID_CONFIG = (int) 1002020;
-	private const int TIERS_GRID_CONFIG = (int) 1002029;
+	private const int STATS_GRID_CONFIG = 1002020;
+	private const int TIERS_GRID_CONFIG = 1002029;
 
 	private const int FORWARD_ICON = 235000;
 	private const int BACKWARD_ICON = 235001;

@@ -41,6 +41,6 @@ public class GUI_BackButton : AbstractGUIWindow
 	private void OnButtonClick(GameObject GO)
 	{
 		this.LogMenuChoice("BACK");
-		((AbstractEventDispatcher)Game.Instance.CentralDispatcher.GuiEventDispatcher).TriggerEvent(this, (int)GUIEventDispatcher.EventType.BACK_BUTTON, new ActionEventArgs());
+		Game.Instance.CentralDispatcher.GuiEventDispatcher.TriggerEvent(this, (int)GUIEventDispatcher.EventType.BACK_BUTTON, new ActionEventArgs());
 	}
 }

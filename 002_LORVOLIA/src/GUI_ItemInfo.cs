@@ -217,12 +217,12 @@ public class GUI_ItemInfo : AbstractGUIWindow, IAssetObserver {
 			// range, so bars scale against comparable parts.
 			if (!boundsBodyIDs.Contains(data.GetBodyFilter())) continue;
 			
-			minMass = Mathf.Min(minMass, (float)data.GetMass());
-			minMod = Mathf.Min(minMod, (float)data.GetGravityModifier());
-			minRot = Mathf.Min(minRot, (float)data.GetOverallRotationStrength());
-			maxMass = Mathf.Max(maxMass, (float)data.GetMass());
-			maxMod = Mathf.Max(maxMod, (float)data.GetGravityModifier());
-			maxRot = Mathf.Max(maxRot, (float)data.GetOverallRotationStrength());
+			minMass = Mathf.Min(minMass, data.GetMass());
+			minMod = Mathf.Min(minMod, data.GetGravityModifier());
+			minRot = Mathf.Min(minRot, data.GetOverallRotationStrength());
+			maxMass = Mathf.Max(maxMass, data.GetMass());
+			maxMod = Mathf.Max(maxMod, data.GetGravityModifier());
+			maxRot = Mathf.Max(maxRot, data.GetOverallRotationStrength());
 		}
 		
 		// The lower bound is 80% of the smallest value among parts in the bounds, so even the
@@ -289,12 +289,12 @@ public class GUI_ItemInfo : AbstractGUIWindow, IAssetObserver {
 		List<Armor_DataMap> list = DataMapping.Instance.GetAllDataMapsForType<Armor_DataMap>();
 		foreach (Armor_DataMap data in list) {
 			if (!boundsBodyIDs.Contains(data.GetBodyFilter())) continue;
-			minArm = Mathf.Min(minArm, (float)data.GetArmorValue());
-			minMass = Mathf.Min(minMass, (float)data.GetMass());
+			minArm = Mathf.Min(minArm, data.GetArmorValue());
+			minMass = Mathf.Min(minMass, data.GetMass());
 			minSteer = Mathf.Min(minSteer, DetailInfoHelper.GetArmorSteerPercent(data));
 			minAccel = Mathf.Min(minAccel, DetailInfoHelper.GetArmorAccelerationPercent(data));
-			maxArm = Mathf.Max(maxArm, (float)data.GetArmorValue());
-			maxMass = Mathf.Max(maxMass, (float)data.GetMass());
+			maxArm = Mathf.Max(maxArm, data.GetArmorValue());
+			maxMass = Mathf.Max(maxMass, data.GetMass());
 			maxSlide = Mathf.Max(maxSlide, DetailInfoHelper.GetArmorSlidePercent(data));
 		}
 		
@@ -341,14 +341,14 @@ public class GUI_ItemInfo : AbstractGUIWindow, IAssetObserver {
 		foreach (Engine_DataMap data in list) {
 			if (!boundsBodyIDs.Contains(data.GetBodyFilter())) continue;
 			
-			minEnergy = Mathf.Min(minEnergy, (float)data.GetEnergyPool());
+			minEnergy = Mathf.Min(minEnergy, data.GetEnergyPool());
 			minCharge = Mathf.Min(minCharge, data.GetChargeSpeed());
 			minAccel = Mathf.Min(minAccel, DetailInfoHelper.GetAcceleration(data));
 			// Max speed is multiplied by 3.6 to convert m/s to km/h. The bounds and the label must
 			// use the same factor, or the bar will not match the number shown.
 			minSpeed = Mathf.Min(minSpeed, DetailInfoHelper.GetMaxSpeed(data) * 3.6f);
 			minRot = Mathf.Min(minRot, DetailInfoHelper.GetMeanTurnSpeed(data));
-			maxEnergy = Mathf.Max(maxEnergy, (float)data.GetEnergyPool());
+			maxEnergy = Mathf.Max(maxEnergy, data.GetEnergyPool());
 			maxCharge = Mathf.Max(maxCharge, data.GetChargeSpeed());
 			maxAccel = Mathf.Max(maxAccel, DetailInfoHelper.GetAcceleration(data));
 			maxSpeed = Mathf.Max(maxSpeed, DetailInfoHelper.GetMaxSpeed(data) * 3.6f);
@@ -390,11 +390,11 @@ public class GUI_ItemInfo : AbstractGUIWindow, IAssetObserver {
 		List<Booster_DataMap> list = DataMapping.Instance.GetAllDataMapsForType<Booster_DataMap>();
 		foreach (Booster_DataMap data in list) {
 			if (!boundsBodyIDs.Contains(data.GetBodyFilter())) continue;
-			minHeat = Mathf.Min(minHeat, (float)data.GetHeatPerSecond());
-			minEnergy = Mathf.Min(minEnergy, (float)data.GetEnergyPerSecond());
+			minHeat = Mathf.Min(minHeat, data.GetHeatPerSecond());
+			minEnergy = Mathf.Min(minEnergy, data.GetEnergyPerSecond());
 			maxPercent = Mathf.Max(maxPercent, DetailInfoHelper.GetBoosterSpeedPercent(data));
-			maxHeat = Mathf.Max(maxHeat, (float)data.GetHeatPerSecond());
-			maxEnergy = Mathf.Max(maxEnergy, (float)data.GetEnergyPerSecond());
+			maxHeat = Mathf.Max(maxHeat, data.GetHeatPerSecond());
+			maxEnergy = Mathf.Max(maxEnergy, data.GetEnergyPerSecond());
 		}
 		
 		ShowProperty("speedboost", DetailInfoHelper.GetBoosterSpeedPercent(newData).ToString("0.##") + " %", oldPercent, DetailInfoHelper.GetBoosterSpeedPercent(newData), 80.0f, maxPercent, false);
@@ -429,10 +429,10 @@ public class GUI_ItemInfo : AbstractGUIWindow, IAssetObserver {
 		foreach (Cooler_DataMap data in list) {
 			if (!boundsBodyIDs.Contains(data.GetBodyFilter())) continue;
 			minCooling = Mathf.Min(minCooling, data.GetCoolingPerSecond());
-			minMax = Mathf.Min(minMax, (float)data.GetMaxTemperature());
+			minMax = Mathf.Min(minMax, data.GetMaxTemperature());
 			minCoolWait = Mathf.Min(minCoolWait, data.GetCoolingDelay());
 			maxCooling = Mathf.Max(maxCooling, data.GetCoolingPerSecond());
-			maxMax = Mathf.Max(maxMax, (float)data.GetMaxTemperature());
+			maxMax = Mathf.Max(maxMax, data.GetMaxTemperature());
 			maxCoolWait = Mathf.Max(maxCoolWait, data.GetCoolingDelay());
 		}
 
@@ -480,17 +480,17 @@ public class GUI_ItemInfo : AbstractGUIWindow, IAssetObserver {
 		foreach (PrimaryWeapons_DataMap data in list) {
 			if (!boundsBodyIDs.Contains(data.GetBodyFilter())) continue;
 			
-			minSpread = Mathf.Min(minSpread, (float)data.GetSpread());
-			minHeat = Mathf.Min(minHeat, (float)data.GetTemperatursteigerung());
-			minDamage = Mathf.Min(minDamage, (float)data.GetDamage());
+			minSpread = Mathf.Min(minSpread, data.GetSpread());
+			minHeat = Mathf.Min(minHeat, data.GetTemperatursteigerung());
+			minDamage = Mathf.Min(minDamage, data.GetDamage());
 			minShield = Mathf.Min(minShield, data.GetDamage() * data.GetShieldMultiplicator());
-			minFire = Mathf.Min(minFire, (float)data.GetSchussfrequenz());
+			minFire = Mathf.Min(minFire, data.GetSchussfrequenz());
 			
-			maxSpread = Mathf.Max(maxSpread, (float)data.GetSpread());
-			maxHeat = Mathf.Max(maxHeat, (float)data.GetTemperatursteigerung());
-			maxDamage = Mathf.Max(maxDamage, (float)data.GetDamage());
+			maxSpread = Mathf.Max(maxSpread, data.GetSpread());
+			maxHeat = Mathf.Max(maxHeat, data.GetTemperatursteigerung());
+			maxDamage = Mathf.Max(maxDamage, data.GetDamage());
 			maxShield = Mathf.Max(maxShield, data.GetDamage() * data.GetShieldMultiplicator());
-			maxFire = Mathf.Max(maxFire, (float)data.GetSchussfrequenz());
+			maxFire = Mathf.Max(maxFire, data.GetSchussfrequenz());
 		}
 		
 		string heatLabel = newData.GetTemperatursteigerung().ToString() + " °C";

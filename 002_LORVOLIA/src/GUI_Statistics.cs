@@ -113,7 +113,7 @@ public class GUI_Statistics : AbstractGUIWindow
 		if (entries.Count > gridHeight)
 		{
 			// The bar shows the visible share: with 20 entries it is 18 / 20 = 0.9.
-			ScrollBar.barSize = (float)gridHeight / (float)entries.Count;
+			ScrollBar.barSize = (float)gridHeight / entries.Count;
 			ScrollBar.gameObject.SetActiveRecursively(true);
 		}
 

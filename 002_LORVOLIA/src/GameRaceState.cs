@@ -231,7 +231,7 @@ public class GameRaceState : AbstractWindowLoadingGUIState, IGameModeUtilities {
         try {
             // A missing mapping, a wrong type or a failed conversion all end in the catch, and the
             // caller gets default(T). A key that is absent returns default(T) without any log.
-            IDataMap dataAsset = (IDataMap)DataMapping.Instance.GetAssetDataMappingForID(templateId);
+            IDataMap dataAsset = DataMapping.Instance.GetAssetDataMappingForID(templateId);
             if (dataAsset.Data.ContainsKey(entry)) {
                 return (T)dataAsset.Data[entry].ConvertTo(typeof(T));
             }
@@ -481,7 +481,7 @@ public class GameRaceState : AbstractWindowLoadingGUIState, IGameModeUtilities {
 
             foreach(var kvp in results) {
                 string debugPositionInfo = string.Empty;
-                foreach(var obj in (object[])kvp.Value.Data) {
+                foreach(var obj in kvp.Value.Data) {
                     debugPositionInfo += ", " + obj;
                 }
                 Debug.Log("Place " + kvp.Key + ": " + kvp.Value.Player.Name + debugPositionInfo);

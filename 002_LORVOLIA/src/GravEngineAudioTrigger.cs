@@ -62,7 +62,7 @@ public class GravEngineAudioTrigger : EventTrigger
                 // 0.5.
                 float velocity = Mathf.Clamp(engine.CurrentSpeed / (maxSpeed), 0f, 1f);
                 // Share of armor lost. For example, 150 left of 200 gives 1 - 0.75 = 0.25.
-                float damage = 1f - Mathf.Clamp((float)armor.CurrentArmor / (float)armor.ArmorPoints, 0f, 1f);
+                float damage = 1f - Mathf.Clamp((float)armor.CurrentArmor / armor.ArmorPoints, 0f, 1f);
                 // Boost is on or off, never in between.
                 float boost = booster.IsBoosting ? 1f : 0f;
 

@@ -299,7 +299,7 @@ public class RacerTextureBaking : MonoBehaviour
                 this.camera.targetTexture = new RenderTexture(this.currObjectInstance.width, this.currObjectInstance.height, 0, RenderTextureFormat.ARGB32);
             
             // Adjust aspect ratio, if necessary
-            this.camera.aspect = (float)this.camera.targetTexture.width / (float)this.camera.targetTexture.height;
+            this.camera.aspect = (float)this.camera.targetTexture.width / this.camera.targetTexture.height;
         }
     }
     

@@ -209,7 +209,7 @@ public class ObjectTextureLivestreamer : MonoBehaviour {
             }
                          
             // Adjust aspect ratio, if necessary
-            this.camera.aspect = (float)this.camera.targetTexture.width / (float)this.camera.targetTexture.height;
+            this.camera.aspect = (float)this.camera.targetTexture.width / this.camera.targetTexture.height;
         }
     }
     

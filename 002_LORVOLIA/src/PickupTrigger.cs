@@ -66,7 +66,7 @@ public class PickupTrigger : TriggerAbstract, IPickupTrigger
 	public void SetInactive(int nextId, int nextCharges, double until)
 	{
 		this.inactiveUntil = until;
-		(this.pickupVisualRoot.gameObject as GameObject).SetActiveRecursively( false);
+		this.pickupVisualRoot.gameObject.SetActiveRecursively( false);
 		SetItem(nextId, nextCharges);
 	}
 	
@@ -83,7 +83,7 @@ public class PickupTrigger : TriggerAbstract, IPickupTrigger
 
 		if ((pickupVisualRoot != null) && (IsActive && !(pickupVisualRoot.gameObject).active))
 		{
-            (pickupVisualRoot.gameObject as GameObject).SetActiveRecursively(true);
+            pickupVisualRoot.gameObject.SetActiveRecursively(true);
 		} 
 
 	}

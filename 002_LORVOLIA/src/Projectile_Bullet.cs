@@ -76,7 +76,7 @@ public class Projectile_Bullet : AbstractProjectile
 		// visual effect.
 		if (!Game.Instance.IsClient || Game.Instance.IsTraining)
 		{
-			IRacerBase racer = otherCollider.transform.root.gameObject.GetComponent<ARacerBase>() as IRacerBase;
+			IRacerBase racer = otherCollider.transform.root.gameObject.GetComponent<ARacerBase>();
 			
 			if (racer != null)
 			{

@@ -500,7 +500,7 @@ public class QRCGameSettings : MonoBehaviour
         resolution_Width = Screen.currentResolution.width;
         resolution_Height = Screen.currentResolution.height;
         SetResolution(resolution_Width, resolution_Height, fullscreen);
-        Aspect = (float)resolution_Width / (float)resolution_Height;
+        Aspect = (float)resolution_Width / resolution_Height;
 
         if (QualitySettings.GetQualityLevel() != (int)GraphicsQualitySetting.LV_High)
         {
@@ -871,7 +871,7 @@ public class QRCGameSettings : MonoBehaviour
         if (validResolution)
         {
             Screen.SetResolution(resolution_Width, resolution_Height, fullscreen);
-            float newAspect = (float)resolution_Width / (float)resolution_Height;
+            float newAspect = (float)resolution_Width / resolution_Height;
 
             // check if new aspect ratio is handled
             if (IsValidAspect(newAspect))

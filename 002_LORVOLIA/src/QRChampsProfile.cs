@@ -308,7 +308,7 @@ public class QRChampsProfile : AbstractProfile
 
                 if ( keyPair.Value is IDataMap )
                 {
-                    serialisedValue = (byte[])Serialise( ( (IDataMap)keyPair.Value ).GetTemplateID() );
+                    serialisedValue = Serialise( ( (IDataMap)keyPair.Value ).GetTemplateID() );
                 }
                 else if ( keyPair.Value is List<IDataMap> )
                 {
@@ -319,11 +319,11 @@ public class QRChampsProfile : AbstractProfile
                         dataMapList.Add( dataMap.GetTemplateID() );
                     }
 
-                    serialisedValue = (byte[])Serialise( dataMapList );
+                    serialisedValue = Serialise( dataMapList );
                 }
                 else
                 {
-                    serialisedValue = (byte[])Serialise( keyPair.Value );
+                    serialisedValue = Serialise( keyPair.Value );
                 }
                 NBTNode converter = new NBTNode( valueType.ToString() );
                 converter.SetValue<byte[]>( serialisedValue );

@@ -322,7 +322,7 @@ public class RacerCreator
         rb.collisionDamageModifier = shipData.GetCollisionDamageModifier();
 
         //scrape damage
-        int tierID = 210000 + shipData.GetTier();
+        int tierID = Tier_DataMap.BASE_TEMPLATEID + shipData.GetTier();
         Tier_DataMap tierData = DataMapping.Instance.GetAssetDataMappingForID(tierID) as Tier_DataMap;
         if (tierData != null)
         {
@@ -443,7 +443,7 @@ public class RacerCreator
         rBase.Engine.GearSpeeds = new float[engineInfo.GetGearSpeeds().Length];
         for (int i = 0; i < engineInfo.GetGearSpeeds().Length; i++)
         {
-            rBase.Engine.GearSpeeds[i] = (float)engineInfo.GetGearSpeeds()[i];
+            rBase.Engine.GearSpeeds[i] = engineInfo.GetGearSpeeds()[i];
         }
         rBase.Engine.gearTimes = new float[engineInfo.GetGearTimes().Length];
         // Gear times are divided by the armor acceleration fraction; at 80 percent a 2 s gear
@@ -460,8 +460,8 @@ public class RacerCreator
         float armorSteerValue = (float)DetailInfoHelper.GetArmorSteerPercent(armorInfo) / 100f;
         // Turn limits scale by the armor steer fraction; 90 percent turns a max turn of 50 into
         // 45.
-        rBase.Engine.MaxTurn = (float)engineInfo.GetMaxTurn() * armorSteerValue;
-        rBase.Engine.MinTurn = (float)engineInfo.GetMinTurn() * armorSteerValue;
+        rBase.Engine.MaxTurn = engineInfo.GetMaxTurn() * armorSteerValue;
+        rBase.Engine.MinTurn = engineInfo.GetMinTurn() * armorSteerValue;
         rBase.Engine.AirbrakeGain = engineInfo.GetAirbrakeGain();
         rBase.Engine.ThrottleGain = engineInfo.GetThrottleGain();
         rBase.Engine.SteerGain = engineInfo.GetSteerGain();

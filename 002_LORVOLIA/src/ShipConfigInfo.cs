@@ -215,7 +215,7 @@ public class ShipConfigInfo : IShipConfigInfo
 	private void SetupImplicitValues ()
 	{
 		// Without a data entry for the body, tier and manufacturer are -1.
-		Ships_DataMap shipData = ((DataMapping.AssetMapper)DataMapping.DataMapping.Instance).GetAssetDataMappingForID(bodyID) as Ships_DataMap;
+		Ships_DataMap shipData = DataMapping.DataMapping.Instance.GetAssetDataMappingForID(bodyID) as Ships_DataMap;
 		if(shipData != null)
 		{
 			manufacturerID = shipData.GetManufacturer();
@@ -288,7 +288,7 @@ public class ShipConfigInfo : IShipConfigInfo
 	{
 		if (DataMapping.DataMapping.Instance != null)
 		{
-			Colors_DataMap colDat = (Colors_DataMap) ((DataMapping.AssetMapper)DataMapping.DataMapping.Instance).GetAssetDataMappingForID ( colorId );
+			Colors_DataMap colDat = (Colors_DataMap) DataMapping.DataMapping.Instance.GetAssetDataMappingForID ( colorId );
 			if (colDat != null)
 			{
 				Vector3 v = colDat.GetColor().Vector3;
@@ -310,7 +310,7 @@ public class ShipConfigInfo : IShipConfigInfo
 		col1 = -1;
 		col2 = -1;
 		
-		ShipManufacturer_DataMap man = ((DataMapping.AssetMapper)DataMapping.DataMapping.Instance).GetAssetDataMappingForID( data.GetManufacturer() ) as ShipManufacturer_DataMap;
+		ShipManufacturer_DataMap man = DataMapping.DataMapping.Instance.GetAssetDataMappingForID( data.GetManufacturer() ) as ShipManufacturer_DataMap;
 		if(man != null)
 		{
 			col1 = man.GetDefaultColor1ID();
@@ -371,7 +371,7 @@ public class ShipConfigInfo : IShipConfigInfo
 	
 	private static int GetRandomPartId<T>( Ships_DataMap ship ) where T:IParts_DataMap
 	{
-		return ((DataMapping.AssetMapper)DataMapping.DataMapping.Instance).GetAllDataMapsForType<T> ().Where( dm => dm.GetBodyFilter() == ship.GetTemplateID() ).GetRandomEntry().GetTemplateID();
+		return DataMapping.DataMapping.Instance.GetAllDataMapsForType<T> ().Where( dm => dm.GetBodyFilter() == ship.GetTemplateID() ).GetRandomEntry().GetTemplateID();
 	}
 	
 	/// <summary>

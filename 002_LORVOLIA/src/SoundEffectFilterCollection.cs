@@ -292,12 +292,12 @@ public class SoundEffectFilterCollection : MonoBehaviour, IEnumerable<KeyValuePa
     {
         // Hands out the dictionary enumerator directly, so changing FilterList while enumerating
         // throws.
-        return (IEnumerator)this.FilterList.GetEnumerator();
+        return this.FilterList.GetEnumerator();
     }
 
     IEnumerator<KeyValuePair<Type, Behaviour>> IEnumerable<KeyValuePair<Type, Behaviour>>.GetEnumerator()
     {
-        return (IEnumerator<KeyValuePair<Type, Behaviour>>)this.FilterList.GetEnumerator();
+        return this.FilterList.GetEnumerator();
     }
     #endregion
 

@@ -133,12 +133,12 @@ public class TestAi : BasicAi
                 manualInputs = inputs.InputAdapter;
                 inputs.InputAdapter = this;
 
-                ((AAutopilot)this).TurnOn();
+                this.TurnOn();
             }
         }
         else if (!putToWork && Working)
         {
-            ((AAutopilot)this).TurnOff();
+            this.TurnOff();
             var inputs = racer.UnityObject.GetComponent<RacerInputs>();
             inputs.InputAdapter = manualInputs;
 

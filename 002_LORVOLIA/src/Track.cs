@@ -256,7 +256,7 @@ public class Track : ITrack
 		if (PickupPads.ContainsKey(padId))
 		{
 			// Goes through PickupPads twice, so two dictionaries are built for one lookup.
-			return (IPickupTrigger)PickupPads[padId];
+			return PickupPads[padId];
 		}
 		else
 		{

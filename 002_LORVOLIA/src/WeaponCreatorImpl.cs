@@ -110,7 +110,7 @@ public class WeaponCreatorImpl : IWeaponCreator
 	public void CreateWeapons (ARacerBase racer, IShipConfigInfo info, Action callback){
 		this.callback = callback;
 		
-		PrimaryWeapons_DataMap weaponData = ((DataMapping.AssetMapper)DataMapping.DataMapping.Instance).GetAssetDataMappingForID<PrimaryWeapons_DataMap>(info.MainWeaponID);
+		PrimaryWeapons_DataMap weaponData = DataMapping.DataMapping.Instance.GetAssetDataMappingForID<PrimaryWeapons_DataMap>(info.MainWeaponID);
 		List<AWeapon> weapons = AttachWeapons(racer,info,weaponData);
 		// Loading starts before MainWeapons is set. A load that completes synchronously may call
 		// back while MainWeapons still holds the old array.
@@ -131,8 +131,8 @@ public class WeaponCreatorImpl : IWeaponCreator
 	private List<AWeapon> AttachWeapons(ARacerBase racer, IShipConfigInfo info, PrimaryWeapons_DataMap weaponData)
 	{
 		// Overwrites the weaponData argument with the same lookup again.
-		weaponData = ((DataMapping.AssetMapper)DataMapping.DataMapping.Instance).GetAssetDataMappingForID<PrimaryWeapons_DataMap>(info.MainWeaponID);
-		Projectile_DataMap projectileData = ((DataMapping.AssetMapper)DataMapping.DataMapping.Instance).GetAssetDataMappingForID<Projectile_DataMap>(weaponData.GetMunitionstyp());
+		weaponData = DataMapping.DataMapping.Instance.GetAssetDataMappingForID<PrimaryWeapons_DataMap>(info.MainWeaponID);
+		Projectile_DataMap projectileData = DataMapping.DataMapping.Instance.GetAssetDataMappingForID<Projectile_DataMap>(weaponData.GetMunitionstyp());
 		
 		List<AWeapon> weapons;
 		

@@ -44,7 +44,7 @@ public class AgainstTheClock : ARace
         base.ActivateRacer(player);
 
         // Replaces the usual respawn handling so the kickout death is recorded as final.
-        AgainstTheClockRespawnBehaviour respawn = (AgainstTheClockRespawnBehaviour)player.Racer.UnityObject.AddComponent<AgainstTheClockRespawnBehaviour>();
+        AgainstTheClockRespawnBehaviour respawn = player.Racer.UnityObject.AddComponent<AgainstTheClockRespawnBehaviour>();
 		respawn.Init(player, this);
 
 		WeaponDelayedReleaseBehavior weaponWorkaround = player.Racer.UnityObject.AddComponent<WeaponDelayedReleaseBehavior>();

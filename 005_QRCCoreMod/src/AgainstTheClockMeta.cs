@@ -91,7 +91,7 @@ public class AgainstTheClockMeta : ARaceMeta
 
         // Laps are fixed at 0 because the race ends by elimination, not by laps.
         GameModeParameter laps = info["Laps"];
-        laps.SetFixed((int)0);
+        laps.SetFixed(0);
         info["Laps"] = laps;
 
         GameModeParameter timeout = new GameModeParameter("LoseInterval", DefaultParameterFormatting.FormatParamTime);

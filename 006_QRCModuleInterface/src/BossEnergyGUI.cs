@@ -65,11 +65,11 @@ public class BossEnergyGuiController : AbstractRacerGuiController
             var engine = rBase.ExternalEngine;
             // Example: energy 30 of max 120 sets the slider to 0.25.
             if(engine.MaxEnergy >0) 
-                energy = (float)engine.CurrentEnergy / (float)engine.MaxEnergy;
+                energy = (float)engine.CurrentEnergy / engine.MaxEnergy;
                 
             var armr = rBase.ExternalArmor;
             if(armr.MaxArmor >0) 
-                armor = (float)armr.CurrentArmor / (float)armr.MaxArmor;
+                armor = (float)armr.CurrentArmor / armr.MaxArmor;
                 
             // The sliders are only updated while a racer is set, so after deactivation they keep
             // their last values.

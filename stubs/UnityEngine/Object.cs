@@ -110,7 +110,7 @@ namespace UnityEngine
                 if (pair.Key is Component && !(pair.Key is Transform))
                     CopyFields(pair.Key, pair.Value, pair.Key.GetType(), map);
             Engine.Sync(clone);
-            return go != null ? (Object)clone : (Object)map[comp];
+            return go != null ? clone : (Object)map[comp];
         }
 
         static GameObject CloneTree(GameObject source, Transform parent, Dictionary<object, object> map)

@@ -128,7 +128,7 @@ namespace QRCModuleInterface
 
             // val must be a boxed int asset id; null returns the text "null".
             int assetId = (int)val;
-            IDataMap assetDataMap = ((AssetMapper)DataMapping.Instance).GetAssetDataMappingForID(assetId);
+            IDataMap assetDataMap = DataMapping.Instance.GetAssetDataMappingForID(assetId);
             valString = "";
             // A missing or placeholder LV gives a debug text naming the asset id instead of a key.
             if (assetDataMap == null || string.IsNullOrEmpty(assetDataMap.GetLV()) || assetDataMap.GetLV() == "Unknown_-1_FixYourDataMappings")

@@ -72,11 +72,11 @@ namespace QRCModuleInterface {
         /// <param name="id">The datamap id.</param>
         /// <returns>The localized name.</returns>
         public static string FormatDatamap(int id) {
-            IDataMap map = ((AssetMapper)DataMapping.Instance).GetAssetDataMappingForID(id);
+            IDataMap map = DataMapping.Instance.GetAssetDataMappingForID(id);
             // Matched by type name, so renaming the ship data map class turns ships into plain
             // entries without manufacturer and tier.
             if (map.GetType().Name == "Ships_DataMap") {
-                IDataMap manufacturer = ((AssetMapper)DataMapping.Instance).GetAssetDataMappingForID((int)map.Data["Manufacturer"]);
+                IDataMap manufacturer = DataMapping.Instance.GetAssetDataMappingForID((int)map.Data["Manufacturer"]);
                 // Ship name is built as manufacturer short name, tier and ship name, e.g. short
                 // name "X", tier 2, name "Y" gives "X 2 Y".
                 return Lv.Get((string)manufacturer.Data["LVShort"], null) + " " + (int)map.Data["Tier"] + " " + Lv.Get(map.GetLV(), null).ToString();

@@ -36,7 +36,7 @@ namespace LORVOLIA.Tests.Game.Garage
             Click(keyboard.transform.Find("Entry_Grid/1_Control_Group/Key_B_Btn"));
             Press(KeyCode.K);
             Click(keyboard.BackButton);
-            QRButton first = game.CustomInput[(QRCustomInputs.InputKeys)0];
+            QRButton first = game.CustomInput[QRCustomInputs.InputKeys.Accelerate];
             Assert.Equal(KeyCode.K, first.Alt);
             Assert.Equal("LV_Key_K", keyboard.transform.Find("Entry_Grid/1_Control_Group/Key_B_Btn/VAR_Key").GetComponent<UILabel>().text);
 
