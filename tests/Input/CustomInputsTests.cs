@@ -28,7 +28,7 @@ namespace LORVOLIA.Tests.Input
             public void RestoreControllerDefault() { }
         }
 
-        // LORVOLIACustomInputs is abstract; the game's subclass lives in part 002.
+        // LORVOLIACustomInputs is abstract; the game's subclass (QRCustomInputs) lives in LORVOLIA.
         class TestInputs : LORVOLIACustomInputs
         {
             public override void loadKeysForGameMode(int gameMode) { }

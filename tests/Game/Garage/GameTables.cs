@@ -7,14 +7,14 @@ using UnityEngine;
 
 namespace LORVOLIA.Tests.Game.Garage
 {
-    // Writes <dataPath>/Datamaps/ in the loader's format (as 002_LORVOLIA/Data/make_data.py does) from the
-    // game's own tables (002_LORVOLIA/Data/tables/*.txt) and the rows a test gives: "Column=value|...",
+    // Writes <dataPath>/Datamaps/ in the loader's format (as LORVOLIA/Data/make_data.py does) from the
+    // game's own tables (LORVOLIA/Data/tables/*.txt) and the rows a test gives: "Column=value|...",
     // values written as in those tables (string list items split by ';'); a column left out is 0 / empty / "0,0,0".
     public static class GameTables
     {
         static string TablesDir()
         {
-            return Path.Combine(GarageScene.RepoRoot(), "002_LORVOLIA", "Data", "tables");
+            return Path.Combine(GarageScene.RepoRoot(), "LORVOLIA", "Data", "tables");
         }
 
         public static void Write(Dictionary<string, string[]> rows)

@@ -46,7 +46,7 @@ namespace LORVOLIA.Tests.Game.Race
                 File.Copy(f, Path.Combine(Application.dataPath, "Modules", f.Substring(modules.Length + 1)));
             File.WriteAllBytes(Path.Combine(Application.dataPath, "Modules", "QRCCoreMod", "SceneBundles", "TestTrack.scenebundle"), new byte[0]);
             File.WriteAllBytes(Path.Combine(Application.dataPath, "Modules", "QRCCoreMod", "AssetBundles", "hudparts.assetbundle"), new byte[0]);
-            DataMapping.Instance.AppendFromDirectory(Path.Combine(Repo(), "002_LORVOLIA", "Data", "Datamaps") + "/");
+            DataMapping.Instance.AppendFromDirectory(Path.Combine(Repo(), "LORVOLIA", "Data", "Datamaps") + "/");
 
             foreach (int id in new[] { 300000, AiLevel, Boss })
                 RacingWorld.Record<AITypes_DataMap>(id, "ObjectName", "AI" + id, "SteeringAbility", "GOOD", "SpeedMod", 1f,

@@ -2,7 +2,7 @@
 """Makes the game's data files from the plain text tables beside this script:
 
   tables/<Name>.txt   -> Datamaps/<Name>.bdm.bytes (+ one Datamaps/StringTable.bytes for them all)
-  lang/<lang>/<group>.txt -> LangFiles/<lang>/<group>.lvb (+ an empty one in 003_DLC0EA/LangFiles/<lang>/)
+  lang/<lang>/<group>.txt -> LangFiles/<lang>/<group>.lvb (+ an empty one in DLC0EA/LangFiles/<lang>/)
 
 A table has one record a line, tab-separated. Its first line names the columns as Name:Type, the types being
 the loader's (BinaryDataMapLoader): I int, F float, S string, B bool (0/1), J int list, G float list,
@@ -19,7 +19,7 @@ Formats (little-endian):
   <group>.lvb:       int32 count, count x (int32 size, record): int32 id, uint8 strings,
                      strings x (int32 4+n, int32 n, n UTF-8 bytes) = [name, text, vars...].
 
-Run it from anywhere: python3 002_LORVOLIA/Data/make_data.py
+Run it from anywhere: python3 LORVOLIA/Data/make_data.py
 """
 import os
 import struct
@@ -27,7 +27,7 @@ import struct
 HERE = os.path.dirname(os.path.abspath(__file__))
 # Lv imports each group from every module's LangFiles folder in turn and fails on a folder that lacks a group no
 # folder before it held, so the DLC's folder holds every group too; it adds no strings (its own are not here).
-DLC_LANGFILES = os.path.join(HERE, "..", "..", "003_DLC0EA", "LangFiles")
+DLC_LANGFILES = os.path.join(HERE, "..", "..", "DLC0EA", "LangFiles")
 
 
 def read_table(path):
