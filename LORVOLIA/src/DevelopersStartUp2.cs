@@ -100,7 +100,6 @@ public class DevelopersStartUp2 : MonoBehaviour {
 	private int numHiddenParams;
 	private IDictionary<string, GameModeParameter> parameters;
 	private IDictionary<string, object> matchInfo;
-	private Popup enumPopup;
 	private Dictionary<string, Popup> enumPopups = new Dictionary<string, Popup>();
 	
 	private RacerHolder playerHolder;
@@ -232,8 +231,7 @@ public class DevelopersStartUp2 : MonoBehaviour {
 				string defaultValue = matchInfo.ContainsKey(kvp.Key) ? matchInfo[kvp.Key].ToString() : eTypeNames[0];
 				
 				// Each enum parameter gets its own popup, kept by parameter name.
-				enumPopup = new Popup(new Rect(-1, -1, 0 , 0), eTypeNames.IndexOf(defaultValue), new GUIContent(defaultValue), eTypeNames.ToArray(), normalPopupStyle, normalPopupStyle, normalPopupListStyle, screenHeight);
-				enumPopups[kvp.Key] = enumPopup;
+				enumPopups[kvp.Key] = new Popup(new Rect(-1, -1, 0 , 0), eTypeNames.IndexOf(defaultValue), new GUIContent(defaultValue), eTypeNames.ToArray(), normalPopupStyle, normalPopupStyle, normalPopupListStyle, screenHeight);
 			}
 		}
 		
