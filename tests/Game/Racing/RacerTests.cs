@@ -42,17 +42,8 @@ namespace LORVOLIA.Tests.Game.Racing
         {
             RacingWorld.NewGame();
             // The ship body model with a secondary weapon slot only.
-            GameObject body = new GameObject("TestShip");
-            body.AddComponent<RacerVisualEffects>();
-            GameObject grp = new GameObject("Body");
-            grp.transform.parent = body.transform;
-            GameObject weapons = new GameObject("Weapons");
-            weapons.transform.parent = grp.transform;
-            new GameObject("secondaryweapon01").transform.parent = weapons.transform;
-            GameObject hull = new GameObject("Hull");
-            hull.transform.parent = grp.transform;
-            hull.tag = "RacerBody";
-            hull.AddComponent<MeshCollider>();
+            GameObject body = RacingWorld.NewBody();
+            Object.DestroyImmediate(body.transform.Find("Body/Weapons/primaryweapon01").gameObject);
             RacingWorld.Asset(RacingWorld.Ship, body);
 
             RacerBase racer = RacingWorld.NewRacer();

@@ -129,7 +129,7 @@ namespace LORVOLIA.Tests.Game.Racing
         }
 
         // The ship body model, with its visual effects: its Body group holds the weapon slots.
-        static GameObject NewBody()
+        public static GameObject NewBody()
         {
             GameObject body = new GameObject("TestShip");
             body.AddComponent<RacerVisualEffects>();
