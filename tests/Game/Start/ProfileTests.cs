@@ -17,10 +17,7 @@ namespace LORVOLIA.Tests.Game.Start
             global::Game game = StartScene.Run();
             Engine.Run(20);
 
-            Hashtable load = new Hashtable();
-            load["slotNum"] = 1;
-            load["profileName"] = "Ada";
-            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.LOAD, new ActionEventArgs(load));
+            Load(1, "Ada");
             Engine.Frame();
 
             Assert.IsType<GameGarageState>(game.GameFSM.CurrentState);
@@ -44,10 +41,7 @@ namespace LORVOLIA.Tests.Game.Start
             StartScene.NewFolders();
             global::Game game = StartScene.Run();
 
-            Hashtable load = new Hashtable();
-            load["slotNum"] = 1;
-            load["profileName"] = "Ada";
-            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.LOAD, new ActionEventArgs(load));
+            Load(1, "Ada");
             Engine.Run(20);
 
             Assert.IsType<GameGarageState>(game.GameFSM.CurrentState);
@@ -90,6 +84,15 @@ namespace LORVOLIA.Tests.Game.Start
 
             Assert.Single(Directory.GetFiles(Path.Combine(saves, "backup"), "1_QRCSAVESLOT_Ada_*.qrc"));
             Assert.Equal(new[] { Path.Combine(saves, "1_QRCSAVESLOT_Bob.qrc") }, Directory.GetFiles(saves, "*.qrc"));
+        }
+
+        // The slot screen's load: the profile in the slot, made if the slot is free.
+        void Load(int slot, string name)
+        {
+            Hashtable load = new Hashtable();
+            load["slotNum"] = slot;
+            load["profileName"] = name;
+            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.LOAD, new ActionEventArgs(load));
         }
     }
 }
