@@ -563,6 +563,8 @@ public class QRCGameSettings : MonoBehaviour
         int curWidth = Screen.currentResolution.width;
         int curHeight = Screen.currentResolution.height;
         bool curFullScreen = Screen.fullScreen;
+        // The screen as it stands is the aspect that a loaded resolution is letterboxed against.
+        Aspect = (float)curWidth / curHeight;
         int qualityLevel = QualitySettings.GetQualityLevel();
 
         string configString = PlayerPrefs.GetString(GRAPHICS_CONFIG_KEY);

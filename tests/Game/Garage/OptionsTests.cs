@@ -66,5 +66,21 @@ namespace LORVOLIA.Tests.Game.Garage
             string saved = PlayerPrefs.GetString(LORVOLIA.GameIndependent.Client.Input.LORVOLIACustomInputs.NAME_PREFS_KEYCODES);
             Assert.StartsWith("0=" + (int)first.Main + "," + (int)KeyCode.K + "," + (int)KeyCode.Joystick1Button3 + ";", saved);
         }
+
+        // Graphics settings saved in one run are loaded at the next start, with the main camera showing the whole picture.
+        [Fact]
+        public void SavedGraphicsLoadedAtTheNextStartLeaveTheMainCameraItsWholeViewport()
+        {
+            GarageScene.Enter(new Dictionary<string, string[]>());
+            GameObject view = new GameObject("Main Camera");
+            view.tag = "MainCamera";
+            view.AddComponent<Camera>();
+            QRCGameSettings.Instance.SaveGFXSettings();
+            Object.Destroy(QRCGameSettings.Instance.gameObject);
+            Engine.Frame();
+            new GameObject("GameSettings").AddComponent<QRCGameSettings>();
+            Engine.Frame();
+            Assert.Equal(1f, view.GetComponent<Camera>().rect.width);
+        }
     }
 }
