@@ -120,17 +120,18 @@ public class GUI_ArcadeModifierRange : GUI_ArcadeModifier
         if (!enabled || !NGUITools.GetActive(gameObject)) return;
 
         // Allows scrolling of slider bars when using keynav.
-        // Default number of steps, used only for continuous sliders
+        // Default number of steps, used only for continuous sliders: one step per unit, so a range
+        // w wide has w + 1 positions, as an int range has.
         float numSteps = Slider.numberOfSteps;
         if (numSteps < 1)
         {
             if (parameter.ValueType.IsAssignableFrom(typeof(float)))
             {
-                numSteps = (float)parameter.MaximumValue - (float)parameter.MinimumValue;
+                numSteps = (float)parameter.MaximumValue - (float)parameter.MinimumValue + 1;
             }
             else if (parameter.ValueType == typeof(TimeSpan))
             {
-                numSteps = (float)(((TimeSpan)parameter.MaximumValue).TotalSeconds - ((TimeSpan)parameter.MinimumValue).TotalSeconds);
+                numSteps = (float)(((TimeSpan)parameter.MaximumValue).TotalSeconds - ((TimeSpan)parameter.MinimumValue).TotalSeconds) + 1;
             }
             else
             {

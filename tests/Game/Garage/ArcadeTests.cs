@@ -73,5 +73,23 @@ namespace LORVOLIA.Tests.Game.Garage
             Assert.Equal(true, info["HideRanking"]);
             Assert.Equal(5, info["Laps"]);
         }
+
+        // An arrow key moves a continuous range row a step the key's way, also where the range is under one unit wide.
+        [Fact]
+        public void AnArrowKeyMovesANarrowFloatRangeRowTheKeysWay()
+        {
+            var rows = Rows();
+            rows["FloatParameters"] = new[] { "TemplateID=1202399|LV=LV_PARAM_SHARE|ObjectName=Share|Default=0.25|HideValue=0.25|InArcade=1|Maximum=0.5|Minimum=0" };
+            GarageScene.Enter(rows);
+            GarageScene.Get<GUINavigationMenu>().ArcadeButton.gameObject.SendMessage("OnClick");
+            GarageScene.Settle();
+            GarageScene.Pick(item => item is ShipManufacturer_DataMap);
+            GarageScene.Pick(item => item is Ships_DataMap);
+            GarageScene.Pick(item => item is AGameModeMeta && ((AGameModeMeta)item).InternalName == "SingleRace");
+
+            GUI_ArcadeModifier share = GarageScene.Get<GUI_ArcadeModifierWindow>().AddParameter("Share", new GameModeParameter("Share"), 0.25f);
+            share.gameObject.SendMessage("OnKey", KeyCode.RightArrow);
+            Assert.Equal(0.5f, (float)share.Value, 3);
+        }
     }
 }
