@@ -331,6 +331,7 @@ public static class DetailInfoHelper
         energyPerSecond = 0;
         foreach (Booster_DataMap data in datas)
         {
+            force += data.GetForceFactor();
             // Stored as a percentage; see GetBoosterSpeedPercent.
             speed += GetBoosterSpeedPercent(data);
             heatPerSecond += data.GetHeatPerSecond();

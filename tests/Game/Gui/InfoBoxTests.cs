@@ -13,6 +13,17 @@ namespace LORVOLIA.Tests.Game.Gui
             GuiWorld.Stop();
         }
 
+        // The booster figures an info box compares with include the booster's force factor (2 in the racing world).
+        [Fact]
+        public void BoosterDataHoldsTheBoostersForce()
+        {
+            Racing.RacingWorld.NewGame();
+            float force, speed, heat, energy;
+            DetailInfoHelper.GetBoosterData((Booster_DataMap)DataMapping.Instance.GetAssetDataMappingForID(Racing.RacingWorld.BoosterId),
+                out force, out speed, out heat, out energy);
+            Assert.Equal(2f, force);
+        }
+
         // A shotgun-less weapon firing three projectiles per shot: its info box lists the count.
         [Fact]
         public void WeaponInfoShowsTheProjectileCount()
