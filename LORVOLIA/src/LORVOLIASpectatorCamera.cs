@@ -491,6 +491,8 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 			return;
 		}
 		this._spectatorTarget = target;
+		// Kept in step, so the next CheckSpectatorTarget does not put back the previous target.
+		this.spectatorTarget = target;
 		// The target is stored even while disabled, but mounts and the orbit are only rebuilt when
 		// the camera is enabled.
 		if (base.enabled)
