@@ -140,7 +140,7 @@ public class Projectile_BodySlam : AbstractProjectile
 
     private void OnCollisionEnter(Collision collision)
     {
-        if (Game.Instance.IsClient)
+        if (Game.Instance.IsClient && !Game.Instance.IsTraining)
             return;
 
         // ignore track collisions
@@ -163,7 +163,7 @@ public class Projectile_BodySlam : AbstractProjectile
                 {
                     if (projNav.TargetRacer == null)
                     {
-                        projNav.RemoveTarget(collision.transform.root.gameObject.GetComponent<ARacerBase>());
+                        projNav.TargetRacer = collision.transform.root.gameObject.GetComponent<ARacerBase>();
                     }
                     // Hits are spaced at least 0.1 s apart.
                     if (lastExplosionTime + explosionCooldown < UnityNetworkTimer.MyTime)

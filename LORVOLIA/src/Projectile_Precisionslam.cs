@@ -102,8 +102,8 @@ public class Projectile_Precisionslam : AbstractProjectile {
 	}
 
 	void OnCollisionEnter(Collision collision) {
-		// Clients never resolve projectile collisions.
-		if (Game.Instance.IsClient) return;
+		// Clients never resolve projectile collisions, except in training.
+		if (Game.Instance.IsClient && !Game.Instance.IsTraining) return;
 
 		// Contacts with the track surface are ignored, so skimming the floor does not detonate.
 		if (collision.collider.gameObject.layer == LayerMask.NameToLayer("Track")) {
@@ -121,9 +121,8 @@ public class Projectile_Precisionslam : AbstractProjectile {
 
 					//Solution for when the enemy is right behind you
 					if (projNav.TargetRacer == null) {
-						// With no current target, the racer that was hit is removed from
-						// navigation's candidates.
-						projNav.RemoveTarget(collision.transform.root.gameObject.GetComponent<ARacerBase>());
+						// With no current target, the racer that was hit becomes the target.
+						projNav.TargetRacer = collision.transform.root.gameObject.GetComponent<ARacerBase>();
 					}
 
 					// Cooldown gate; the time is recorded before detonating.

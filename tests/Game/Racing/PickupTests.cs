@@ -82,17 +82,15 @@ namespace LORVOLIA.Tests.Game.Racing
             Assert.Single(racer.ExternalModifiers.GetModifiers<FirewallModifier>());
         }
 
-        [Theory]
-        [InlineData(typeof(Projectile_BodySlam))]
-        [InlineData(typeof(Projectile_Precisionslam))]
-        public void ABodySlamPushesTheRacerItHits(System.Type slamType)
+        // Two racers in a race; the first one's pickup launches a body slam of the given type.
+        static ProjectileNavigation LaunchSlam(System.Type slamType, out RacerBase target)
         {
             RacingWorld.NewGame();
             Race race = new Race();
-            RacerBase shooter = race.Join(), target = race.Join();
+            RacerBase shooter = race.Join();
+            target = race.Join();
             for (int i = 0; i < 10; i++)
                 Engine.Frame();
-            // The body slam as its pickup launches it, homed in on the target.
             GameObject slam = new GameObject("BodySlam");
             slam.AddComponent<Rigidbody>();
             slam.AddComponent<SphereCollider>();
@@ -102,17 +100,47 @@ namespace LORVOLIA.Tests.Game.Racing
             props.shieldMultiplicator = 1f;
             props.lifeTime = 5f;
             projectile.Init(props, (PickupWeapon)shooter.PickupWeapon, shooter);
-            slam.GetComponent<ProjectileNavigation>().TargetRacer = target;
+            return slam.GetComponent<ProjectileNavigation>();
+        }
 
+        // The slam's own collider reaches the racer's hull.
+        static void Hit(ProjectileNavigation slam, RacerBase racer)
+        {
             Collision hit = new Collision();
-            hit.collider = target.BodyCollider;
+            hit.collider = racer.BodyCollider;
             ContactPoint contact = new ContactPoint();
             contact.thisCollider = slam.collider;
             hit.contacts = new[] { contact };
             slam.SendMessage("OnCollisionEnter", hit);
+        }
+
+        [Theory]
+        [InlineData(typeof(Projectile_BodySlam))]
+        [InlineData(typeof(Projectile_Precisionslam))]
+        public void ABodySlamPushesTheRacerItHits(System.Type slamType)
+        {
+            RacerBase target;
+            ProjectileNavigation slam = LaunchSlam(slamType, out target);
+            // Homed in on the target.
+            slam.TargetRacer = target;
+
+            Hit(slam, target);
 
             Assert.True(target.rigidbody.velocity.y < 0f, "target pushed: " + target.rigidbody.velocity);
             // The slam also caps the target's top speed (100 in top gear) at 90 while it lasts.
+            Assert.Equal(90f, target.Engine.CurrentTopSpeed);
+        }
+
+        [Theory]
+        [InlineData(typeof(Projectile_BodySlam))]
+        [InlineData(typeof(Projectile_Precisionslam))]
+        public void ABodySlamWithoutATargetSlamsTheRacerItRunsInto(System.Type slamType)
+        {
+            RacerBase target;
+            ProjectileNavigation slam = LaunchSlam(slamType, out target);
+
+            Hit(slam, target);
+
             Assert.Equal(90f, target.Engine.CurrentTopSpeed);
         }
     }
