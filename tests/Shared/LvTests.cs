@@ -141,5 +141,16 @@ namespace LORVOLIA.Tests.Shared
 
             Assert.Equal("Hello", Lv.Get("greet").ToString());
         }
+
+        [Fact]
+        public void AGroupIsReadWithTheBytesOfItsFileAndNoMore()
+        {
+            string dir = Path.Combine(TestData.NewDataDir(), "LangFiles");
+            WriteGroup(dir, "en", "menu", new object[] { 1, "greet", "Hello" });
+
+            FileLvBinaryArchive archive = new FileLvBinaryArchive(dir);
+
+            Assert.Equal(File.ReadAllBytes(Path.Combine(dir, "en", "menu.lvb")), archive.GetGroup(dir, "en", "menu"));
+        }
     }
 }

@@ -152,9 +152,8 @@ namespace LORVOLIA.GameIndependent.Shared.Lang
         private byte[] FetchGroup( string path, string lang, string group )
         {
             ImportFile(path, lang, group);
-            // GetBuffer returns the whole internal buffer, which can be longer than the data
-            // written.
-            return archive[lang][group].GetBuffer();
+            // ToArray returns only the bytes written, not the unused end of the internal buffer.
+            return archive[lang][group].ToArray();
         }
 
         private void ImportFile( string path, string lang, string group)
