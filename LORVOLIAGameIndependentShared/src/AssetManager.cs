@@ -861,9 +861,9 @@ public class AssetManager : MonoBehaviour
             path = "file://";
             if( !System.IO.Path.IsPathRooted( dataPath ) ) {
                 if ( Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.OSXEditor) {
-                    path += "home";
+                    // path is already correct: the absolute dataPath follows "file://" with no host.
                 } else if ( Application.platform == RuntimePlatform.LinuxPlayer ) {
-                    path += "home";
+                    // path is already correct: the absolute dataPath follows "file://" with no host.
                 } else if ( Application.platform == RuntimePlatform.WindowsEditor || Application.platform == RuntimePlatform.WindowsPlayer) {
                     // path is already correct, dataPath handles it.
                 }

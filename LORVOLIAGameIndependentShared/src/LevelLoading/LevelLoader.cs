@@ -293,7 +293,7 @@ namespace LORVOLIA.GameIndependent.Shared.LevelLoading
                 {
                     if (Application.platform == RuntimePlatform.OSXEditor || Application.platform == RuntimePlatform.OSXPlayer || Application.platform == RuntimePlatform.LinuxPlayer)
                     {
-                        sLocation += "home";
+                        // sLocation is already correct: the absolute dataPath follows "file://" with no host.
                     }
                     sLocation = sLocation + Application.dataPath + "/";
                 }
@@ -426,9 +426,8 @@ namespace LORVOLIA.GameIndependent.Shared.LevelLoading
         {
             yield return 0;
 
-            // Because && binds tighter than ||, "Track_Loading" passes even when no scene is
-            // pending.
-            if ((msSceneLoading != "") && (Application.loadedLevelName == "Standard_loading") || Application.loadedLevelName == "Track_Loading")
+            // Only a pending scene is loaded, once either loading scene is up.
+            if ((msSceneLoading != "") && (Application.loadedLevelName == "Standard_loading" || Application.loadedLevelName == "Track_Loading"))
             {
                 foreach (var item in maSceneBundles.Values)
                 {
