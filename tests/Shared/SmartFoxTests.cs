@@ -51,5 +51,35 @@ namespace LORVOLIA.Tests.Shared
             PublicMessageRequest sent = Assert.IsType<PublicMessageRequest>(client.SentRequests[client.SentRequests.Count - 1]);
             Assert.Equal("race", sent.TargetRoom.Name);
         }
+
+        [Fact]
+        public void TheTimeoutOfAFailedAttemptDoesNotDestroyTheClientOfTheRetry()
+        {
+            TestData.NewDataDir();
+            SmartFoxNetworking net = new GameObject("Lobby").AddComponent<SmartFoxNetworking>();
+            net.Connect("lobby.example", 9933, 1f);
+            Engine.Frame();
+
+            net.Connect("lobby.example", 9933, 1f);
+            SmartFox client = Client(net);
+            Engine.Run(50);
+
+            Assert.Same(client, Client(net));
+        }
+
+        [Fact]
+        public void AnAdminMessageWithNoActiveChannelIsPassedOn()
+        {
+            TestData.NewDataDir();
+            SmartFoxNetworking net = new GameObject("Lobby").AddComponent<SmartFoxNetworking>();
+            net.Connect("lobby.example", 9933);
+            string said = null;
+            net.ChatMessage += (client, parameters) => said = (string)parameters["message"];
+
+            Client(net).QueueEvent(new BaseEvent(SFSEvent.ADMIN_MESSAGE, new Hashtable { { "sender", new User() }, { "message", "restart_soon" } }));
+            Engine.Frame();
+
+            Assert.Equal("restart_soon", said);
+        }
     }
 }

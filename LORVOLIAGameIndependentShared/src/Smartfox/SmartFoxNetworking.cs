@@ -312,6 +312,9 @@ namespace LORVOLIA.GameIndependent.Shared.Smartfox
 				mSmartFox.Disconnect();
 			}
 			
+			if(IsInvoking("ConnectTimeout"))
+				CancelInvoke("ConnectTimeout");
+			
 			mConnectionState = State.Disconnected;
 		}
 		
@@ -551,6 +554,9 @@ namespace LORVOLIA.GameIndependent.Shared.Smartfox
 			}
 			else
 			{
+				if(IsInvoking("ConnectTimeout"))
+					CancelInvoke("ConnectTimeout");
+				
 				DebugLog.DebugLog.Warn("Connection to server failed");
 				DumpHashTable(new Hashtable(evt.Params));
 				
@@ -888,7 +894,8 @@ namespace LORVOLIA.GameIndependent.Shared.Smartfox
 			parameters["name"]		= user.Name;
 			parameters["message"]	= msg;
 			
-			JoinedChannels[ActiveChannel].AddMessage(null, Lv.Get(msg, null).ToString());
+			if(JoinedChannels.ContainsKey(ActiveChannel))
+				JoinedChannels[ActiveChannel].AddMessage(null, Lv.Get(msg, null).ToString());
 
 			if(ChatMessage != null)
 				ChatMessage(this, parameters);
