@@ -216,6 +216,11 @@ public class NBTNode
 		if (child.val is T)
 			return (T)child.val;
 
+		// A node stored as the value is written inside the child and read back as its only child.
+		Dictionary<string, NBTNode> children = child.val as Dictionary<string, NBTNode>;
+		if (typeof(T) == typeof(NBTNode) && children != null && children.Count == 1)
+			return (T)(object)new List<NBTNode>(children.Values)[0];
+
 		return def;
 	}
 

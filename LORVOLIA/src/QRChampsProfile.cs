@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using UnityEngine;
@@ -993,8 +994,39 @@ public class QRChampsProfile : AbstractProfile
         }
 
         BinaryFormatter formatter = new BinaryFormatter();
+        formatter.Binder = new ModeStateBinder();
         MemoryStream stream = new MemoryStream( data );
         return formatter.Deserialize( stream );
+    }
+
+    // The shapes the modes' saved states hold: strings, primitives and enums, lists and string-keyed
+    // dictionaries of them (with the comparer a dictionary stores); a file naming any other type is refused.
+    private class ModeStateBinder : SerializationBinder
+    {
+        private static readonly Type[] generics = { typeof( List<> ), typeof( Dictionary<,> ), typeof( KeyValuePair<,> ),
+            Type.GetType( "System.Collections.Generic.GenericEqualityComparer`1" ) };
+
+        public override Type BindToType( string assemblyName, string typeName )
+        {
+            Type type = Type.GetType( typeName + ", " + assemblyName );
+
+            if ( type == null || !IsAllowed( type ) )
+            {
+                throw new SerializationException( "A mode state may not hold the type " + typeName );
+            }
+
+            return type;
+        }
+
+        private static bool IsAllowed( Type type )
+        {
+            if ( type.IsGenericType )
+            {
+                return generics.Contains( type.GetGenericTypeDefinition() ) && type.GetGenericArguments().All( IsAllowed );
+            }
+
+            return type.IsPrimitive || type.IsEnum || type == typeof( string ) || type == typeof( object );
+        }
     }
 
     /// <summary>

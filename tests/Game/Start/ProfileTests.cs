@@ -86,6 +86,72 @@ namespace LORVOLIA.Tests.Game.Start
             Assert.Equal(new[] { Path.Combine(saves, "1_QRCSAVESLOT_Bob.qrc") }, Directory.GetFiles(saves, "*.qrc"));
         }
 
+        // What the arcade screens keep in the profile: the mode, the tier and the mode's parameter values.
+        [Fact]
+        public void TheArcadeStateSavedWithAProfileIsThereAgainWhenTheProfileIsLoaded()
+        {
+            StartScene.NewFolders();
+            global::Game game = StartScene.Run();
+            Assert.True(game.ProfileManager.CreateProfile("Ada", 1));
+            Dictionary<string, object> parameters = new Dictionary<string, object> { { "Laps", 3 }, { "Duration", 90f }, { "HideRanking", true }, { "Direction", TrackDirection.BACKWARD } };
+            Hashtable details = new Hashtable();
+            details["GameMode"] = "SingleRace";
+            details["Tier"] = 2;
+            details["ParameterValues"] = parameters;
+            SaveArcadeState(details);
+
+            Assert.True(new ProfileManager(Path.Combine(StartScene.UserPath, "saves") + "/").SelectMostRecentProfile());
+            Hashtable request = new Hashtable();
+            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.REQUEST_ARCADE_STATE_DATA, new ActionEventArgs(request));
+            Hashtable back = (Hashtable)request["CachedDetails"];
+
+            Assert.Equal("SingleRace", back["GameMode"]);
+            Assert.Equal(2, back["Tier"]);
+            Assert.Equal(parameters, (Dictionary<string, object>)back["ParameterValues"]);
+        }
+
+        // A saved mode state holding a type that the modes never store is refused when the profile loads.
+        [Fact]
+        public void AProfileWhoseArcadeStateHoldsATypeTheModesDoNotStoreIsNotLoaded()
+        {
+            StartScene.NewFolders();
+            global::Game game = StartScene.Run();
+            Assert.True(game.ProfileManager.CreateProfile("Ada", 1));
+            Hashtable details = new Hashtable();
+            details["Version"] = new System.Version(1, 2);
+            SaveArcadeState(details);
+
+            Assert.False(new ProfileManager(Path.Combine(StartScene.UserPath, "saves") + "/").SelectMostRecentProfile());
+        }
+
+        // A node stored as a child's value, as the profile stores each mode state's value, reads back as that node.
+        [Fact]
+        public void ANodeStoredAsAChildValueInAProfileFileReadsBackAsThatNode()
+        {
+            StartScene.NewFolders();
+            Directory.CreateDirectory(StartScene.UserPath);
+            string file = Path.Combine(StartScene.UserPath, "1_QRCSAVESLOT_Ada.qrc");
+            ProfileData data = new ProfileData(file);
+            data.GetVersioned(2).SetChildValue<NBTNode>("Tier", NBTNode.Create<byte[]>("System.Int32", new byte[] { 2 }));
+            data.Save();
+
+            NBTNode back = new ProfileData(file).GetVersioned(2).GetChildValue<NBTNode>("Tier", null);
+
+            Assert.Equal("System.Int32", back.Name);
+            Assert.Equal(new byte[] { 2 }, back.Value);
+        }
+
+        // The arcade screen hands its state to the profile, which is then saved.
+        void SaveArcadeState(Hashtable cachedDetails)
+        {
+            Hashtable update = new Hashtable();
+            update["TransitionList"] = new List<string>();
+            update["CachedDetails"] = cachedDetails;
+            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.ARCADE_STATE_UPDATE, new ActionEventArgs(update));
+            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.SAVE, new ActionEventArgs(new Hashtable()));
+            Engine.Frame();
+        }
+
         // The slot screen's load: the profile in the slot, made if the slot is free.
         void Load(int slot, string name)
         {
