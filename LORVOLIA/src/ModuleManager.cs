@@ -102,11 +102,10 @@ public class ModuleManager
 	private void ExamineDll(string sd, string fileName)
 	{
 		Debug.Log("Examining file " + fileName);
-		// Load failures here are not caught, so a bad DLL aborts the whole module scan.
-		Assembly dllAssembly = Assembly.LoadFrom(fileName);
 		
 		try
 		{
+			Assembly dllAssembly = Assembly.LoadFrom(fileName);
 			foreach (Type type in dllAssembly.GetExportedTypes())
 			{
 				if (interfaceType.IsAssignableFrom(type) && type.IsClass && !type.IsAbstract)
@@ -117,7 +116,7 @@ public class ModuleManager
 		}
 		catch (Exception e)
 		{
-			Debug.LogError("Cannot get type from assembly " + dllAssembly + ", reason:" + e.GetType() + ": " + e.Message);
+			Debug.LogError("Cannot get type from assembly " + fileName + ", reason:" + e.GetType() + ": " + e.Message);
 		}
 	}
 

@@ -43,6 +43,24 @@ namespace LORVOLIA.Tests.Game.Start
             Assert.Equal("Loading ...", Lv.GetRandom("load_hint").ToString());
         }
 
+        // A DLL in the player's module folder that is no assembly is skipped; the shipped modules still load.
+        [Fact]
+        public void ADllThatIsNoAssemblyInAModuleFolderLeavesTheShippedModulesLoaded()
+        {
+            Engine.Reset();
+            string user = Path.Combine(Path.GetTempPath(), "lv-user-" + Guid.NewGuid().ToString("N"));
+            Engine.SetPaths(ShippedData(), user);
+            typeof(DataMapping).GetField("mInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+            Directory.CreateDirectory(Path.Combine(user, "Modules", "Broken"));
+            File.WriteAllText(Path.Combine(user, "Modules", "Broken", "Broken.dll"), "not an assembly");
+
+            LORVOLIACommandLine.Args = new string[0];
+            global::Game game = Program.BuildStartScene();
+            Engine.Frame();
+
+            Assert.Equal(new[] { "CoreModule", "Module" }, game.ModuleManager.FoundModulesAndPaths.Keys.Select(m => m.GetType().Name).OrderBy(n => n));
+        }
+
         private static string ShippedData([CallerFilePath] string thisFile = "")
         {
             return Path.GetFullPath(Path.Combine(Path.GetDirectoryName(thisFile), "..", "..", "..", "out", "Data"));
