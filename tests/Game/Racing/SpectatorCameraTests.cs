@@ -37,7 +37,7 @@ namespace LORVOLIA.Tests.Game.Racing
             Transform second = Racer("Second");
             Hashtable data = new Hashtable();
             data.Add("Target", second.parent);
-            global::Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, (int)GameEventDispatcher.EventType.SET_CAMERA_TARGET, new ActionEventArgs(data));
+            global::Game.Instance.CentralDispatcher.GameEventDispatcher.TriggerEvent(this, GameEventDispatcher.EventType.SET_CAMERA_TARGET, new ActionEventArgs(data));
             Engine.Frame();
             Assert.Same(second, spectator.CurrentMountPoint);
         }
