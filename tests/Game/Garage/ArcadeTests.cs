@@ -29,15 +29,21 @@ namespace LORVOLIA.Tests.Game.Garage
             return rows;
         }
 
-        [Fact]
-        public void AnArcadeRaceIsSetUpRestoredFromTheProfileAndStarted()
+        // From the garage through the arcade screens to the parameters of a single race: maker, ship, mode.
+        static void ToSingleRaceParameters()
         {
-            global::Game game = GarageScene.Enter(Rows());
             GarageScene.Get<GUINavigationMenu>().ArcadeButton.gameObject.SendMessage("OnClick");
             GarageScene.Settle();
             GarageScene.Pick(item => item is ShipManufacturer_DataMap);
             GarageScene.Pick(item => item is Ships_DataMap);
             GarageScene.Pick(item => item is AGameModeMeta && ((AGameModeMeta)item).InternalName == "SingleRace");
+        }
+
+        [Fact]
+        public void AnArcadeRaceIsSetUpRestoredFromTheProfileAndStarted()
+        {
+            global::Game game = GarageScene.Enter(Rows());
+            ToSingleRaceParameters();
 
             // The parameter rows: a toggle, a range and lists (direction, track).
             GUI_ArcadeModifierWindow window = GarageScene.Get<GUI_ArcadeModifierWindow>();
@@ -81,11 +87,7 @@ namespace LORVOLIA.Tests.Game.Garage
             var rows = Rows();
             rows["FloatParameters"] = new[] { "TemplateID=1202399|LV=LV_PARAM_SHARE|ObjectName=Share|Default=0.25|HideValue=0.25|InArcade=1|Maximum=0.5|Minimum=0" };
             GarageScene.Enter(rows);
-            GarageScene.Get<GUINavigationMenu>().ArcadeButton.gameObject.SendMessage("OnClick");
-            GarageScene.Settle();
-            GarageScene.Pick(item => item is ShipManufacturer_DataMap);
-            GarageScene.Pick(item => item is Ships_DataMap);
-            GarageScene.Pick(item => item is AGameModeMeta && ((AGameModeMeta)item).InternalName == "SingleRace");
+            ToSingleRaceParameters();
 
             GUI_ArcadeModifier share = GarageScene.Get<GUI_ArcadeModifierWindow>().AddParameter("Share", new GameModeParameter("Share"), 0.25f);
             share.gameObject.SendMessage("OnKey", KeyCode.RightArrow);
