@@ -141,12 +141,15 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 	}
 
 	/// <summary>
-	/// The transform is updated in both FixedUpdate and LateUpdate, so smoothing steps run more
-	/// than once per rendered frame.
+	/// Only free-cam's forces go with the physics step; the transform follows the input once per
+	/// rendered frame, in LateUpdate.
 	/// </summary>
 	private void FixedUpdate()
 	{
-		this.UpdateCamTransform();
+		if (this.currentSpectatorMode == SpectatorMode.SPECTATOR_FREECAM)
+		{
+			this.UpdateFreeMovement();
+		}
 	}
 
 	private void LateUpdate()
@@ -239,7 +242,6 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 			this.UpdateFreeLook();
 			break;
 		case SpectatorMode.SPECTATOR_FREECAM:
-			this.UpdateFreeMovement();
 			this.UpdateFreeLook();
 			break;
 		}
@@ -248,10 +250,11 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 	private void HandleSpectatorModeChange()
 	{
 		// Leaving free-cam removes the rigidbody it added, so the camera can be parented again
-		// without physics interfering.
+		// without physics interfering. It goes at once, so that free-cam entered again (the camera
+		// re-enabled) adds its own.
 		if (this.currentSpectatorMode == SpectatorMode.SPECTATOR_FREECAM)
 		{
-			UnityEngine.Object.Destroy(base.rigidbody);
+			UnityEngine.Object.DestroyImmediate(base.rigidbody);
 		}
 		switch (this.SpectatorMode)
 		{
@@ -377,9 +380,9 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 		if (this.SpectatorMode == SpectatorMode.SPECTATOR_FREECAM && this.allowKeyControl)
 		{
 			float bank = Game.Instance.CustomInput[QRCustomInputs.InputKeys.AirbreakRight].Value - Game.Instance.CustomInput[QRCustomInputs.InputKeys.AirbreakLeft].Value;
-			// Lerp output is added to the accumulated value, not assigned, so roll builds up until
-			// the clamp stops it. Roll reuses the X look limits.
-			this.lookXYZ.z += Mathf.LerpAngle(this.lookXYZ.z, -bank, Time.smoothDeltaTime * this.FreeCamBankPower);
+			// Roll follows the bank input and levels out again when it is let go. Roll reuses the X
+			// look limits.
+			this.lookXYZ.z = Mathf.LerpAngle(this.lookXYZ.z, -bank, Time.smoothDeltaTime * this.FreeCamBankPower);
 			this.lookXYZ.z = LORVOLIASpectatorCamera.ClampAngle(this.lookXYZ.z, this.LookMinXY.x, this.LookMaxXY.x);
 		}
 		Quaternion yaw = Quaternion.AngleAxis(this.lookXYZ.x, Vector3.up);
@@ -423,6 +426,7 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 				{
 					this.orbitXY.y += Game.Instance.CustomInput[QRCustomInputs.InputKeys.Accelerate].Value * this.OrbitSpeedXY.y * 0.02f;
 				}
+				this.orbitXY.y = LORVOLIASpectatorCamera.ClampAngle(this.orbitXY.y, this.MinLimitY, this.MaxLimitY);
 			}
 			Quaternion targetRotation = Quaternion.Euler(this.orbitXY.y, this.orbitXY.x, 0f);
 			Quaternion smoothedRotation = Quaternion.Slerp(base.transform.rotation, targetRotation, Time.smoothDeltaTime * this.RotationSpeed);
@@ -525,9 +529,8 @@ public class LORVOLIASpectatorCamera : LORVOLIAAbstractCamera
 
 	public void SetRandomMountPoint()
 	{
-		// This throws when the racer has no CameraMount children, since Range(0,0) returns 0 on an
-		// empty list.
-		Transform mountPoint = this.camRacerMounts[UnityEngine.Random.Range(0, this.camRacerMounts.Count)];
+		// A racer with no CameraMount children gives no mount point, and the current one stays.
+		Transform mountPoint = this.camRacerMounts.Count > 0 ? this.camRacerMounts[UnityEngine.Random.Range(0, this.camRacerMounts.Count)] : null;
 		if (mountPoint != null)
 		{
 			this.CurrentMountPoint = mountPoint;
