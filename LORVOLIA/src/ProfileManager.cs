@@ -195,12 +195,14 @@ public class ProfileManager
    }
    
    /// <summary>
-   /// -1 picks the lowest free slot; if none is free, slotNum stays -1 and the saveSlots lookup
-   /// throws.
+   /// -1 picks the lowest free slot; if none is free, no profile is created and false is returned.
    /// </summary>
    public bool CreateProfile(string name, int slotNum = -1){
       if( slotNum == -1) {
          slotNum = this.GetFreeSlotNumber();
+         if( slotNum == -1) {
+            return false;
+         }
       }
       
       //   Check if Slotnum is free, if not move old file to backup directory

@@ -68,6 +68,22 @@ namespace LORVOLIA.Tests.Game.Start
             Assert.True(window.gameObject.activeSelf);
         }
 
+        // With every slot taken, a new profile asked for in the first free slot is refused.
+        [Fact]
+        public void ANewProfileInTheFirstFreeSlotIsRefusedWhenNoSlotIsFree()
+        {
+            StartScene.NewFolders();
+            global::Game game = StartScene.Run();
+            for (int slot = 1; slot <= ProfileManager.MAX_NUM_SAVE_SLOTS; slot++)
+            {
+                Assert.True(game.ProfileManager.CreateProfile("P" + slot, slot));
+                Engine.Frame();
+            }
+            EventSystem.Profiles.TriggerEvent(this, ProfileEventDispatcher.EventType.PROFILES_PEEK, new ActionEventArgs(new Hashtable()));
+
+            Assert.False(game.ProfileManager.CreateProfile("Extra"));
+        }
+
         [Fact]
         public void ANewProfileOverAUsedSlotMovesTheOldSaveIntoTheBackupFolder()
         {
