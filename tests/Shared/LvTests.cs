@@ -131,6 +131,22 @@ namespace LORVOLIA.Tests.Shared
             Assert.Equal("name de", Lv.Get("lang_name", "de").ToString());
         }
 
+        // The game's folder comes first and lacks the module's group.
+        [Fact]
+        public void AGroupThatOnlyALaterFolderHoldsIsImportedFromIt()
+        {
+            string data = TestData.NewDataDir();
+            string game = Path.Combine(data, "LangFiles"), module = Path.Combine(data, "Modules", "LangFiles");
+            WriteGroup(game, "en", "menu", new object[] { 1, "greet", "Hello" });
+            WriteGroup(module, "en", "modes", new object[] { 2, "mode_name", "Race" });
+
+            LvAccess.Open(game, module);
+            LvAccess.Import("en");
+            Lv.SetCurrentLang("en");
+
+            Assert.Equal("Race", Lv.Get("mode_name").ToString());
+        }
+
         [Fact]
         public void InitWithOneFolderImportsFromThatFolder()
         {

@@ -152,6 +152,8 @@ namespace LORVOLIA.GameIndependent.Shared.Lang
         private byte[] FetchGroup( string path, string lang, string group )
         {
             ImportFile(path, lang, group);
+            // A group whose file is in none of the paths read so far has no data yet.
+            if (archive[lang][group] == null) return null;
             // ToArray returns only the bytes written, not the unused end of the internal buffer.
             return archive[lang][group].ToArray();
         }

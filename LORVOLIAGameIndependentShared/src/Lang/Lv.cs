@@ -602,6 +602,8 @@ namespace LORVOLIA.GameIndependent.Shared.Lang {
           foreach (string path in archive.GetPaths()) {
             try {
               byte[] data = archive.GetGroup(path, lang, group);              
+              // A folder that lacks the group has nothing to import for it.
+              if (data == null) continue;
               ImportGroup(lang, group, data, archive.GetGroupReadPos(lang, group), replace: true);
               
             } catch (IOException e) {
@@ -628,6 +630,7 @@ namespace LORVOLIA.GameIndependent.Shared.Lang {
             DebugLog.Verbose("Import lang group " + group);
             try {
               byte[] data = archive.GetGroup(path, lang, group);
+              if (data == null) continue;
               int index = archive.GetGroupReadPos(lang, group);
               // The import uses replace, so entries from later paths override earlier ones with
               // the same id or name.
