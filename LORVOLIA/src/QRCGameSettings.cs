@@ -187,6 +187,7 @@ public class QRCGameSettings : MonoBehaviour
             if (value != anisotropic || value != QualitySettings.anisotropicFiltering)
             {
                 anisotropic = value;
+                UpdateAnisotropicFiltering();
             }
         }
         get { return anisotropic; }
@@ -289,9 +290,10 @@ public class QRCGameSettings : MonoBehaviour
     {
         set
         {
-            if(value != textureRes)
+            if(value != textureRes || (2 - (int)value) != QualitySettings.masterTextureLimit)
             {
                 textureRes = value;
+                UpdateTextureResolution();
             }
         }
         get { return textureRes; }

@@ -75,12 +75,34 @@ namespace LORVOLIA.Tests.Game.Garage
             GameObject view = new GameObject("Main Camera");
             view.tag = "MainCamera";
             view.AddComponent<Camera>();
+            SaveAndStartSettingsAgain();
+            Assert.Equal(1f, view.GetComponent<Camera>().rect.width);
+        }
+
+        // The graphics settings saved, then made anew as the next start makes them.
+        static void SaveAndStartSettingsAgain()
+        {
             QRCGameSettings.Instance.SaveGFXSettings();
             Object.Destroy(QRCGameSettings.Instance.gameObject);
             Engine.Frame();
             new GameObject("GameSettings").AddComponent<QRCGameSettings>();
             Engine.Frame();
-            Assert.Equal(1f, view.GetComponent<Camera>().rect.width);
+        }
+
+        // A customised texture resolution and texture filtering saved in one run reach the engine at the next start.
+        [Fact]
+        public void SavedTextureResolutionAndFilteringReachTheEngineAtTheNextStart()
+        {
+            GarageScene.Enter(new Dictionary<string, string[]>());
+            QRCGameSettings.Instance.IsCustomised = true;
+            QRCGameSettings.Instance.TextureRes = QRCGameSettings.TextureResolution.LV_Medium;
+            QRCGameSettings.Instance.Anisotropic = AnisotropicFiltering.ForceEnable;
+            // The engine starts again with its own values.
+            QualitySettings.masterTextureLimit = 0;
+            QualitySettings.anisotropicFiltering = AnisotropicFiltering.Enable;
+            SaveAndStartSettingsAgain();
+            Assert.Equal(1, QualitySettings.masterTextureLimit);
+            Assert.Equal(AnisotropicFiltering.ForceEnable, QualitySettings.anisotropicFiltering);
         }
     }
 }
