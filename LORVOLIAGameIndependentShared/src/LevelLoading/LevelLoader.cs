@@ -235,7 +235,7 @@ namespace LORVOLIA.GameIndependent.Shared.LevelLoading
                 fileURI = new Uri(path);
 
                 // For web player http paths LocalPath is not a file on disk, so only the default
-                // location is tried and its existence check decides.
+                // location is tried, and it is downloaded without a check.
                 if (File.Exists(fileURI.LocalPath))
                 {
                     bFileExists = true;
@@ -262,7 +262,7 @@ namespace LORVOLIA.GameIndependent.Shared.LevelLoading
                 path = GetSceneBundlePath(msDefaultSceneBundleLocation, file);
                 fileURI = new Uri(path);
 
-                bFileExists = File.Exists(fileURI.LocalPath);
+                bFileExists = !fileURI.IsFile || File.Exists(fileURI.LocalPath);
             }
 
             if (bFileExists)
