@@ -27,12 +27,7 @@ namespace LORVOLIA.Tests.Game.Racing
         [Fact]
         public void TheSpectatorCameraKeepsWatchingTheTargetTheRaceSets()
         {
-            Gui.GuiWorld.Start();
-            GameObject view = new GameObject("Spectator", typeof(Camera));
-            LORVOLIASpectatorCamera spectator = view.AddComponent<LORVOLIASpectatorCamera>();
-            spectator.SpectatorMode = SpectatorMode.SPECTATOR_MOUNTED_LOOKAT;
-            spectator.spectatorTarget = Racer("First").parent;
-            Engine.Frame();
+            LORVOLIASpectatorCamera spectator = Spectator(SpectatorMode.SPECTATOR_MOUNTED_LOOKAT);
 
             Transform second = Racer("Second");
             Hashtable data = new Hashtable();
